@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyOnAnimationComplete : MonoBehaviour
+{
+    private Animator _animator;
+
+    private void Start()
+    {
+        _animator = GetComponent<Animator>();
+    }
+}

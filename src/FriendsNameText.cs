@@ -1,0 +1,40 @@
+using TMPro;
+using UnityEngine;
+
+public class FriendsNameText : MonoBehaviour {
+    [SerializeField]
+    private float _displayTime = 7f;
+
+    public static string friendNameText = "";
+
+    private float counter;
+
+    private bool _firstFrame = true;
+    void LateUpdate() {
+        
+        if (_firstFrame) {
+            Debug.Log("first frame... Set friend text " + friendNameText);
+            _firstFrame = false;
+            if (!friendNameText.IsNullOrEmpty()) {
+                GetComponent<TextMeshPro>().text = friendNameText.ToUpper();
+            } else {
+                string name = PlayerPrefs.GetString("friendName");
+                Debug.Log("Set friend text from player prefs " +name);
+                if (!name.IsNullOrEmpty()) {
+                    GetComponent<TextMeshPro>().text = name.ToUpper();
+                }
+            }
+        }
+
+        
+        Unit hero = SingletonBehaviour<UnitManager>.Instance.GetHero();
+
+        if (hero != null && hero.Position.y - transform.position.y < 4) {
+            counter += Time.deltaTime;
+            if (counter >= _displayTime) {
+                gameObject.SetActive(false);
+            }
+        }
+    }
+
+}

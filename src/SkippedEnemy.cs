@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SkippedEnemy : MonoBehaviour {
+
+    public float healthGained;
+    public int xpGained;
+
+}
