@@ -60,7 +60,7 @@ public class CollisionDamager : MonoBehaviour
 			SingletonBehaviour<EffectsController>.Instance.GetDamageMaterials(_unit.Faction, ref _normalMaterial, ref _hilightMaterial);
 		}
 		_attackIndicator = SingletonBehaviour<EffectsController>.Instance.GetAttackIndicator(_movement);
-		_attackIndicator.Setup(this, _unit);
+		_attackIndicator.Setup(this, _unit, 1);
 		_attackIndicator.gameObject.SetActive(value: false);
 	}
 
@@ -155,14 +155,14 @@ public class CollisionDamager : MonoBehaviour
 		}
 		if (h.IsAlive)
 		{
-			SingletonBehaviour<CameraShake>.Instance.ShakeRumble();
+			SingletonBehaviour<CameraShake>.Instance.ShakeRumble(.2f, .5f, 1);
 			if (_damageData.causeStutter && SingletonBehaviour<TimeManager>.HasInstance)
 			{
 				SingletonBehaviour<TimeManager>.Instance.Stutter();
 			}
 			if (_damageData.isHeroDamage && SingletonBehaviour<ComboCounter>.HasInstance)
 			{
-				SingletonBehaviour<ComboCounter>.Instance.IncreaseComboCount();
+				SingletonBehaviour<ComboCounter>.Instance.IncreaseComboCount(1);
 			}
 		}
 		if (_damageData.canDamageBothDirections)
@@ -203,14 +203,14 @@ public class CollisionDamager : MonoBehaviour
 				{
 					if (componentInParent.IsAlive)
 					{
-						SingletonBehaviour<CameraShake>.Instance.ShakeRumble();
+						SingletonBehaviour<CameraShake>.Instance.ShakeRumble(.2f, .5f, 1);
 						if (_damageData != null && _damageData.causeStutter)
 						{
 							SingletonBehaviour<TimeManager>.Instance.Stutter();
 						}
 						if (_damageData.isHeroDamage && SingletonBehaviour<ComboCounter>.HasInstance)
 						{
-							SingletonBehaviour<ComboCounter>.Instance.IncreaseComboCount();
+							SingletonBehaviour<ComboCounter>.Instance.IncreaseComboCount(1);
 						}
 					}
 					_damageData.dealDamageToBodySound.Play(base.transform.position);

@@ -53,7 +53,7 @@ public class DodgingMovementState : CharacterMovementState
             character.ExitState();
         }
         else if (Physics.CheckSphere(character.Torso.worldCenterOfMass, 0.4f, 16384)
-                 && character.IsInAir())
+                 && character.IsInAir(1))
         {
             character.Torso.velocity = character.Torso.velocity.WithX(character.Torso.velocity.x * 0.2f);
             character.Torso.angularVelocity *= 0.2f;
@@ -81,11 +81,8 @@ public class DodgingMovementState : CharacterMovementState
                 enemyHits.Add(enemyHit);
                 float hitEnemyDelta = enemyHit.Unit.Movement.Torso.worldCenterOfMass.x - worldDodgePoint.x;
                 Vector3 projection = new Vector3(hitEnemyDelta + 1.5f * Mathf.Sign(hitEnemyDelta), 2.5f, 0);
-                enemyHit.TakeDamage(new Damage(character.Unit,  
-                    impactDirection: projection,
-                    position: worldDodgePoint,
-                    damageType: DamageType.Force,
-                    stunDuration: 3));
+                enemyHit.TakeDamage(new Damage(character.Unit, 0, DamageType.Force, null, worldDodgePoint, projection, null, 0));
+                enemyHit.Unit.Movement.SetStunTime(3);
             }
         }
     }

@@ -89,7 +89,7 @@ public class EnemyFleeingAIState : EnemyAIState
             }
         }
         else
-            ai.AssignNewEnemyTarget(UnitManager.Instance.GetHero());
+            ai.AssignNewEnemyTarget(UnitManager.Instance.GetHero(), 0);
         
     }
 }

@@ -70,7 +70,7 @@ public class EnemyWorkingState : EnemyAIState
             _transitionDelay -= Time.deltaTime;
             if(_transitionDelay <= 0f)
             {
-                if(ai.Unit.Faction != Faction.Player)
+                if(ai.Unit.Faction != FactionType.Hero)
                 {
                     ai.TransitionToAgressiveState();
                 }
@@ -86,7 +86,7 @@ public class EnemyWorkingState : EnemyAIState
         {
             if((ai.TargetUnit != null && ai.TargetUnit.Floor == ai.Unit.Floor 
                 && Vector3.Distance(ai.TargetUnit.Position, ai.Unit.Position) < 8f)
-                || (ai.Unit.Faction == Faction.Player && SingletonBehaviour<UnitManager>.Instance.GetHero().Floor == ai.Unit.Floor 
+                || (ai.Unit.Faction == FactionType.Hero && SingletonBehaviour<UnitManager>.Instance.GetHero().Floor == ai.Unit.Floor 
                     && Vector3.Distance(SingletonBehaviour<UnitManager>.Instance.GetHeroCenter(), ai.Unit.Position) < 8f))
             {
                 if(ai.Unit.Movement.IsBusyWorking())

@@ -35,7 +35,7 @@ public class LedgeGrappleMovementState : MobileMovementState
         else if (input.PressPrimary())
         {
             Debug.Log("Try attack while ledge grappling");
-            character.TryAttack(queueNext: true);
+            character.TryAttack(true);
         }
         else if (input.PressSecondary())
         {
@@ -77,7 +77,7 @@ public class LedgeGrappleMovementState : MobileMovementState
                     }
                 }
 
-                if (!character.IsNearWall(new Vector3(climbingDirection, 0, 0), -0.3f))
+                if (!character.IsNearWall(new Vector3(climbingDirection, 0, 0), -0.3f, 1))
                 {
                     takeFullControl = false;
                     canInterrupt = true;

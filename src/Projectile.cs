@@ -412,14 +412,14 @@ public class Projectile : MonoBehaviour {
 
             if (h != null) {
                 h.AddEmbeddedObject(gameObject);
-                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), h.GetComponentsInChildren<Collider>());
+                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), h.GetComponentsInChildren<Collider>(), true);
             } else if (otherBody != null) {
-                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), otherBody.GetComponentsInChildren<Collider>());
+                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), otherBody.GetComponentsInChildren<Collider>(), true);
             } else if (c != null && c.gameObject.layer == 8) {
                 var overlapSphere = Physics.OverlapSphere(point, 0.2f, 256);
-                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), overlapSphere);
+                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), overlapSphere, true);
             } else if (c != null) {
-                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), c.GetComponentsInChildren<Collider>());
+                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), c.GetComponentsInChildren<Collider>(), true);
             }
             
 

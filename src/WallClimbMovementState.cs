@@ -54,7 +54,7 @@ public class WallClimbMovementState : MobileMovementState
                 return;
             }
 
-            if (character.IsNearWall(direction, 0.4f) && character.IsNearWall(direction, 0.8f))
+            if (character.IsNearWall(direction, 0.4f, 1) && character.IsNearWall(direction, 0.8f, 1))
             {
                 if (character.Torso.velocity.y < 0)
                 {
@@ -76,7 +76,7 @@ public class WallClimbMovementState : MobileMovementState
             }
             else
             {
-                if (character.IsNearWall(direction, -0.25f))
+                if (character.IsNearWall(direction, -0.25f, 1))
                 {
                     character.Torso.AddForce(Vector3.up * 8, ForceMode.VelocityChange);
                 }

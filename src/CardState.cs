@@ -1,0 +1,5 @@
+public enum CardState
+{
+    Upgrade,
+    PassiveCard
+}

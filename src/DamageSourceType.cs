@@ -1,0 +1,5 @@
+public enum DamageSourceType
+{
+    Arm,
+    Leg
+}

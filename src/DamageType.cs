@@ -1,0 +1,11 @@
+public enum DamageType
+{
+    None,
+    Melee,
+    Force,
+    Bullet,
+    Electric,
+    Slap,
+    Panic,
+    OutOfBounds
+}

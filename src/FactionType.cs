@@ -1,0 +1,9 @@
+public enum FactionType
+{
+    None,
+    Hero,
+    Enemy,
+    Neutral,
+    Unspecified,
+    Enmu
+}

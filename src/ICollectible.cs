@@ -1,0 +1,6 @@
+public interface ICollectible
+{
+    void Collect(CharacterMovement character);
+    bool ImmediatelyCollect();
+    float CollectRange();
+}

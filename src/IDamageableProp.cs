@@ -1,0 +1,4 @@
+public interface IDamageableProp
+{
+    void TakeDamage(Damage damage);
+}

@@ -1,0 +1,5 @@
+public static class LayerMasks
+{
+    public const int Default = 1 << 0;
+    public const int Ground = 1 << 8;
+}

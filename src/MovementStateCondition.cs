@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MovementStateCondition : ScriptableObject
+{
+    public CharacterMovementState alternateState;
+
+    public virtual bool Evaluate(CharacterMovement character)
+    {
+        return true;
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ScriptableEnumMask<T> where T : ScriptableEnum
+{
+
+}

@@ -1,0 +1,7 @@
+public enum UpgradeScreenStates
+{
+    None,
+    Normal,
+    Purge,
+    Swap
+}

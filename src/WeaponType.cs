@@ -1,0 +1,23 @@
+public enum WeaponType
+{
+    None,
+    Pistol,
+    MachineGun,
+    Stapler,
+    CoffeeMug,
+    CoffeeMugDrink,
+    ThrowingKnife,
+    TaserGun,
+    NinjaStar,
+    Hammer,
+    Axe,
+    DeliveryBox,
+    MiniGun,
+    Chainsaw,
+    Hadoken,
+    Banana,
+    RedBullDrink,
+    GlueGun,
+    MailBomb,
+    PistolSuicide
+}

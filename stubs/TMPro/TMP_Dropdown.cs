@@ -1,0 +1,121 @@
+// Stand-in for TextMesh Pro: TMP_Dropdown holds its options and chosen value and shows the choice in its caption text.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TMP_Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public OptionData()
+            {
+            }
+
+            public OptionData(string text)
+            {
+                this.text = text;
+            }
+
+            public string text { get; set; }
+
+            public Sprite image { get; set; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        [SerializeField] private TMP_Text m_CaptionText;
+        [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] private int m_Value;
+        [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public TMP_Text captionText
+        {
+            get { return m_CaptionText; }
+            set
+            {
+                m_CaptionText = value;
+                RefreshShownValue();
+            }
+        }
+
+        public List<OptionData> options
+        {
+            get { return m_Options; }
+            set
+            {
+                m_Options = value;
+                RefreshShownValue();
+            }
+        }
+
+        public DropdownEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public int value
+        {
+            get { return m_Value; }
+            set { SetValue(value, true); }
+        }
+
+        public void SetValueWithoutNotify(int input)
+        {
+            SetValue(input, false);
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (string option in options)
+            {
+                m_Options.Add(new OptionData(option));
+            }
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<OptionData> options)
+        {
+            m_Options.AddRange(options);
+            RefreshShownValue();
+        }
+
+        public void ClearOptions()
+        {
+            m_Options.Clear();
+            m_Value = 0;
+            RefreshShownValue();
+        }
+
+        public void RefreshShownValue()
+        {
+            if (m_CaptionText != null)
+            {
+                m_CaptionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? "" : "";
+            }
+        }
+
+        private void SetValue(int input, bool notify)
+        {
+            int clamped = m_Options.Count == 0 ? 0 : Mathf.Clamp(input, 0, m_Options.Count - 1);
+            if (clamped == m_Value)
+            {
+                return;
+            }
+            m_Value = clamped;
+            RefreshShownValue();
+            if (notify)
+            {
+                m_OnValueChanged.Invoke(m_Value);
+            }
+        }
+    }
+}

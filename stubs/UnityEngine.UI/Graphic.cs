@@ -1,0 +1,52 @@
+// Stand-in for Unity UI (uGUI): Graphic and MaskableGraphic hold a colour and a material; nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        private static Material _defaultGraphicMaterial;
+
+        [SerializeField] protected Material m_Material;
+        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private bool m_RaycastTarget = true;
+
+        public static Material defaultGraphicMaterial
+        {
+            get
+            {
+                if (_defaultGraphicMaterial == null)
+                {
+                    _defaultGraphicMaterial = new Material(Shader.Find("UI/Default"));
+                }
+                return _defaultGraphicMaterial;
+            }
+        }
+
+        public virtual Material defaultMaterial => defaultGraphicMaterial;
+
+        public virtual Color color
+        {
+            get { return m_Color; }
+            set { m_Color = value; }
+        }
+
+        public virtual Material material
+        {
+            get { return m_Material != null ? m_Material : defaultMaterial; }
+            set { m_Material = value; }
+        }
+
+        public virtual Material materialForRendering => material;
+
+        public virtual bool raycastTarget
+        {
+            get { return m_RaycastTarget; }
+            set { m_RaycastTarget = value; }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for Unity UI (uGUI): LayoutGroup and GridLayoutGroup hold their layout settings; children are not moved.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class LayoutGroup : UIBehaviour
+    {
+    }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        [SerializeField] private Vector2 m_CellSize = new Vector2(100f, 100f);
+        [SerializeField] private Vector2 m_Spacing = Vector2.zero;
+
+        public Vector2 cellSize
+        {
+            get { return m_CellSize; }
+            set { m_CellSize = value; }
+        }
+
+        public Vector2 spacing
+        {
+            get { return m_Spacing; }
+            set { m_Spacing = value; }
+        }
+    }
+}

@@ -1,0 +1,284 @@
+// Stand-in for Unity (animation): Animator remembers the played state and fires its clip's events on time.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public float frameRate { get; set; } = 60f;
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            List<AnimationEvent> list = new List<AnimationEvent>(events) { evt };
+            events = list.ToArray();
+        }
+    }
+
+    public sealed class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public string stringParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+        public SendMessageOptions messageOptions { get; set; }
+    }
+
+    public class Animator : Behaviour
+    {
+        static readonly List<Animator> _animators = new List<Animator>();
+        readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        readonly List<AnimationEvent> _scheduled = new List<AnimationEvent>();
+        int _playCount;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+
+        // Host: the state last played, and the time spent in it (seconds, animator speed applied).
+        public string CurrentState { get; private set; }
+        public float CurrentStateTime { get; private set; }
+
+        internal override void OnComponentAdded()
+        {
+            _animators.Add(this);
+        }
+
+        internal override void OnComponentDestroyed()
+        {
+            _animators.Remove(this);
+        }
+
+        public void Play(string stateName)
+        {
+            Play(stateName, -1, float.NegativeInfinity);
+        }
+
+        public void Play(string stateName, int layer)
+        {
+            Play(stateName, layer, float.NegativeInfinity);
+        }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            _playCount++;
+            CurrentState = stateName;
+            _scheduled.Clear();
+            AnimationClip clip = FindClip(stateName);
+            float start = 0f;
+            if (clip != null)
+            {
+                if (!float.IsNegativeInfinity(normalizedTime))
+                {
+                    start = normalizedTime * clip.length;
+                }
+                foreach (AnimationEvent e in clip.events ?? new AnimationEvent[0])
+                {
+                    if (e != null && e.time >= start)
+                    {
+                        _scheduled.Add(e);
+                    }
+                }
+                _scheduled.Sort((a, b) => a.time.CompareTo(b.time));
+            }
+            CurrentStateTime = start;
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration)
+        {
+            Play(stateName);
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
+        {
+            Play(stateName, layer);
+        }
+
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
+        {
+            Play(stateName);
+        }
+
+        AnimationClip FindClip(string stateName)
+        {
+            AnimationClip[] clips = runtimeAnimatorController?.animationClips;
+            if (clips == null)
+            {
+                return null;
+            }
+            foreach (AnimationClip clip in clips)
+            {
+                if (clip && clip.name == stateName)
+                {
+                    return clip;
+                }
+            }
+            return null;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            _parameters[name] = value;
+        }
+
+        public bool GetBool(string name)
+        {
+            return _parameters.TryGetValue(name, out object v) && v is bool b && b;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            _parameters[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            return _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            _parameters[name] = value;
+        }
+
+        public int GetInteger(string name)
+        {
+            return _parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
+        }
+
+        public void SetTrigger(string name)
+        {
+            _parameters[name] = true;
+        }
+
+        public void ResetTrigger(string name)
+        {
+            _parameters.Remove(name);
+        }
+
+        internal static void TickAll(float deltaTime)
+        {
+            if (_animators.Count == 0)
+            {
+                return;
+            }
+            foreach (Animator a in _animators.ToArray())
+            {
+                if (!a._destroyed && a._live)
+                {
+                    a.Tick(deltaTime);
+                }
+            }
+        }
+
+        void Tick(float deltaTime)
+        {
+            CurrentStateTime += deltaTime * speed;
+            int play = _playCount;
+            while (_scheduled.Count > 0 && _scheduled[0].time <= CurrentStateTime + 1e-5f)
+            {
+                AnimationEvent e = _scheduled[0];
+                _scheduled.RemoveAt(0);
+                Fire(e);
+                if (play != _playCount || _destroyed || !_live)
+                {
+                    return;
+                }
+            }
+        }
+
+        void Fire(AnimationEvent e)
+        {
+            if (string.IsNullOrEmpty(e.functionName))
+            {
+                return;
+            }
+            foreach (Component c in _gameObject._components.ToArray())
+            {
+                if (c is MonoBehaviour mb && mb._enabled && !mb._destroyed)
+                {
+                    SendEvent(mb, e);
+                }
+            }
+        }
+
+        static void SendEvent(MonoBehaviour mb, AnimationEvent e)
+        {
+            MethodInfo[] methods = Messages.Find(mb.GetType(), e.functionName);
+            MethodInfo none = null;
+            foreach (MethodInfo m in methods)
+            {
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Length == 0)
+                {
+                    none = none ?? m;
+                    continue;
+                }
+                if (TryArgument(ps[0].ParameterType, e, out object arg))
+                {
+                    Messages.Invoke(m, mb, new[] { arg });
+                    return;
+                }
+            }
+            if (none != null)
+            {
+                Messages.Invoke(none, mb, null);
+            }
+        }
+
+        static bool TryArgument(Type type, AnimationEvent e, out object arg)
+        {
+            arg = null;
+            if (type == typeof(AnimationEvent))
+            {
+                arg = e;
+            }
+            else if (typeof(Object).IsAssignableFrom(type))
+            {
+                if (e.objectReferenceParameter is null || type.IsInstanceOfType(e.objectReferenceParameter))
+                {
+                    arg = e.objectReferenceParameter;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            else if (type == typeof(float))
+            {
+                arg = e.floatParameter;
+            }
+            else if (type == typeof(int))
+            {
+                arg = e.intParameter;
+            }
+            else if (type.IsEnum)
+            {
+                arg = Enum.ToObject(type, e.intParameter);
+            }
+            else if (type == typeof(string))
+            {
+                arg = e.stringParameter;
+            }
+            else if (type == typeof(bool))
+            {
+                arg = e.intParameter != 0;
+            }
+            else
+            {
+                return false;
+            }
+            return true;
+        }
+    }
+}

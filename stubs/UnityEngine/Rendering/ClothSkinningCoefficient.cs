@@ -1,0 +1,9 @@
+// Stand-in for Unity's UnityEngine (ClothSkinningCoefficient): how far one cloth vertex may move.
+namespace UnityEngine
+{
+    public struct ClothSkinningCoefficient
+    {
+        public float maxDistance;
+        public float collisionSphereDistance;
+    }
+}
