@@ -45,23 +45,12 @@ namespace DG.Tweening
         internal Ease _ease = Ease.Unset;
         internal bool _active = true;
         private bool _started;
-        private bool _completed;
         private float _position;
         private int _completedLoops;
 
         public bool IsActive()
         {
             return _active;
-        }
-
-        public bool IsComplete()
-        {
-            return _completed;
-        }
-
-        public float Duration()
-        {
-            return _duration;
         }
 
         public void Kill(bool complete = false)
@@ -75,11 +64,6 @@ namespace DG.Tweening
                 Finish();
             }
             _active = false;
-        }
-
-        public void Complete()
-        {
-            Kill(true);
         }
 
         internal abstract void Startup();
@@ -151,7 +135,6 @@ namespace DG.Tweening
             EnsureStarted();
             bool back = _loopType == LoopType.Yoyo && _loops > 0 && _loops % 2 == 0;
             Apply(back ? 0f : 1f);
-            _completed = true;
             _active = false;
             onComplete?.Invoke();
         }

@@ -6,7 +6,6 @@ namespace InControl
 {
     public class InputDevice
     {
-        public string Name { get; set; } = "None";
     }
 
     public class InputManager

@@ -9,14 +9,8 @@ namespace Pathfinding
     public abstract class Path
     {
         public bool error;
-        public string errorLog = "";
         public List<Vector3> vectorPath = new List<Vector3>();
         public OnPathDelegate callback;
-
-        public bool IsDone()
-        {
-            return true;
-        }
     }
 
     public class ABPath : Path

@@ -5,27 +5,14 @@ namespace Pathfinding
 {
     public class Seeker : MonoBehaviour
     {
-        private Path _lastPath;
-
-        public Path GetCurrentPath()
-        {
-            return _lastPath;
-        }
-
         public bool IsDone()
         {
             return true;
         }
 
-        public Path StartPath(Vector3 start, Vector3 end)
-        {
-            return StartPath(start, end, null);
-        }
-
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
             ABPath p = ABPath.Construct(start, end, callback);
-            _lastPath = p;
             p.callback?.Invoke(p);
             return p;
         }

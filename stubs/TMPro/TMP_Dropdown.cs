@@ -22,8 +22,6 @@ namespace TMPro
             }
 
             public string text { get; set; }
-
-            public Sprite image { get; set; }
         }
 
         [Serializable]
@@ -65,12 +63,7 @@ namespace TMPro
         public int value
         {
             get { return m_Value; }
-            set { SetValue(value, true); }
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            SetValue(input, false);
+            set { SetValue(value); }
         }
 
         public void AddOptions(List<string> options)
@@ -79,12 +72,6 @@ namespace TMPro
             {
                 m_Options.Add(new OptionData(option));
             }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
             RefreshShownValue();
         }
 
@@ -103,7 +90,7 @@ namespace TMPro
             }
         }
 
-        private void SetValue(int input, bool notify)
+        private void SetValue(int input)
         {
             int clamped = m_Options.Count == 0 ? 0 : Mathf.Clamp(input, 0, m_Options.Count - 1);
             if (clamped == m_Value)
@@ -112,10 +99,7 @@ namespace TMPro
             }
             m_Value = clamped;
             RefreshShownValue();
-            if (notify)
-            {
-                m_OnValueChanged.Invoke(m_Value);
-            }
+            m_OnValueChanged.Invoke(m_Value);
         }
     }
 }

@@ -19,25 +19,18 @@ namespace TMPro
         {
         }
 
-        [Serializable]
-        public class SelectionEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] protected TMP_Text m_TextComponent;
         [SerializeField] protected string m_Text = "";
         [SerializeField] protected int m_CharacterLimit;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
-        [SerializeField] private SelectionEvent m_OnSelect = new SelectionEvent();
-        [SerializeField] private SelectionEvent m_OnDeselect = new SelectionEvent();
         private bool _focused;
 
         public string text
         {
             get { return m_Text; }
-            set { SetText(value, true); }
+            set { SetText(value); }
         }
 
         public int characterLimit
@@ -46,7 +39,7 @@ namespace TMPro
             set
             {
                 m_CharacterLimit = Math.Max(0, value);
-                SetText(m_Text, true);
+                SetText(m_Text);
             }
         }
 
@@ -80,23 +73,6 @@ namespace TMPro
             set { m_OnSubmit = value; }
         }
 
-        public SelectionEvent onSelect
-        {
-            get { return m_OnSelect; }
-            set { m_OnSelect = value; }
-        }
-
-        public SelectionEvent onDeselect
-        {
-            get { return m_OnDeselect; }
-            set { m_OnDeselect = value; }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
-        }
-
         // Host: keystrokes into the field; each character within the limit raises onValueChanged, '\b' erases one.
         public void Type(string keys)
         {
@@ -111,7 +87,7 @@ namespace TMPro
                 {
                     if (m_Text.Length > 0)
                     {
-                        SetText(m_Text.Substring(0, m_Text.Length - 1), true);
+                        SetText(m_Text.Substring(0, m_Text.Length - 1));
                     }
                 }
                 else if (c == '\n' || c == '\r')
@@ -120,7 +96,7 @@ namespace TMPro
                 }
                 else if (m_CharacterLimit == 0 || m_Text.Length < m_CharacterLimit)
                 {
-                    SetText(m_Text + c, true);
+                    SetText(m_Text + c);
                 }
             }
         }
@@ -142,13 +118,11 @@ namespace TMPro
         public void OnSelect(BaseEventData eventData)
         {
             _focused = true;
-            m_OnSelect.Invoke(m_Text);
         }
 
         public void OnDeselect(BaseEventData eventData)
         {
             DeactivateInputField();
-            m_OnDeselect.Invoke(m_Text);
         }
 
         public virtual void OnSubmit(BaseEventData eventData)
@@ -161,7 +135,7 @@ namespace TMPro
             DeactivateInputField();
         }
 
-        private void SetText(string value, bool notify)
+        private void SetText(string value)
         {
             value = value ?? "";
             if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit)
@@ -174,10 +148,7 @@ namespace TMPro
             }
             m_Text = value;
             ShowText();
-            if (notify)
-            {
-                m_OnValueChanged.Invoke(m_Text);
-            }
+            m_OnValueChanged.Invoke(m_Text);
         }
 
         private void ShowText()

@@ -15,7 +15,11 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current
         {
-            get { return _systems.Count > 0 ? _systems[0] : null; }
+            get
+            {
+                _systems.RemoveAll(s => s == null);
+                return _systems.Count > 0 ? _systems[0] : null;
+            }
             set
             {
                 _systems.Remove(value);

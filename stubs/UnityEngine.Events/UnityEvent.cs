@@ -1,4 +1,6 @@
-// Stand-in for Unity engine (UnityEngine.Events): UnityEvent keeps a list of listeners and calls them on Invoke.
+// Stand-in for Unity engine (UnityEngine.Events): UnityEvent keeps its listeners and calls them on Invoke.
+// Listeners added by code are runtime ones, as in Unity: Instantiate does not copy them into the clone.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -7,75 +9,84 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
+    [Serializable]
     public abstract class UnityEventBase
     {
-        public abstract int GetListenerCount();
+        [NonSerialized] private List<Delegate> _calls = new List<Delegate>();
 
-        public abstract void RemoveAllListeners();
+        public int GetListenerCount()
+        {
+            return _calls.Count;
+        }
+
+        public void RemoveAllListeners()
+        {
+            _calls.Clear();
+        }
+
+        internal void Add(Delegate call)
+        {
+            _calls.Add(call);
+        }
+
+        internal void Remove(Delegate call)
+        {
+            _calls.Remove(call);
+        }
+
+        // Like Unity, a listener whose target object was destroyed is skipped.
+        internal List<T> Calls<T>() where T : Delegate
+        {
+            List<T> calls = new List<T>();
+            foreach (Delegate d in _calls.ToArray())
+            {
+                if (!(d.Target is Object o && o == null))
+                {
+                    calls.Add((T)d);
+                }
+            }
+            return calls;
+        }
     }
 
+    [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
-
         public void AddListener(UnityAction call)
         {
-            _listeners.Add(call);
+            Add(call);
         }
 
         public void RemoveListener(UnityAction call)
         {
-            _listeners.Remove(call);
-        }
-
-        public override void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
-        public override int GetListenerCount()
-        {
-            return _listeners.Count;
+            Remove(call);
         }
 
         public void Invoke()
         {
-            foreach (UnityAction call in _listeners.ToArray())
+            foreach (UnityAction call in Calls<UnityAction>())
             {
                 call();
             }
         }
     }
 
+    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
         public void AddListener(UnityAction<T0> call)
         {
-            _listeners.Add(call);
+            Add(call);
         }
 
         public void RemoveListener(UnityAction<T0> call)
         {
-            _listeners.Remove(call);
-        }
-
-        public override void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
-        public override int GetListenerCount()
-        {
-            return _listeners.Count;
+            Remove(call);
         }
 
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> call in _listeners.ToArray())
+            foreach (UnityAction<T0> call in Calls<UnityAction<T0>>())
             {
                 call(arg0);
             }

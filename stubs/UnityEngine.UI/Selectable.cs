@@ -9,9 +9,6 @@ namespace UnityEngine.UI
         private static readonly List<Selectable> _enabled = new List<Selectable>();
 
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
-
-        public static Selectable[] allSelectablesArray => _enabled.ToArray();
 
         public bool interactable
         {
@@ -25,12 +22,6 @@ namespace UnityEngine.UI
                     system.SetSelectedGameObject(null);
                 }
             }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
         }
 
         protected virtual void OnEnable()
@@ -74,14 +65,6 @@ namespace UnityEngine.UI
         {
             return FindFrom(transform, this, dir);
         }
-
-        public virtual Selectable FindSelectableOnLeft() => FindSelectable(Vector3.left);
-
-        public virtual Selectable FindSelectableOnRight() => FindSelectable(Vector3.right);
-
-        public virtual Selectable FindSelectableOnUp() => FindSelectable(Vector3.up);
-
-        public virtual Selectable FindSelectableOnDown() => FindSelectable(Vector3.down);
 
         // Unity's scoring: the enabled, interactable Selectable most in that direction and nearest wins.
         // Selectables laid on the very same spot (no layout here) are stepped through in sibling order instead.
