@@ -6,7 +6,7 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IMoveHandler
     {
-        private static readonly List<Selectable> _enabled = new List<Selectable>();
+        private static readonly List<Selectable> _enabledSelectables = new List<Selectable>();
 
         [SerializeField] private bool m_Interactable = true;
 
@@ -26,15 +26,15 @@ namespace UnityEngine.UI
 
         protected virtual void OnEnable()
         {
-            if (!_enabled.Contains(this))
+            if (!_enabledSelectables.Contains(this))
             {
-                _enabled.Add(this);
+                _enabledSelectables.Add(this);
             }
         }
 
         protected virtual void OnDisable()
         {
-            _enabled.Remove(this);
+            _enabledSelectables.Remove(this);
         }
 
         public virtual bool IsInteractable()
@@ -75,7 +75,7 @@ namespace UnityEngine.UI
             Selectable best = null;
             float bestScore = float.NegativeInfinity;
             List<Selectable> stacked = new List<Selectable>();
-            foreach (Selectable s in _enabled.ToArray())
+            foreach (Selectable s in _enabledSelectables.ToArray())
             {
                 if (s == null || s == self || s.gameObject == from.gameObject || !s.isActiveAndEnabled || !s.IsInteractable())
                 {

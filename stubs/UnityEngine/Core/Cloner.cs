@@ -151,7 +151,7 @@ namespace UnityEngine
                 }
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
                         continue;
                     }
