@@ -932,6 +932,7 @@ public class CharacterMovement : MonoBehaviour
 				}
 				else
 				{
+					this._landImpactTime -= Time.deltaTime;
 					if (this._timeInAir > 0.3f)
 					{
 						this._landImpactTime = 0.43f;

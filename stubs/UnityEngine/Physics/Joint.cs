@@ -1,4 +1,5 @@
-// Stand-in for Unity (physics): joints that hold their connected body at the anchor until broken.
+// Stand-in for Unity (physics): joints that hold their connected body at the anchor until broken; a configurable
+// joint's angular drive turns its body back to its first pose relative to the connected body.
 namespace UnityEngine
 {
     [RequireComponent(typeof(Rigidbody))]
@@ -59,6 +60,10 @@ namespace UnityEngine
 
         internal virtual float LinearSlack => 0f;
 
+        internal virtual void DriveRotation(float dt)
+        {
+        }
+
         internal void Configure()
         {
             if (!_autoConfigure || _configured || gameObject is null)
@@ -89,6 +94,21 @@ namespace UnityEngine
         public SoftJointLimit linearLimit { get; set; }
         public Quaternion targetRotation { get; set; } = Quaternion.identity;
         public Vector3 targetPosition { get; set; }
+        Quaternion? _pose;
+
+        // As strongly as the spring (which the game scales per movement state).
+        internal override void DriveRotation(float dt)
+        {
+            if (connectedBody == null)
+            {
+                return;
+            }
+            Quaternion parent = connectedBody.transform.rotation;
+            _pose ??= Quaternion.Inverse(parent) * transform.rotation;
+            float t = Mathf.Clamp01(angularXDrive.positionSpring * 0.05f * dt);
+            transform.rotation = Quaternion.Slerp(transform.rotation, parent * _pose.Value, t);
+            GetComponent<Rigidbody>().angularVelocity *= 1f - t;
+        }
 
         // Limited linear motion lets the anchors part by up to linearLimit.limit; anything else is held together.
         internal override float LinearSlack =>

@@ -252,6 +252,7 @@ namespace UnityEngine
                     continue;
                 }
                 joint.Configure();
+                joint.DriveRotation(dt);
                 Rigidbody b = joint.connectedBody;
                 if (b == null)
                 {
