@@ -52,13 +52,7 @@ public static class Assets
 
     public static CharacterMovementState Move(string name)
     {
-        return Get(name, () =>
-        {
-            PunchMovementState move = ScriptableObject.CreateInstance<PunchMovementState>();
-            move.moveName = name;
-            move.icon = Sprite(name);
-            return move;
-        });
+        return Moves.Move(name);
     }
 
     public static PassiveCards Perk(string name)

@@ -21,7 +21,7 @@ public static partial class Scenes
         Register("Archetype", Archetype);
         Register("Unlock", Unlock);
         Register("Nightmare", () => Placeholder("Nightmare"));
-        Register("Office", () => Placeholder("Office"));
+        Register("Office", Office);
     }
 
     static void Register(string name, Action build)

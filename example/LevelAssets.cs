@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// The office level's data assets (floor infos, colour profiles, perks, upgrade moves), plain values, blank art.
+public static class LevelAssets
+{
+    public static Material Mat(string name)
+    {
+        return new Material((Shader)null) { name = name };
+    }
+
+    public static FloorInfo Floor(string name, FloorHolder[] prefabs, GameObject[] workers, bool elevator, bool hideLadders, ColorsProfile colors)
+    {
+        FloorInfo info = ScriptableObject.CreateInstance<FloorInfo>();
+        info.name = name;
+        info.floorPrefabs = prefabs;
+        info.workingEnemyPrefabs = workers;
+        info.alwaysUseElevator = elevator;
+        info.hideLadders = hideLadders;
+        info.colorProfile = colors;
+        return info;
+    }
+
+    public static ColorsProfile Colors(string name, Color sky, bool storm)
+    {
+        ColorsProfile profile = ScriptableObject.CreateInstance<ColorsProfile>();
+        profile.name = name;
+        profile.skyColorTop = sky;
+        profile.skyColorBottom = sky * 0.5f;
+        profile.ambientLight = sky * 0.3f;
+        profile.fogColor = sky;
+        profile.sunLightColor = Color.white;
+        profile.activateStorm = storm;
+        return profile;
+    }
+
+    // The perks offered on the perk screen (PassiveManager.passiveList); the names are what the cards show.
+    public static List<PassiveCards> Perks()
+    {
+        return new List<PassiveCards>
+        {
+            Perk("Thick Skin", "+5 MAX HEALTH", p => p.increaseMaxHealth = 5),
+            Perk("Team Player", "COMBO LEVELS UP FASTER", p => p.comboEfficiency = 0.1f),
+            Perk("Vampire", "HEAL 1 FOR EACH KILL", p => p.stealHealth = 1f),
+            Perk("Thick Hide", "TAKE 1 LESS DAMAGE", p => p.reduceDamage = 1),
+            Perk("Pacifist", "SKIPPING A FLOOR REWARDS ITS ENEMIES' XP", p => p.pacifist = true),
+        };
+    }
+
+    static PassiveCards Perk(string name, string description, System.Action<PassiveCards> set)
+    {
+        PassiveCards perk = Assets.Perk(name);
+        perk.description = description;
+        set(perk);
+        return perk;
+    }
+
+    // Moves every run can pick on the upgrade screen (UnlockManager._alwaysUnlockedMoves); a combined move is a mutation.
+    public static CharacterMovementState[] UpgradeMoves()
+    {
+        CharacterMovementState kick = Assets.Move("Kick");
+        kick.combinedMove = Assets.Move("Flying Kick");
+        kick.combinedMove.moveDescription = "A KICK WITH A RUN-UP";
+        return new[] { Assets.Move("Punch"), kick, Assets.Move("Slap"), Assets.Move("Dropkick"), Assets.Move("Headbutt") };
+    }
+}
