@@ -8,7 +8,7 @@ using Xunit;
 public class OfficeTests
 {
     // A new run of the first archetype (as the archetype screen saves it), then the level.
-    static Host Start(Action<GameState> change = null, params (string key, string value)[] prefs)
+    internal static Host Start(Action<GameState> change = null, params (string key, string value)[] prefs)
     {
         PlayerLoop.Reset();
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.GetTempFileName());
