@@ -20,8 +20,9 @@ public static partial class Scenes
         Register("Story", Story);
         Register("Archetype", Archetype);
         Register("Unlock", Unlock);
-        Register("Nightmare", () => Placeholder("Nightmare"));
+        Register("Nightmare", Nightmare);
         Register("Office", Office);
+        Register("Boss", Boss);
     }
 
     static void Register(string name, Action build)

@@ -9,23 +9,19 @@ public class CameraFloorMovement : SingletonBehaviour<CameraFloorMovement>
     int _floor;
     int _heroFloor;
     Transform _forceFollowTransform;
-
-    void Start()
-    {
-        _heroFloor = UnitManager.Instance.GetHero().Floor;
-        _floor = _heroFloor;
-        transform.position = transform.position.WithY(TargetY());
-    }
+    bool _placed;
 
     void LateUpdate()
     {
         int heroFloor = UnitManager.Instance.GetHero().Floor;
-        if (heroFloor != _heroFloor)
+        if (heroFloor != _heroFloor || !_placed)
         {
             _heroFloor = heroFloor;
             _floor = heroFloor;
         }
-        transform.position = transform.position.WithY(Mathf.Lerp(transform.position.y, TargetY(), Time.deltaTime * _speed));
+        // The first frame (once every Start has run and the hero knows its floor) places the camera on that floor.
+        transform.position = transform.position.WithY(_placed ? Mathf.Lerp(transform.position.y, TargetY(), Time.deltaTime * _speed) : TargetY());
+        _placed = true;
     }
 
     float TargetY()
