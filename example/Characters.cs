@@ -18,7 +18,9 @@ public static class Characters
     // The hero, as a scene object (woken with the scene's other roots).
     public static CharacterMovement Hero(Vector3 position)
     {
-        return Build("Hero", Scenes.Obj("Hero"), position, FactionType.Hero, 10f, 0);
+        CharacterMovement hero = Build("Hero", Scenes.Obj("Hero"), position, FactionType.Hero, 10f, 0);
+        hero.gameObject.AddComponent<TeleportPlayerToHighestElevator>(); // a fall puts it back at the highest elevator
+        return hero;
     }
 
     // An enemy, as a scene object.
@@ -78,6 +80,7 @@ public static class Characters
             prefab = new GameObject(name);
             prefab.transform.SetParent(Holder, false);
             Build(name, prefab, Vector3.zero, FactionType.Enemy, 3f, 10, working);
+            prefab.AddComponent<KillOutOfScreen>(); // thrown or fallen out of the screen, an enemy dies
         }
         return prefab;
     }
@@ -105,6 +108,7 @@ public static class Characters
         Rigidbody head = Body(root, "Head", layer, new Vector3(0f, 1.2f, 0f), Sphere(0.13f), 2f);
         Joint(head, spine2, 0.13f, 0f);
         BodyPartSound headSound = head.gameObject.AddComponent<BodyPartSound>();
+        ImpactFloorSounds headImpact = head.gameObject.AddComponent<ImpactFloorSounds>();
 
         // Limbs hang from their joint at the top (local +y); the fist / foot is their lower end.
         Rigidbody leftArm = Body(root, "LeftArm", layer, new Vector3(0f, 0.645f, 0.14f), Box(0.08f, 0.35f, 0.08f), 1.5f);
@@ -154,6 +158,10 @@ public static class Characters
             ai.nextWayPointDistance = 0.6f;
             Scenes.Set(ai, "_canOnlySeeOnSameFloor", true);
             Scenes.Set(ai, "_startOffWorkingAtComputer", working);
+            if (working)
+            {
+                Scenes.Set(root.AddComponent<StartSeated>(), "_seatedState", Moves.SeatedAtDesk);
+            }
             Scenes.Set(ai, "_overrideRangedAttackStates", new CharacterMovementState[0]);
             Scenes.Set(ai, "_overrideCloseAttackStates", new CharacterMovementState[0]);
         }
@@ -172,6 +180,10 @@ public static class Characters
             if (field == "coffeeMug")
             {
                 Scenes.Set(weapon.GetComponent<Weapon>(), "_projectile", CoffeeCup);
+            }
+            else
+            {
+                Scenes.Set(weapon.GetComponent<Weapon>(), "_projectile", SpecialMoves.Projectile(field));
             }
             Scenes.Set(weapons, field, weapon.GetComponent<Weapon>());
         }
@@ -195,6 +207,7 @@ public static class Characters
         Scenes.Set(movement, "_leftFistEnd", leftFist);
         Scenes.Set(movement, "_rightFistEnd", rightFist);
         Scenes.Set(movement, "_headSound", headSound);
+        Scenes.Set(movement, "_headFragile", headImpact);
         Scenes.Set(movement, "_ballsSound", groinSound);
         Scenes.Set(movement, "_leftFistDamager", leftFistDamager);
         Scenes.Set(movement, "_rightFistDamager", rightFistDamager);
@@ -230,7 +243,7 @@ public static class Characters
         Scenes.Set(movement, "stunnedState", Moves.Stunned);
         Scenes.Set(movement, "staggeredState", Moves.Staggered);
         Scenes.Set(movement, "electrocuteState", Moves.Stunned);
-        Scenes.Set(movement, "headacheState", Moves.IdleStunned);
+        Scenes.Set(movement, "headacheState", SpecialMoves.Headache);
         Scenes.Set(movement, "getUpState", Moves.GetUp);
         Scenes.Set(movement, "climbLedgeState", Moves.LedgeGrapple);
         Scenes.Set(movement, "climbWallState", Moves.WallClimb);

@@ -61,6 +61,7 @@ public static class LevelAssets
         CharacterMovementState kick = Assets.Move("Kick");
         kick.combinedMove = Assets.Move("Flying Kick");
         kick.combinedMove.moveDescription = "A KICK WITH A RUN-UP";
-        return new[] { Assets.Move("Punch"), kick, Assets.Move("Slap"), Assets.Move("Dropkick"), Assets.Move("Headbutt") };
+        return new[] { Assets.Move("Punch"), kick, Assets.Move("Slap"), Assets.Move("Dropkick"), Assets.Move("Headbutt"),
+            Assets.Move("Shout"), Assets.Move("Gossip"), Assets.Move("Yawn"), Assets.Move("Teleport"), Assets.Move("Pistol"), Assets.Move("Mail Bomb"), Assets.Move("Reload") };
     }
 }

@@ -113,10 +113,9 @@ public static class Moves
         return state;
     });
 
-    // No ladder state class came with the game: the wall climb (up while holding) stands in for it.
-    public static WallClimbMovementState ClimbLadder => Get("Climb Ladder", () =>
+    public static ClimbLadderMovementState ClimbLadder => Get("Climb Ladder", () =>
     {
-        WallClimbMovementState state = State<WallClimbMovementState>("ClimbLadder");
+        ClimbLadderMovementState state = State<ClimbLadderMovementState>("ClimbLadder");
         state.takeFullControl = true;
         return state;
     });
@@ -136,6 +135,14 @@ public static class Moves
         state.takeFullControl = true;
         state.canInterrupt = false;
         state.canThinkDuring = true;
+        return state;
+    });
+
+    // A worker starts the level already at its desk (StartSeated): put straight onto the chair.
+    public static SitOnChairMovementState SeatedAtDesk => Get("Seated At Desk", () =>
+    {
+        SitOnChairMovementState state = (SitOnChairMovementState)SitOnChair.CreateInstanceFromPrefab(null);
+        state.teleportToSitting = true;
         return state;
     });
 
@@ -193,7 +200,7 @@ public static class Moves
                     move.maxAmmo = 5;
                     break;
                 default:
-                    move = Punch(name, Damage(name + " Damage", 1f, DamageType.Melee, DamageSourceType.Arm, true));
+                    move = SpecialMoves.Make(name) ?? Punch(name, Damage(name + " Damage", 1f, DamageType.Melee, DamageSourceType.Arm, true));
                     break;
             }
             move.moveName = name;
@@ -304,6 +311,7 @@ public static class Moves
             Clip("Dodge", 0.5f),
             Clip("CoffeeThrow", 0.5f, Event(0.05f, "ShowWeapon", (int)WeaponType.CoffeeMug), Event(0.2f, "FireWeapon")),
         };
+        SpecialMoves.AddClips(controller);
         return controller;
     });
 

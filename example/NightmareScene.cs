@@ -35,6 +35,8 @@ public static partial class Scenes
     {
         GameObject managers = Obj("Managers");
         GameProgressManager progress = managers.AddComponent<GameProgressManager>();
+        // A level is started from the archetype screen, which saves the run's state. Started straight away (like
+        // pressing Play on this scene in Unity's editor), the run gets the first archetype.
         if (GameProgressManager.CurrentGameState == null)
         {
             progress.SaveArchitype(Assets.Archetypes[0]);

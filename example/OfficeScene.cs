@@ -14,20 +14,8 @@ public static partial class Scenes
 
     static void Office()
     {
-        GameObject managers = Obj("Managers");
-        GameProgressManager progress = managers.AddComponent<GameProgressManager>();
-        // A level is started from the archetype screen, which saves the run's state. Started straight away (like
-        // pressing Play on this scene in Unity's editor), the run gets the first archetype.
-        if (GameProgressManager.CurrentGameState == null)
-        {
-            progress.SaveArchitype(Assets.Archetypes[0]);
-        }
-        managers.AddComponent<UnitManager>();
-        managers.AddComponent<PlayerPromotion>();
-        Unlocks(managers);
+        GameObject managers = PlayManagers();
         managers.GetComponent<UnlockManager>()._alwaysUnlockedMoves = LevelAssets.UpgradeMoves();
-        managers.AddComponent<AstarPath>();
-        managers.AddComponent<TimeManager>();
         managers.AddComponent<ElevatorController>();
         managers.AddComponent<TestXP>();
         managers.AddComponent<RestartScene>();
@@ -38,8 +26,8 @@ public static partial class Scenes
         Set(spawner, "_exitElevatorState", Characters.ExitElevatorState);
         spawner.enemyPrefab = new[] { Characters.Enemy };
         spawner.enemyRangedPrefab = new[] { Characters.Enemy };
-        spawner.enemyToughGuyPrefab = new[] { Characters.Enemy };
-        spawner.neutralPrefabs = new[] { Characters.Enemy };
+        spawner.enemyToughGuyPrefab = new[] { ToughGuy(prefabs) };
+        spawner.neutralPrefabs = new[] { Neutral(prefabs) };
         Presents(managers.AddComponent<PresentSpawner>(), prefabs);
         Effects(Obj("Effects"), prefabs);
 
@@ -51,7 +39,7 @@ public static partial class Scenes
         Set(level, "_startY", -4f);
         Set(level, "_endY", 36f);
 
-        Characters.Hero(new Vector3(0f, 0.1f, 0f));
+        TalkingHead(Characters.Hero(new Vector3(0f, 0.1f, 0f)));
         TextMeshPro sign = Obj("FriendSign").AddComponent<TextMeshPro>();
         sign.transform.position = new Vector3(-4f, 2.5f, 1.5f);
         sign.text = "ASK FOR YOUR FRIEND";
@@ -86,10 +74,11 @@ public static partial class Scenes
     {
         GameObject floor = Obj(name, prefabs);
         FloorHolder holder = floor.AddComponent<FloorHolder>();
-        Block(floor.transform, "Slab", new Vector3(0f, -0.1f, 1f), new Vector3(20f, 0.2f, 8f), Ground);
+        Slab(floor.transform, elevators);
         Block(floor.transform, "WallLeft", new Vector3(-10f, 2f, 1f), new Vector3(0.4f, 4f, 8f), Ground);
         Block(floor.transform, "WallRight", new Vector3(10f, 2f, 1f), new Vector3(0.4f, 4f, 8f), Ground);
         Set(holder, "_workerDummies", new Transform[0]);
+        Ladder(floor.transform, holder, prefabs);
         if (!elevators)
         {
             return holder;
@@ -98,8 +87,8 @@ public static partial class Scenes
         EnemySpawnPoint spawn = Obj("EnemySpawnPoint", floor.transform).AddComponent<EnemySpawnPoint>();
         spawn.transform.localPosition = new Vector3(7f, 1f, 0f);
         Set(spawn, "_elevator", elevator);
-        Ladder(floor.transform, holder, prefabs);
         PromotionDoorPrefab(floor.transform);
+        Props(floor.transform, prefabs);
         Obj("PresentSpawnPoint", floor.transform).AddComponent<BonusPresentSpawnPoint>().transform.localPosition = new Vector3(4f, 2f, 0f);
         Transform[] dummies = new Transform[0];
         if (desk)
@@ -109,6 +98,7 @@ public static partial class Scenes
         Set(holder, "_workerDummies", dummies);
         if (delayedSpawns)
         {
+            Ambush(floor);
             DelayedSpawnEnemies delayed = floor.AddComponent<DelayedSpawnEnemies>();
             Set(delayed, "_delay", 2f);
             Set(delayed, "_spawnOutElevator", elevator);
@@ -118,6 +108,7 @@ public static partial class Scenes
         }
         if (exit)
         {
+            Set(elevator, "_becomeExitWhenAllEnemiesDead", true);
             ExitDoor(floor.transform);
         }
         return holder;
@@ -172,31 +163,6 @@ public static partial class Scenes
         Set(elevator, "_glowMaterial", LevelAssets.Mat("InteriorGlow"));
         Set(elevator, "_noGlowMaterial", normal);
         return elevator;
-    }
-
-    static void Ladder(Transform floor, FloorHolder holder, Transform prefabs)
-    {
-        GameObject go = Obj("Ladder", floor);
-        go.transform.localPosition = new Vector3(-4f, 0f, 0.6f);
-        go.layer = 14;
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.center = new Vector3(0f, 2f, 0f);
-        box.size = new Vector3(0.6f, 4f, 0.4f);
-        Ladder ladder = go.AddComponent<Ladder>();
-        Transform[] rungs = new Transform[8];
-        for (int i = 0; i < rungs.Length; i++)
-        {
-            rungs[i] = Obj("Rung" + i, go.transform).transform;
-            rungs[i].localPosition = new Vector3(0f, 0.25f + i * 0.5f, 0f);
-        }
-        Set(ladder, "height", 4f);
-        Set(ladder, "platform", Obj("Platform", go.transform));
-        Set(ladder, "sides", new[] { Obj("SideLeft", go.transform).transform, Obj("SideRight", go.transform).transform });
-        Set(ladder, "rungs", rungs);
-        GameObject fill = Obj("LadderCeilingFill", prefabs);
-        fill.AddComponent<MeshRenderer>();
-        Set(holder, "_ladderCeilingFill", fill);
     }
 
     static Transform Desk(Transform floor, float x)
@@ -338,6 +304,7 @@ public static partial class Scenes
         Set(attack, "_heroColor", new Color(1f, 0.8f, 0.2f));
         Set(attack, "_enemyColor", new Color(1f, 0.2f, 0.2f));
         Set(effects, "_attackIndicator", attack);
+        SpecialMoves.Effects(effects);
     }
 
     // One present prefab per reward; a present falls, blinks its last 10 seconds and is collected by touching it.

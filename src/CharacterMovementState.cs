@@ -121,6 +121,10 @@ public class CharacterMovementState : ScriptableObject
 
     public virtual void ExitState(CharacterMovement character, CharacterInput input, CharacterPhysics physics, float time)
     {
+        if (damageData != null)
+        {
+            character.ConsiderEndingCombo(time);
+        }
         if (showWeaponType != 0)
         {
             character.WeaponVisibility.HideWeapon(showWeaponType);

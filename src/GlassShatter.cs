@@ -85,7 +85,7 @@ public class GlassShatter : MonoBehaviour, IDamageableProp
         {
             _collisionSpeed = 1f;
         }
-        for (int i = 0; i < piecesObject.transform.childCount; i++)
+        for (int i = piecesObject.transform.childCount - 1; i >= 0; i--)
         {
             GameObject pieceObject = piecesObject.transform.GetChild(i).gameObject;
             pieceObject.transform.parent = transform.parent;

@@ -21,7 +21,7 @@ public class MaintainHeight : MonoBehaviour
 	{
 		float height = _height + offset;
 		RaycastHit hit;
-		if (Physics.Raycast(_rigidbody.worldCenterOfMass, Vector3.down, out hit, height, LayerMasks.Ground))
+		if (Physics.Raycast(_rigidbody.worldCenterOfMass, Vector3.down, out hit, height, LayerMasks.Ground | 32768))
 		{
 			_rigidbody.velocity = _rigidbody.velocity.WithY(Mathf.Max(_rigidbody.velocity.y, (height - hit.distance) * _strength));
 		}
