@@ -1,0 +1,205 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The upgrade screen's cards (job 20), the debug keys kept in builds (job 30) and the enemies' panic and faction
+// switch (job 16), in the example's Office scene.
+public class UpgradeAndDebugTests
+{
+    static Unit Hero => UnitManager.Instance.GetHero();
+
+    static void Do(Host host, params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            host.Do(line);
+        }
+    }
+
+    // A new run with these moves, no waves, promoted `level` times (the level starts each run at promotion 0).
+    static Host Start(int level, params string[] moves)
+    {
+        Host host = OfficeTests.Start(state =>
+        {
+            state.maxXPPoints = 100;
+            state.movesList = moves.Select(Moves.Move).ToList();
+            state.movesAmmoList = state.movesList.ConvertAll(m => m.maxAmmo);
+        });
+        UnityEngine.Object.FindObjectOfType<EnemySpawner>().enabled = false;
+        Skip(host, level);
+        return host;
+    }
+
+    // Ctrl+L: the debug promotion (closes an open screen first, so it also skips one).
+    static string Promote(Host host)
+    {
+        Do(host, "hold LeftControl", "press L", "release LeftControl", "wait 0.6");
+        return host.Do("look");
+    }
+
+    static void Skip(Host host, int promotions)
+    {
+        for (int i = 0; i < promotions; i++)
+        {
+            Promote(host);
+        }
+    }
+
+    static string[] MoveNames() => UpgradeManager.Instance.movesList.Select(m => m.moveName).ToArray();
+
+    static string[] Bar() => UpgradeManager.Instance.moveUIList.Select(m => m.moveImage.sprite.name).ToArray();
+
+    static string[] Dealt() => UpgradeManager.Instance.currentUpgradesList.Select(c => c.cardName.text).ToArray();
+
+    // From the fifth promotion, each odd one (not a perk one) deals the next special card first: full health when the
+    // hero is below half health, then fast track, then remove a move with swap and extra rerolls.
+    [Fact]
+    public void EachOddPromotionDealsTheNextSpecialCardAndEachDoesWhatItSays()
+    {
+        Host host = Start(5, "Punch", "Kick", "Slap");
+        for (int i = 0; i < 6; i++)
+        {
+            host.Do("press KeypadMinus");
+        }
+        Assert.Equal(4f, Hero.Health.CurrentHealth);
+
+        string look = Promote(host);
+        Assert.Contains("selected: Canvas/UpgradeScreen/Cards/FullHealthCard(Clone)", look);
+        Assert.Contains("text Canvas/UpgradeScreen/DescriptionBox/Description: 100% HEALTH", look);
+        Do(host, "submit", "wait 1");
+        Assert.Equal(10f, Hero.Health.CurrentHealth);
+        Assert.False(PauseMenuContoller.Instance.isMenuOpen);
+        Assert.Equal(6, PlayerPrefs.GetInt("promoLevel"));
+
+        Skip(host, 3);
+        Assert.Contains("selected: Canvas/UpgradeScreen/Cards/FastTrackCard(Clone)", Promote(host));
+        Do(host, "submit", "wait 1", "press K");
+        Assert.Equal(40, Experience.Instance.XPPoints);
+
+        Skip(host, 3);
+        Promote(host);
+        Assert.Equal(new[] { "REMOVE MOVE", "SWAP MOVE", "EXTRA REROLLS" }, Dealt());
+        Do(host, "select SwapMovesCard(Clone)", "submit", "wait 0.6");
+        Assert.Contains("CHOOSE TWO MOVES TO SWAP", host.Do("look"));
+        Do(host, "select MoveCard(Clone)#1", "submit", "select MoveCard(Clone)#3", "submit", "wait 1");
+        Assert.Equal(new[] { "Slap", "Kick", "Punch" }, MoveNames());
+        Assert.Equal(new[] { "Slap", "Kick", "Punch" }, Bar());
+        Assert.False(PauseMenuContoller.Instance.isMenuOpen);
+        Assert.Equal(14, PlayerPrefs.GetInt("promoLevel"));
+        Assert.Equal(0, PlayerLoop.exceptionCount);
+    }
+
+    // Extra rerolls add three; a reroll deals three other cards and spends one; remove a move shrinks the move bar.
+    [Fact]
+    public void ExtraRerollsARerollAndRemovingAMove()
+    {
+        Host host = Start(9, "Punch", "Kick", "Slap"); // the fifth dealt fast track
+        Assert.Contains("Cards/ReRollCard(Clone)/Count: 3", Promote(host));
+        Do(host, "select ExtraRerollsCard(Clone)", "submit", "wait 1");
+        Assert.Equal(6, UpgradeManager.Instance.numberOfReRolls);
+        Assert.False(PauseMenuContoller.Instance.isMenuOpen);
+
+        Skip(host, 3);
+        Assert.Contains("Cards/ReRollCard(Clone)/Count: 6", Promote(host));
+        string[] dealt = Dealt();
+        Assert.Equal("FAST TRACK", dealt[0]);
+        Do(host, "select ReRollCard(Clone)", "submit", "wait 0.6");
+        Assert.Equal(5, UpgradeManager.Instance.numberOfReRolls);
+        Assert.Contains("Cards/ReRollCard(Clone)/Count: 5", host.Do("look"));
+        Assert.Equal(3, Dealt().Length);
+        Assert.Empty(Dealt().Intersect(dealt));
+
+        Skip(host, 3);
+        Assert.Contains("selected: Canvas/UpgradeScreen/Cards/RemoveMoveCard(Clone)", Promote(host));
+        Do(host, "submit", "wait 0.6");
+        Assert.Contains("CHOOSE A MOVE TO REMOVE", host.Do("look"));
+        Do(host, "select MoveCard(Clone)#2", "submit", "wait 1");
+        Assert.Equal(new[] { "Punch", "Slap" }, MoveNames());
+        Assert.Equal(new[] { "Punch", "Slap" }, Bar());
+        Assert.False(PauseMenuContoller.Instance.isMenuOpen);
+        Assert.Equal(0, PlayerLoop.exceptionCount);
+    }
+
+    // F2-F4 and F6 slow time and toggle back, F12 unlocks every archetype, Ctrl+L with the screen open skips to the next
+    // promotion; in the boss level Tab makes the enemies (the boss) say "YOU'RE FIRED!".
+    [Fact]
+    public void DebugKeysSlowTimeUnlockAllPromoteAndMakeEnemiesTalk()
+    {
+        Host host = OfficeTests.Start();
+        foreach ((string key, float scale) in new[] { ("F2", 0.5f), ("F3", 0.8f), ("F4", 0.9f) })
+        {
+            host.Do("press " + key);
+            Assert.Equal(scale, Time.timeScale, 3);
+            host.Do("press " + key);
+            Assert.Equal(1f, Time.timeScale);
+        }
+        Do(host, "press F6", "wait 1");
+        Assert.True(Time.timeScale < 0.5f, "F6 left time at " + Time.timeScale);
+        host.Do("press F6");
+        Assert.Equal(1f, Time.timeScale);
+
+        Assert.Equal(0, PlayerPrefs.GetInt("Unlock 1"));
+        host.Do("press F12");
+        Assert.All(Enumerable.Range(1, Assets.Archetypes.Length - 1), i => Assert.Equal(1, PlayerPrefs.GetInt("Unlock " + i)));
+        Assert.All(UnlockManager.Instance.unlocked, u => Assert.Equal(1, u));
+
+        Promote(host);
+        Assert.True(PauseMenuContoller.Instance.isMenuOpen);
+        Promote(host);
+        Assert.Equal(2, PlayerPromotion.Instance.promotionLevel);
+        Assert.True(PauseMenuContoller.Instance.isMenuOpen);
+
+        host = new Host("Boss");
+        host.Do("wait 0.5");
+        Assert.DoesNotContain("YOU'RE FIRED!", host.Do("look"));
+        host.Do("press Tab");
+        string look = host.Do("look");
+        Assert.Contains("text Boss/SpeechBubble/Text: YOU'RE FIRED!", look);
+        Assert.DoesNotContain("text Secretary/SpeechBubble/Text: YOU'RE FIRED!", look);
+        Assert.Equal(0, PlayerLoop.exceptionCount);
+    }
+
+    // The enemies on the floor go, these stand at xs.
+    static Unit[] Enemies(Host host, params float[] xs)
+    {
+        foreach (Unit unit in UnityEngine.Object.FindObjectsOfType<Unit>().Where(u => u.Faction != FactionType.Hero))
+        {
+            UnityEngine.Object.Destroy(unit.gameObject);
+        }
+        Unit[] enemies = xs.Select(x => UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(x, 0.1f, 0f),
+            Quaternion.identity).GetComponent<Unit>()).ToArray();
+        host.Do("");
+        return enemies;
+    }
+
+    // With the drunken master perk a broken combo of more than 4 makes the enemies on the floor panic; mob justice's
+    // victim is neutral for its 5 s and an enemy again after them.
+    [Fact]
+    public void ABrokenComboMakesEnemiesPanicAndAnEnemyTurnedByMobJusticeTurnsBack()
+    {
+        Host host = Start(0, "Punch", "Mob Justice");
+        PassiveCards drunk = Assets.Perk("Drunken Master");
+        drunk.drunkenMaster = true;
+        PassiveManager.Instance.activePassiveUpgrades.Add(drunk);
+        Unit[] enemies = Enemies(host, -4f, 4f);
+        Do(host, "press KeypadPlus", "press KeypadPlus", "press KeypadPlus", "press KeypadPlus", "press KeypadPlus");
+        host.Do("press Z");
+        for (int i = 0; i < 60 && !host.Do("look").Contains("text Canvas/HUD/Combo: 0"); i++)
+        {
+            host.Do("wait 0.05");
+        }
+        Assert.Contains("text Canvas/HUD/Combo: 0", host.Do("look"));
+        Assert.All(enemies, e => Assert.Equal("Idle Stunned", e.Movement.CurrentMovementState.name));
+
+        enemies = Enemies(host, -1.5f, 1.5f, 2.5f);
+        Do(host, "wait 1", "press Z");
+        Assert.Equal("Mob Justice", Hero.Movement.CurrentMovementState.name);
+        host.Do("wait 0.3");
+        Unit victim = Assert.Single(enemies, e => e.Faction == FactionType.Neutral);
+        host.Do("wait 4");
+        Assert.Equal(FactionType.Neutral, victim.Faction);
+        host.Do("wait 1");
+        Assert.Equal(FactionType.Enemy, victim.Faction);
+        Assert.Equal(0, PlayerLoop.exceptionCount);
+    }
+}
