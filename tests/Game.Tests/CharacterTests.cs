@@ -1,57 +1,19 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The character jobs (movement, attacks, health and death, enemy AI), played in the office scene with the example's
 // own character prefabs and commands.
 public class CharacterTests
 {
-    static Host Start(bool alone)
-    {
-        PlayerLoop.Reset();
-        string file = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt");
-        File.Delete(file);
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", file);
-        PlayerPrefs.DeleteAll();
-        // A run of The Temp (moves Punch, Kick), as the archetype screen saves it.
-        new GameObject("Progress").AddComponent<GameProgressManager>().SaveArchitype(Assets.Archetypes[0]);
-        Host host = new Host(Scenes.OfficeScene);
-        if (alone)
-        {
-            // The hero alone on its floor: no waves, no workers (an enemy is placed where a test wants one).
-            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<EnemySpawner>());
-            foreach (Unit unit in UnityEngine.Object.FindObjectsOfType<Unit>())
-            {
-                if (unit.Faction != FactionType.Hero)
-                {
-                    UnityEngine.Object.Destroy(unit.gameObject);
-                }
-            }
-            host.Do("wait 0.1");
-        }
-        return host;
-    }
-
-    static Unit Hero => UnitManager.Instance.GetHero();
-
     // The hits the combo counter has counted (its private count, shown as CurrentCombo from the next frame).
     static int Combo => (int)typeof(ComboCounter).GetField("_comboCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ComboCounter.Instance);
-
-    static string State(Unit unit) => unit.Movement.CurrentMovementState.name;
-
-    static Unit EnemyAt(Host host, float x, float y = 0.1f)
-    {
-        GameObject enemy = UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(x, y, 0f), Quaternion.identity);
-        host.Do("");
-        return enemy.GetComponent<Unit>();
-    }
 
     [Fact]
     public void HeroStandsRunsJumpsFallsAndLands()
     {
-        Host host = Start(true);
+        Host host = Level(seed: null, alone: true, wait: 0.1f);
         host.Do("wait 2");
         float standing = Hero.Position.y;
         Assert.InRange(standing, 0.55f, 0.7f);
@@ -95,7 +57,7 @@ public class CharacterTests
     [Fact]
     public void ZPlaysTheNextMoveAndItsHitBoxesDealItsDamage()
     {
-        Host host = Start(true);
+        Host host = Level(seed: null, alone: true, wait: 0.1f);
         Unit enemy = EnemyAt(host, 1f);
         host.Do("wait 0.3");
         Assert.Equal(new[] { "Punch", "Kick" }, UpgradeManager.Instance.movesList.Select(m => m.name));
@@ -121,7 +83,7 @@ public class CharacterTests
     [Fact]
     public void DamageHurtsAndDeathRemovesTheEnemyAndGivesXp()
     {
-        Host host = Start(true);
+        Host host = Level(seed: null, alone: true, wait: 0.1f);
         Unit enemy = EnemyAt(host, 1f);
         host.Do("wait 0.3");
         int xp = Experience.Instance.XPPoints;
@@ -145,7 +107,7 @@ public class CharacterTests
     [Fact]
     public void EnemyNoticesTheHeroOnItsFloorComesAndHitsBack()
     {
-        Host host = Start(true);
+        Host host = Level(seed: null, alone: true, wait: 0.1f);
         Unit enemy = EnemyAt(host, 4f);
         Unit upstairs = EnemyAt(host, 3f, 4.1f);
         host.Do("wait 1.5");

@@ -1,29 +1,13 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 // The nightmare and the boss level, played through the example's own scenes and commands.
 public class LevelEndTests
 {
-    static Host Start(string scene, params (string key, int value)[] prefs)
-    {
-        PlayerLoop.Reset();
-        string file = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt");
-        File.Delete(file);
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", file);
-        PlayerPrefs.DeleteAll();
-        foreach ((string key, int value) in prefs)
-        {
-            PlayerPrefs.SetInt(key, value);
-        }
-        return new Host(scene);
-    }
-
-    static string Scene => SceneManager.GetActiveScene().name;
-
     static Unit Named(string name) => UnityEngine.Object.FindObjectsOfType<Unit>().First(u => u.name == name);
 
     static int Reinforcements => UnityEngine.Object.FindObjectsOfType<Unit>().Count(u => u.name == "Enemy(Clone)");
@@ -31,9 +15,8 @@ public class LevelEndTests
     // A punch of the hero's on the target's head, as its fist deals it.
     static void Hit(Unit target, float damage)
     {
-        Unit hero = UnitManager.Instance.GetHero();
         Rigidbody head = target.Movement.Head;
-        target.Health.TakeDamage(new Damage(hero, damage, DamageType.Melee, head, head.position, Vector3.zero, null, 0f));
+        target.Health.TakeDamage(new Damage(Hero, damage, DamageType.Melee, head, head.position, Vector3.zero, null, 0f));
     }
 
     static void HitDownTo(Unit target, float health)
@@ -44,38 +27,38 @@ public class LevelEndTests
     [Fact]
     public void NightmareIsMarkedSeenAfterSixSecondsThenWipesToTheOffice()
     {
-        Host host = Start("Nightmare");
+        Host host = Scene("Nightmare");
         host.Do("wait 5.5");
         Assert.Equal(0, PlayerPrefs.GetInt("Has_Been_Through_Nightmare"));
         Assert.NotEqual(GameObject.Find("LampLeft").GetComponent<Light>().color, GameObject.Find("LampRight").GetComponent<Light>().color);
         host.Do("wait 0.6");
         Assert.Equal(1, PlayerPrefs.GetInt("Has_Been_Through_Nightmare"));
-        Assert.Equal("Nightmare", Scene);
+        Assert.Equal("Nightmare", ActiveScene);
         host.Do("wait 0.3");
         Transform hole = GameObject.Find("Hole").transform;
         Assert.True(SceneFadeOutWipe.Instance.IsFading);
         Assert.InRange(hole.localScale.x, 0.01f, 0.5f);
         Assert.Equal(UnitManager.Instance.GetHero().Movement.Torso.position.x, hole.position.x, 1);
         host.Do("wait 0.5");
-        Assert.Equal("Office", Scene);
+        Assert.Equal("Office", ActiveScene);
     }
 
     [Fact]
     public void LeavingTheNightmareEarlyAlsoMarksItSeen()
     {
-        Host host = Start("Nightmare");
+        Host host = Scene("Nightmare");
         host.Do("wait 1");
         Assert.Equal(0, PlayerPrefs.GetInt("Has_Been_Through_Nightmare"));
         SceneManager.LoadScene("Title");
         host.Do("wait 0.1");
-        Assert.Equal("Title", Scene);
+        Assert.Equal("Title", ActiveScene);
         Assert.Equal(1, PlayerPrefs.GetInt("Has_Been_Through_Nightmare"));
     }
 
     [Fact]
     public void BossThresholdsTalkRageDropAPresentAndHisDeathBringsVictory()
     {
-        Host host = Start("Boss", ("difficulty", 2));
+        Host host = Scene("Boss", ("difficulty", 2));
         host.Do("wait 0.5");
         Unit boss = Named("Boss");
         Assert.Equal(19f, boss.Health.maxHealth);
@@ -114,14 +97,14 @@ public class LevelEndTests
         Assert.Equal(1, PlayerPromotion.bossesDefeated);
         Assert.Equal(1, PlayerPrefs.GetInt("Trophy 0"));
         host.Do("submit");
-        Assert.Equal("Unlock", Scene);
+        Assert.Equal("Unlock", ActiveScene);
         Assert.InRange(Time.timeScale, 0.9f, 1f);
     }
 
     [Fact]
     public void ReinforcementsComeByTheBossHealth()
     {
-        Host host = Start("Boss");
+        Host host = Scene("Boss");
         UnitManager.Instance.GetHero().Health.SetInvulnerable(1000f);
         host.Do("wait 1.5");
         Assert.Equal(0, Reinforcements);
@@ -135,7 +118,7 @@ public class LevelEndTests
     [Fact]
     public void TheHelicopterBringsTheFallenBossBack()
     {
-        Host host = Start("Boss");
+        Host host = Scene("Boss");
         host.Do("wait 0.5");
         Unit boss = Named("Boss");
         boss.Movement.CharacterPhysics.TeleportToPosition(Quaternion.identity, new Vector3(10f, -8f, 0f), true);
@@ -153,7 +136,7 @@ public class LevelEndTests
     [Fact]
     public void NpcsTalkOnTheirTimersAndTheReceptionistTurnsWhenHit()
     {
-        Host host = Start("Boss");
+        Host host = Scene("Boss");
         host.Do("wait 0.4");
         Assert.DoesNotContain("SpeechBubble", host.Do("look"));
         host.Do("wait 0.5");
@@ -174,7 +157,7 @@ public class LevelEndTests
     [Fact]
     public void ABossWhoseDeathEndsTheLevelWipesToTheNextScene()
     {
-        Host host = Start("Boss");
+        Host host = Scene("Boss");
         host.Do("wait 0.5");
         Unit boss = Named("Boss");
         CharacterHealthTrigger death = boss.GetComponents<CharacterHealthTrigger>().Last();
@@ -184,8 +167,8 @@ public class LevelEndTests
         HitDownTo(boss, 0f);
         host.Do("wait 0.3");
         Assert.True(SceneFadeOutWipe.Instance.IsFading);
-        Assert.Equal("Boss", Scene);
+        Assert.Equal("Boss", ActiveScene);
         host.Do("wait 1");
-        Assert.Equal("Unlock", Scene);
+        Assert.Equal("Unlock", ActiveScene);
     }
 }

@@ -1,52 +1,18 @@
 using System;
-using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 // The office level's rules around the fight: the combo counter, damage numbers, the enemy health bar, falling out of
 // the screen, the pacifist perk, colours, weather and camera, game over's buttons and the level's exits.
 public class LevelRulesTests
 {
-    static Host Start(Action<GameState> change = null, params (string key, int value)[] prefs)
-    {
-        PlayerLoop.Reset();
-        string file = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt");
-        File.Delete(file);
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", file);
-        PlayerPrefs.DeleteAll();
-        foreach ((string key, int value) in prefs)
-        {
-            PlayerPrefs.SetInt(key, value);
-        }
-        UnityEngine.Random.InitState(7);
-        new GameObject("Progress").AddComponent<GameProgressManager>().SaveArchitype(Assets.Archetypes[0]);
-        change?.Invoke(GameProgressManager.CurrentGameState);
-        return new Host(Scenes.OfficeScene);
-    }
-
-    static Unit Hero => UnitManager.Instance.GetHero();
-
-    static void Do(Host host, params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            host.Do(line);
-        }
-    }
-
     // --- 14 Combo counter ---
 
-    // The hero alone on its floor (no waves, no workers) with one enemy of the given health in front of it.
-    static Unit Alone(Host host, float x = 1f, float health = 30f)
+    // One enemy of the given health in front of the hero (alone on its floor: no waves, no workers).
+    static Unit Opponent(Host host, float x, float health = 30f)
     {
-        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<EnemySpawner>());
-        foreach (Unit unit in UnityEngine.Object.FindObjectsOfType<Unit>().Where(u => u.Faction != FactionType.Hero))
-        {
-            UnityEngine.Object.Destroy(unit.gameObject);
-        }
-        host.Do("wait 0.1");
         Unit enemy = UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(x, 0.1f, 0f), Quaternion.identity).GetComponent<Unit>();
         enemy.Health.maxHealth = health;
         enemy.Health.SetCurrentHealth(health);
@@ -69,8 +35,8 @@ public class LevelRulesTests
     [Fact]
     public void HitsBuildTheComboAndItsColourLevelAndAMissWithAnEnemyNearBreaksIt()
     {
-        Host host = Start();
-        Unit enemy = Alone(host, 0.7f);
+        Host host = Level(alone: true, wait: 0.1f);
+        Unit enemy = Opponent(host, 0.7f);
         enemy.AI.enabled = false; // a dummy: it does not hit back
         for (int i = 0; i < 9; i++)
         {
@@ -105,8 +71,8 @@ public class LevelRulesTests
     {
         PassiveCards perk = Assets.Perk("Screaming Corpses");
         perk.screamingCorpses = true;
-        Host host = Start(state => state.passivesList.Add(perk));
-        Unit enemy = Alone(host, 0.7f);
+        Host host = Level(change: state => state.passivesList.Add(perk), alone: true, wait: 0.1f);
+        Unit enemy = Opponent(host, 0.7f);
         enemy.AI.enabled = false;
         Unit corpse = UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(-4f, 0.1f, 0f), Quaternion.identity).GetComponent<Unit>();
         host.Do("wait 0.3");
@@ -129,8 +95,8 @@ public class LevelRulesTests
     [Fact]
     public void AHitShowsItsDamageNumberRisingAndFlashesTheEnemy()
     {
-        Host host = Start();
-        Unit enemy = Alone(host, 0.7f);
+        Host host = Level(alone: true, wait: 0.1f);
+        Unit enemy = Opponent(host, 0.7f);
         enemy.AI.enabled = false;
         MeshRenderer head = enemy.Movement.Head.GetComponent<MeshRenderer>();
         Material normal = head.sharedMaterial;
@@ -155,7 +121,7 @@ public class LevelRulesTests
     [Fact]
     public void TheToughGuysHealthShowsOnTheEnemyBarOnceTheHeroIsOnItsFloorAndGoesTwoSecondsAfterItsDeath()
     {
-        Host host = Start(state => state.maxXPPoints = 1000);
+        Host host = Level(change: state => state.maxXPPoints = 1000);
         GameObject toughGuy = EnemySpawner.Instance.enemyToughGuyPrefab[0];
         Do(host, "hold LeftControl", "press PageUp", "release LeftControl", "wait 0.5");
         Assert.Equal(1, Hero.Floor);
@@ -182,7 +148,7 @@ public class LevelRulesTests
     [Fact]
     public void AnEnemyFallingOutOfTheScreenDiesAndGivesItsXP()
     {
-        Host host = Start(state => state.maxXPPoints = 1000);
+        Host host = Level(change: state => state.maxXPPoints = 1000);
         Unit enemy = UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(-2f, -12f, 0f), Quaternion.identity).GetComponent<Unit>();
         host.Do("wait 0.3");
         Assert.True(enemy.Health.IsAlive);
@@ -211,8 +177,8 @@ public class LevelRulesTests
     {
         PassiveCards pacifist = Assets.Perk("Pacifist");
         pacifist.pacifist = true;
-        Host host = Start(state => { state.maxXPPoints = 1000; state.passivesList.Add(pacifist); });
-        Unit enemy = Alone(host, 6f);
+        Host host = Level(change: state => { state.maxXPPoints = 1000; state.passivesList.Add(pacifist); }, alone: true, wait: 0.1f);
+        Unit enemy = Opponent(host, 6f);
         Unit other = UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(8f, 0.1f, 0f), Quaternion.identity).GetComponent<Unit>();
         enemy.AI.enabled = false;
         other.AI.enabled = false;
@@ -252,7 +218,7 @@ public class LevelRulesTests
     [Fact]
     public void AFloorWithANewColourProfileBlendsToItAndItsStormFlashes()
     {
-        Host host = Start();
+        Host host = Level();
         GameObject storm = GameObject.Find("Sky").transform.Find("Storm").gameObject;
         Assert.False(storm.activeSelf);
         UpFloors(host, 3);
@@ -287,8 +253,8 @@ public class LevelRulesTests
     [Fact]
     public void TheCameraFollowsTheHerosFloorAndShakesOnAHit()
     {
-        Host host = Start();
-        Unit enemy = Alone(host, 0.7f);
+        Host host = Level(alone: true, wait: 0.1f);
+        Unit enemy = Opponent(host, 0.7f);
         enemy.AI.enabled = false;
         Transform rig = GameObject.Find("CameraRig").transform;
         Transform camera = Camera.main.transform;
@@ -328,7 +294,7 @@ public class LevelRulesTests
     [Fact]
     public void GameOversChooseArchetypeCardLoadsTheArchetypeScreen()
     {
-        Host host = Start();
+        Host host = Level();
         string look = Die(host);
         Assert.Contains("text Canvas/GameOverScreen/NewArchetype/Label: CHOOSE ARCHETYPE", look);
         Assert.DoesNotContain("SEE WHAT YOU UNLOCKED", look);
@@ -342,7 +308,7 @@ public class LevelRulesTests
     [Fact]
     public void WithSomethingNewlyUnlockedGameOverOffersOnlyTheUnlocksCard()
     {
-        Host host = Start(null, ("overallPromoLevel", 5));
+        Host host = Level(prefs: ("overallPromoLevel", 5));
         string look = Die(host);
         Assert.Contains("selected: Canvas/GameOverScreen/Unlocks", look);
         Assert.DoesNotContain("RETRY", look);
@@ -354,7 +320,7 @@ public class LevelRulesTests
     [Fact]
     public void AnIntroLevelsGameOverOffersRetryAndQuitAndQuitQuits()
     {
-        Host host = Start();
+        Host host = Level();
         Scenes.Set(UnityEngine.Object.FindObjectOfType<GameOverUI>(), "isIntro", true);
         string look = Die(host);
         Assert.Contains("text Canvas/GameOverScreen/Quit/Label: QUIT", look);
@@ -380,7 +346,7 @@ public class LevelRulesTests
     [Fact]
     public void WithEveryEnemyGoneTheRoofElevatorBecomesTheExitToTheBossLevel()
     {
-        Host host = Start(state => state.maxXPPoints = 1000);
+        Host host = Level(change: state => state.maxXPPoints = 1000);
         Assert.DoesNotContain("EXIT", host.Do("look"));
         ClimbToTheRoof(host, 3f);
         Assert.Equal(8, Hero.Floor);
@@ -399,7 +365,7 @@ public class LevelRulesTests
     [Fact]
     public void TheRoofsExitDoorOpensWhenEveryEnemyIsGoneAndTouchingItLoadsTheBossLevel()
     {
-        Host host = Start();
+        Host host = Level();
         Assert.DoesNotContain("EXIT", host.Do("look"));
         ClimbToTheRoof(host, 3f);
         Assert.Contains("text Level/RoofFloor(Clone)/ExitDoor/OpenExit/Sign: EXIT", host.Do("look"));

@@ -1,43 +1,25 @@
-using System;
-using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The menu jobs, played through the example's own scenes and commands.
 public class MenuTests
 {
-    static Host Start(string scene, params (string key, int value)[] prefs)
-    {
-        PlayerLoop.Reset();
-        string file = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt");
-        File.Delete(file);
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", file);
-        PlayerPrefs.DeleteAll();
-        foreach ((string key, int value) in prefs)
-        {
-            PlayerPrefs.SetInt(key, value);
-        }
-        return new Host(scene);
-    }
-
-    static string Scene => SceneManager.GetActiveScene().name;
-
     [Fact]
     public void TitleStartsTheStoryOnZ()
     {
-        Host host = Start("Title");
+        Host host = Scene("Title");
         Assert.Contains("PRESS Z TO START", host.Do("look"));
         host.Do("press Z");
-        Assert.Equal("Story", Scene);
+        Assert.Equal("Story", ActiveScene);
     }
 
     [Fact]
     public void StoryKeepsTheFriendsNameAndContinuesToTheSalaryScreen()
     {
-        Host host = Start("Story");
+        Host host = Scene("Story");
         host.Do("submit");
         host.Do("select No");
         host.Do("submit");
@@ -50,27 +32,27 @@ public class MenuTests
         Assert.Equal("Alexandr", PlayerPrefs.GetString("friendName"));
         host.Do("select Continue");
         host.Do("submit");
-        Assert.Equal("Archetype", Scene);
+        Assert.Equal("Archetype", ActiveScene);
     }
 
     [Fact]
     public void StorySkipsAfterTheNightmareAndEscapeGoesBack()
     {
-        Host host = Start("Story", ("Has_Been_Through_Nightmare", 1));
+        Host host = Scene("Story", ("Has_Been_Through_Nightmare", 1));
         host.Do("submit");
         host.Do("submit");
         host.Do("select Continue");
         host.Do("submit");
-        Assert.Equal("Office", Scene);
-        host = Start("Story");
+        Assert.Equal("Office", ActiveScene);
+        host = Scene("Story");
         host.Do("press Escape");
-        Assert.Equal("Title", Scene);
+        Assert.Equal("Title", ActiveScene);
     }
 
     [Fact]
     public void ThirdNoEndsTheGameAfterTwoSeconds()
     {
-        Host host = Start("Story");
+        Host host = Scene("Story");
         host.Do("submit");
         foreach (string back in new[] { "No1Back", "No2Back" })
         {
@@ -91,7 +73,7 @@ public class MenuTests
     [Fact]
     public void SalaryAboveTheMinimumWageIsRejected()
     {
-        Host host = Start("Archetype", ("MinimumWage", 1));
+        Host host = Scene("Archetype", ("MinimumWage", 1));
         Assert.DoesNotContain("WHAT SALARY", host.Do("look"));
         host.Do("wait 1");
         Assert.Contains("WHAT SALARY", host.Do("look"));
@@ -113,7 +95,7 @@ public class MenuTests
     [InlineData(1, "Office")]
     public void ArchetypeChoiceLoadsTheNightmareOnlyTheFirstTime(int nightmare, string next)
     {
-        Host host = Start("Archetype", ("Has_Been_Through_Nightmare", nightmare));
+        Host host = Scene("Archetype", ("Has_Been_Through_Nightmare", nightmare));
         host.Do("wait 0.5");
         host.Do("submit");
         host.Do("wait 1");
@@ -123,21 +105,21 @@ public class MenuTests
         Assert.Contains("Get 5 Promotions To Unlock", look);
         host.Do("submit");
         host.Do("wait 2.5");
-        Assert.Equal("Archetype", Scene);
+        Assert.Equal("Archetype", ActiveScene);
         host.Do("select ArchetypeCard(Clone)#1");
         Assert.Contains("Punch", host.Do("look"));
         host.Do("submit");
         Assert.Equal("The Temp", GameProgressManager.CurrentGameState.architype.name);
         host.Do("wait 1.5");
-        Assert.Equal("Archetype", Scene);
+        Assert.Equal("Archetype", ActiveScene);
         host.Do("wait 1");
-        Assert.Equal(next, Scene);
+        Assert.Equal(next, ActiveScene);
     }
 
     [Fact]
     public void PerformanceModesSwitchLightsAndAreSaved()
     {
-        Host host = Start("Archetype");
+        Host host = Scene("Archetype");
         Assert.Contains("list Canvas/Settings/Resolution: 1280 x 720, 1600 x 900, 1920 x 1080 (chosen 2)", host.Do("look"));
         host.Do("click AveragePC");
         Assert.Equal(1, PlayerPrefs.GetInt("Settings_onlyHasAveragePC"));
@@ -153,14 +135,14 @@ public class MenuTests
     [Fact]
     public void UnlockScreenShowsTheNewArchetypeAndResetsPromotion()
     {
-        Host host = Start("Unlock", ("overallPromoLevel", 5), ("promoLevel", 3));
+        Host host = Scene("Unlock", ("overallPromoLevel", 5), ("promoLevel", 3));
         host.Do("wait 0.5");
         Assert.Contains("Jogger", host.Do("look"));
         Assert.Equal(1, PlayerPrefs.GetInt("Unlock 1"));
         Assert.Equal(0, PlayerPrefs.GetInt("Unlock 2"));
         Assert.Equal(0, PlayerPrefs.GetInt("promoLevel"));
         host.Do("submit");
-        Assert.Equal("Archetype", Scene);
+        Assert.Equal("Archetype", ActiveScene);
     }
 
     [Fact]
@@ -169,7 +151,7 @@ public class MenuTests
         string[] tips = new string[2];
         for (int i = 0; i < tips.Length; i++)
         {
-            Host host = Start("Archetype");
+            Host host = Scene("Archetype");
             host.Do("submit");
             host.Do("wait 1");
             host.Do("submit");

@@ -1,57 +1,22 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The hero's movement beyond running and jumping: ladders, ledges, chairs, seated workers, and falling back to the
 // highest elevator; played in the office scene (floors 4 units high, each floor's ladder at x = -4, a desk at x = 2).
 public class MovementTests
 {
-    static Host Start(bool alone)
-    {
-        PlayerLoop.Reset();
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.GetTempFileName());
-        PlayerPrefs.DeleteAll();
-        UnityEngine.Random.InitState(7);
-        new GameObject("Progress").AddComponent<GameProgressManager>().SaveArchitype(Assets.Archetypes[0]);
-        Host host = new Host(Scenes.OfficeScene);
-        if (alone)
-        {
-            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<EnemySpawner>());
-            foreach (Unit unit in UnityEngine.Object.FindObjectsOfType<Unit>())
-            {
-                if (unit.Faction != FactionType.Hero)
-                {
-                    UnityEngine.Object.Destroy(unit.gameObject);
-                }
-            }
-        }
-        host.Do("wait 0.5");
-        return host;
-    }
-
-    static Unit Hero => UnitManager.Instance.GetHero();
-
-    static string State(Unit unit) => unit.Movement.CurrentMovementState.name;
-
     static void Put(Host host, float x, int floor)
     {
         Hero.Movement.CharacterPhysics.TeleportToPosition(Hero.Movement.Torso.rotation, new Vector3(x, floor * 4f + 0.65f, 0f), true);
         host.Do("wait 0.5");
     }
 
-    static void Do(Host host, params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            host.Do(line);
-        }
-    }
-
     [Fact]
     public void UpClimbsTheLadderRungByRungToTheNextFloorAndDownClimbsBack()
     {
-        Host host = Start(true);
+        Host host = Level(alone: true, wait: 0.5f);
         Put(host, -4f, 0);
         Do(host, "hold Up", "wait 0.5");
         Assert.Equal("Climb Ladder", State(Hero));
@@ -89,7 +54,7 @@ public class MovementTests
     [Fact]
     public void JumpLetsGoOfTheLadder()
     {
-        Host host = Start(true);
+        Host host = Level(alone: true, wait: 0.5f);
         Put(host, -4f, 0);
         Do(host, "hold Up", "wait 0.8", "release Up", "press Space", "wait 0.1");
         Assert.NotEqual("Climb Ladder", State(Hero));
@@ -102,7 +67,7 @@ public class MovementTests
     [Fact]
     public void AHiddenLadderCannotBeClimbedAndItsHoleIsFilled()
     {
-        Host host = Start(true);
+        Host host = Level(alone: true, wait: 0.5f);
         Put(host, -4f, 3);
         Do(host, "hold Up", "wait 1", "release Up", "wait 0.5");
         Assert.Equal(3, Hero.Floor);
@@ -115,7 +80,7 @@ public class MovementTests
     [Fact]
     public void JumpingAtAnEnemyWhileHoldingTowardsItGrabsOverIt()
     {
-        Host host = Start(true);
+        Host host = Level(alone: true, wait: 0.5f);
         UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(1f, 0.1f, 0f), Quaternion.identity);
         Do(host, "wait 0.5", "hold Right", "press Space", "wait 0.05");
         Assert.Equal("Ledge Grapple", State(Hero));
@@ -125,7 +90,7 @@ public class MovementTests
     [Fact]
     public void CSitsOnAFreeChairAndCAgainLeavesIt()
     {
-        Host host = Start(true);
+        Host host = Level(alone: true, wait: 0.5f);
         Put(host, 2f, 0);
         Do(host, "press C", "wait 1.5");
         Assert.Equal("Sit On Chair", State(Hero));
@@ -141,7 +106,7 @@ public class MovementTests
     [Fact]
     public void WorkersStartSeatedAtTheirDesksAndGetUpWhenTheHeroComes()
     {
-        Host host = Start(false);
+        Host host = Level(wait: 0.5f);
         Unit worker = Array.Find(UnityEngine.Object.FindObjectsOfType<Unit>(), u => u.name.StartsWith("Worker") && u.Floor == 0);
         Assert.Equal("Seated At Desk", State(worker));
         Assert.True(worker.Movement.IsBusyWorking());
@@ -154,7 +119,7 @@ public class MovementTests
     [Fact]
     public void AFallBelowTheScreenPutsTheHeroBackAtTheHighestElevator()
     {
-        Host host = Start(true);
+        Host host = Level(alone: true, wait: 0.5f);
         Do(host, "hold Right", "wait 1.5", "release Right", "wait 0.5", "hold C", "wait 0.5", "release C", "wait 2");
         Assert.Equal(1, Hero.Floor);
         Elevator highest = Elevator.HighestElevator;

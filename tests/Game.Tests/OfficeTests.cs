@@ -1,42 +1,15 @@
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 // The office level's jobs, played through the example's Office scene and commands.
 public class OfficeTests
 {
-    // A new run of the first archetype (as the archetype screen saves it), then the level.
-    internal static Host Start(Action<GameState> change = null, params (string key, string value)[] prefs)
-    {
-        PlayerLoop.Reset();
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.GetTempFileName());
-        PlayerPrefs.DeleteAll();
-        foreach ((string key, string value) in prefs)
-        {
-            PlayerPrefs.SetString(key, value);
-        }
-        UnityEngine.Random.InitState(7);
-        new GameObject("Progress").AddComponent<GameProgressManager>().SaveArchitype(Assets.Archetypes[0]);
-        change?.Invoke(GameProgressManager.CurrentGameState);
-        return new Host(Scenes.OfficeScene);
-    }
-
-    static Unit Hero => UnitManager.Instance.GetHero();
-
-    static void Do(Host host, params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            host.Do(line);
-        }
-    }
-
     [Fact]
     public void FloorsAreBuiltUpwardAndRemovedBelowAsTheHeroClimbs()
     {
-        Host host = Start();
+        Host host = Level();
         Assert.NotNull(LevelGenerator.Instance.GetFloor(-2f));
         Assert.NotNull(LevelGenerator.Instance.GetFloor(26f));
         Assert.Null(LevelGenerator.Instance.GetFloor(30f));
@@ -56,7 +29,7 @@ public class OfficeTests
     [Fact]
     public void WavesComeOutOfElevatorsWhileFewerThanFourEnemiesLive()
     {
-        Host host = Start();
+        Host host = Level();
         Assert.DoesNotContain("Enemy(Clone)", host.Do("look"));
         host.Do("wait 3");
         Assert.Contains("unit Enemy(Clone): Enemy", host.Do("look"));
@@ -66,7 +39,7 @@ public class OfficeTests
     [Fact]
     public void AKilledEnemyGivesExperienceAndLeavesTheCount()
     {
-        Host host = Start(state => state.maxXPPoints = 100);
+        Host host = Level(change: state => state.maxXPPoints = 100);
         int enemies = UnitManager.Instance.noOfEnemies;
         Do(host, "hold LeftControl", "press Home", "release LeftControl");
         Assert.Equal(10, Experience.Instance.XPPoints);
@@ -78,7 +51,7 @@ public class OfficeTests
     [Fact]
     public void TheClearedFloorOpensTheElevatorAndHoldingCRidesUpSavingProgress()
     {
-        Host host = Start(state => state.maxXPPoints = 100);
+        Host host = Level(change: state => state.maxXPPoints = 100);
         Do(host, "wait 1", "hold LeftControl", "press Home", "release LeftControl", "hold Right", "wait 1.5", "release Right", "wait 0.5");
         Assert.Contains("HOLD C TO RIDE UP", host.Do("look"));
         Do(host, "hold C", "wait 0.5", "release C", "wait 2");
@@ -91,7 +64,7 @@ public class OfficeTests
     [Fact]
     public void AFullXPBarOpensThePromotionDoorAndEnteringItOffersUpgrades()
     {
-        Host host = Start();
+        Host host = Level();
         Do(host, "hold LeftControl", "press Home", "release LeftControl", "press K", "wait 2");
         Assert.True(Experience.Instance.IsPromotionDoorActive);
         Assert.Contains("PROMOTION", host.Do("look"));
@@ -120,7 +93,7 @@ public class OfficeTests
     [Fact]
     public void EscapePausesAndResumes()
     {
-        Host host = Start();
+        Host host = Level();
         host.Do("press Escape");
         Assert.Equal(0f, Time.timeScale);
         string look = host.Do("look");
@@ -134,7 +107,7 @@ public class OfficeTests
     [Fact]
     public void TheHerosDeathShowsGameOverAndRetryRestartsTheLevel()
     {
-        Host host = Start();
+        Host host = Level();
         for (int i = 0; i < 10; i++)
         {
             host.Do("press KeypadMinus");
@@ -153,7 +126,7 @@ public class OfficeTests
     [Fact]
     public void TheThirdPromotionOffersAMutationAndTheFourthPerks()
     {
-        Host host = Start();
+        Host host = Level();
         Do(host, "hold LeftControl", "press L", "wait 0.6", "submit", "wait 1", "press L", "wait 0.6", "submit", "wait 1");
         Do(host, "press L", "wait 0.6");
         Assert.Contains("MUTATION! CHOOSE A MOVE TO MUTATE", host.Do("look"));
@@ -169,7 +142,7 @@ public class OfficeTests
     [Fact]
     public void APresentGivesItsReward()
     {
-        Host host = Start();
+        Host host = Level();
         Do(host, "hold LeftControl", "press Home", "release LeftControl", "press P", "wait 0.5");
         Assert.Equal(4f, UnityEngine.Object.FindObjectOfType<BonusPresent>().transform.position.x, 1);
         Do(host, "hold Right", "wait 0.8", "release Right", "wait 0.3");
@@ -181,7 +154,7 @@ public class OfficeTests
     [Fact]
     public void AFullSpecialMeterAndXGiveSlowMotion()
     {
-        Host host = Start();
+        Host host = Level();
         Do(host, "press KeypadPlus", "press KeypadPlus");
         Assert.Contains("SPECIAL READY", host.Do("look"));
         Do(host, "press X", "wait 1");
@@ -196,14 +169,14 @@ public class OfficeTests
     [Fact]
     public void TheFriendsNameShowsUpperCaseOnTheSign()
     {
-        Host host = Start(null, ("friendName", "Alexandr"));
+        Host host = Level(prefs: ("friendName", "Alexandr"));
         Assert.Contains("text FriendSign: ALEXANDR", host.Do("look"));
     }
 
     [Fact]
     public void DebugKeysChangeTimeAddComboAndRestart()
     {
-        Host host = Start();
+        Host host = Level();
         host.Do("press F1");
         Assert.Equal(0.1f, Time.timeScale, 3);
         host.Do("press F1");

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The run's state between scenes: saved from the running managers, read back by the next scene's (GameProgressManager,
 // SingletonBehaviour).
@@ -9,7 +10,7 @@ public class ProgressTests
     [Fact]
     public void ASavedRunIsReadBackByTheReloadedScenesManagers()
     {
-        Host host = OfficeTests.Start();
+        Host host = Level();
         Experience before = Experience.Instance;
         Experience.Instance.AddExperience(7);
         string[] moves = UpgradeManager.Instance.movesList.Select(m => m.name).ToArray();

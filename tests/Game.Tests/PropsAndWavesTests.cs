@@ -1,34 +1,13 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Enemy waves beyond the plain one, bonus presents and props, played through the example's Office scene.
 public class PropsAndWavesTests
 {
-    // Seed 7 builds no ambush floor low down; seed 1 builds one right above the lobby (floor 1).
-    static Host Start(int archetype = 0, int seed = 7)
-    {
-        PlayerLoop.Reset();
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.GetTempFileName());
-        PlayerPrefs.DeleteAll();
-        UnityEngine.Random.InitState(seed);
-        new GameObject("Progress").AddComponent<GameProgressManager>().SaveArchitype(Assets.Archetypes[archetype]);
-        return new Host(Scenes.OfficeScene);
-    }
-
-    static Unit Hero => UnitManager.Instance.GetHero();
-
-    static void Do(Host host, params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            host.Do(line);
-        }
-    }
-
     static Unit[] Units(string name, int floor)
     {
         return UnityEngine.Object.FindObjectsOfType<Unit>().Where(u => u.name == name && u.Floor == floor).ToArray();
@@ -39,10 +18,11 @@ public class PropsAndWavesTests
         return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => Mathf.FloorToInt(c.transform.position.y / 4f) == floor);
     }
 
+    // Seed 7 (Level's) builds no ambush floor low down; seed 1 builds one right above the lobby (floor 1).
     [Fact]
     public void SleepersWakeWhenTheHeroArrivesThenTheDelayedEnemiesAndALateHealthPresentCome()
     {
-        Host host = Start(0, 1);
+        Host host = Level(seed: 1);
         host.Do("wait 3");
         Unit[] sleepers = Units("Sleeper", 1);
         Assert.Equal(2, sleepers.Length);
@@ -67,7 +47,7 @@ public class PropsAndWavesTests
     [Fact]
     public void ANeutralWaveWalksOutOfTheFloorsElevator()
     {
-        Host host = Start();
+        Host host = Level();
         Do(host, "hold LeftControl", "press Home", "release LeftControl");
         int enemies = UnitManager.Instance.noOfEnemies;
         EnemySpawner.Instance.SpawnNeutralWave(LevelGenerator.Instance.GetFloor(0.5f));
@@ -82,7 +62,7 @@ public class PropsAndWavesTests
     [Fact]
     public void APresentAppearsAfterThePromotionDoorOpensAndVanishesAfter25Seconds()
     {
-        Host host = Start();
+        Host host = Level();
         Do(host, "hold LeftControl", "press Home", "press K", "wait 1");
         Assert.True(Experience.Instance.IsPromotionDoorActive);
         Assert.Null(UnityEngine.Object.FindObjectOfType<BonusPresent>());
@@ -141,7 +121,7 @@ public class PropsAndWavesTests
         };
         foreach (var (prefab, before, check) in kinds)
         {
-            Host host = Start(3);
+            Host host = Level(3);
             Do(host, "hold LeftControl", "press Home", "release LeftControl");
             before?.Invoke(host);
             BonusPresent kind = (BonusPresent)typeof(PresentSpawner).GetField(prefab, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PresentSpawner.Instance);
@@ -157,7 +137,7 @@ public class PropsAndWavesTests
     [Fact]
     public void AJumpFlickersTheLampAndRunningIntoTheCoolerBreaksItDroppingAPresent()
     {
-        Host host = Start();
+        Host host = Level();
         HangingLamp lamp = On<HangingLamp>(0);
         BreakableProp cooler = On<BreakableProp>(0);
         Scenes.Set(cooler, "_chanceToSpawnPresent", 1f);
@@ -188,7 +168,7 @@ public class PropsAndWavesTests
     [Fact]
     public void AThrownCoffeeCupShattersTheWindow()
     {
-        Host host = Start(3);
+        Host host = Level(3);
         GlassShatter glass = On<GlassShatter>(0);
         Do(host, "hold LeftControl", "press Home", "release LeftControl", "hold Left", "wait 2.5", "release Left");
         Assert.True(glass.GetComponent<BoxCollider>().enabled);

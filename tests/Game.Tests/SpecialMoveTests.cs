@@ -1,60 +1,19 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The special and weapon moves (job 24) and the hit stutter (job 23): each played by the hero with Z from its move
 // list in the office scene, the hero alone on its floor with the enemies a test places.
 public class SpecialMoveTests
 {
-    static Host Start(params string[] moves)
-    {
-        PlayerLoop.Reset();
-        string file = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt");
-        File.Delete(file);
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", file);
-        PlayerPrefs.DeleteAll();
-        UnityEngine.Random.InitState(3);
-        new GameObject("Progress").AddComponent<GameProgressManager>().SaveArchitype(Assets.Archetypes[0]);
-        GameState state = GameProgressManager.CurrentGameState;
-        state.movesList = moves.Select(Moves.Move).ToList();
-        state.movesAmmoList = state.movesList.ConvertAll(m => m.maxAmmo);
-        Host host = new Host(Scenes.OfficeScene);
-        // No waves, no workers: the spawner only answers the moves that call it.
-        UnityEngine.Object.FindObjectOfType<EnemySpawner>().enabled = false;
-        foreach (Unit unit in UnityEngine.Object.FindObjectsOfType<Unit>())
-        {
-            if (unit.Faction != FactionType.Hero)
-            {
-                UnityEngine.Object.Destroy(unit.gameObject);
-            }
-        }
-        host.Do("wait 0.5");
-        return host;
-    }
-
-    static Unit Hero => UnitManager.Instance.GetHero();
-
-    static string State(Unit unit) => unit.Movement.CurrentMovementState.name;
-
-    static Unit EnemyAt(Host host, float x, float y = 0.1f)
-    {
-        GameObject enemy = UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(x, y, 0f), Quaternion.identity);
-        host.Do("");
-        return enemy.GetComponent<Unit>();
-    }
+    // No waves, no workers: the spawner only answers the moves that call it.
+    static Host Start(params string[] moves) => Level(seed: 3, moves: moves, waves: false, alone: true, wait: 0.5f);
 
     // The enemies of the last move go; new ones stand where the next move needs them, idle for 3 s.
     static Unit[] Enemies(Host host, params float[] xs)
     {
-        foreach (Unit unit in UnityEngine.Object.FindObjectsOfType<Unit>())
-        {
-            if (unit.Faction != FactionType.Hero)
-            {
-                UnityEngine.Object.Destroy(unit.gameObject);
-            }
-        }
+        RemoveOthers();
         Unit[] enemies = xs.Select(x => EnemyAt(host, x)).ToArray();
         foreach (Unit enemy in enemies)
         {

@@ -1,31 +1,16 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The upgrade screen's cards (job 20), the debug keys kept in builds (job 30) and the enemies' panic and faction
 // switch (job 16), in the example's Office scene.
 public class UpgradeAndDebugTests
 {
-    static Unit Hero => UnitManager.Instance.GetHero();
-
-    static void Do(Host host, params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            host.Do(line);
-        }
-    }
-
     // A new run with these moves, no waves, promoted `level` times (the level starts each run at promotion 0).
     static Host Start(int level, params string[] moves)
     {
-        Host host = OfficeTests.Start(state =>
-        {
-            state.maxXPPoints = 100;
-            state.movesList = moves.Select(Moves.Move).ToList();
-            state.movesAmmoList = state.movesList.ConvertAll(m => m.maxAmmo);
-        });
-        UnityEngine.Object.FindObjectOfType<EnemySpawner>().enabled = false;
+        Host host = Level(change: state => state.maxXPPoints = 100, moves: moves, waves: false);
         Skip(host, level);
         return host;
     }
@@ -125,7 +110,7 @@ public class UpgradeAndDebugTests
     [Fact]
     public void DebugKeysSlowTimeUnlockAllPromoteAndMakeEnemiesTalk()
     {
-        Host host = OfficeTests.Start();
+        Host host = Level();
         foreach ((string key, float scale) in new[] { ("F2", 0.5f), ("F3", 0.8f), ("F4", 0.9f) })
         {
             host.Do("press " + key);
@@ -162,10 +147,7 @@ public class UpgradeAndDebugTests
     // The enemies on the floor go, these stand at xs.
     static Unit[] Enemies(Host host, params float[] xs)
     {
-        foreach (Unit unit in UnityEngine.Object.FindObjectsOfType<Unit>().Where(u => u.Faction != FactionType.Hero))
-        {
-            UnityEngine.Object.Destroy(unit.gameObject);
-        }
+        RemoveOthers();
         Unit[] enemies = xs.Select(x => UnityEngine.Object.Instantiate(Characters.Enemy, new Vector3(x, 0.1f, 0f),
             Quaternion.identity).GetComponent<Unit>()).ToArray();
         host.Do("");
