@@ -13,7 +13,7 @@ public class CharacterTests
     [Fact]
     public void HeroStandsRunsJumpsFallsAndLands()
     {
-        Host host = Level(seed: null, alone: true, wait: 0.1f);
+        Host host = Level(alone: true, wait: 0.1f);
         host.Do("wait 2");
         float standing = Hero.Position.y;
         Assert.InRange(standing, 0.55f, 0.7f);
@@ -57,7 +57,7 @@ public class CharacterTests
     [Fact]
     public void ZPlaysTheNextMoveAndItsHitBoxesDealItsDamage()
     {
-        Host host = Level(seed: null, alone: true, wait: 0.1f);
+        Host host = Level(alone: true, wait: 0.1f);
         Unit enemy = EnemyAt(host, 1f);
         host.Do("wait 0.3");
         Assert.Equal(new[] { "Punch", "Kick" }, UpgradeManager.Instance.movesList.Select(m => m.name));
@@ -83,7 +83,7 @@ public class CharacterTests
     [Fact]
     public void DamageHurtsAndDeathRemovesTheEnemyAndGivesXp()
     {
-        Host host = Level(seed: null, alone: true, wait: 0.1f);
+        Host host = Level(alone: true, wait: 0.1f);
         Unit enemy = EnemyAt(host, 1f);
         host.Do("wait 0.3");
         int xp = Experience.Instance.XPPoints;
@@ -107,7 +107,7 @@ public class CharacterTests
     [Fact]
     public void EnemyNoticesTheHeroOnItsFloorComesAndHitsBack()
     {
-        Host host = Level(seed: null, alone: true, wait: 0.1f);
+        Host host = Level(alone: true, wait: 0.1f);
         Unit enemy = EnemyAt(host, 4f);
         Unit upstairs = EnemyAt(host, 3f, 4.1f);
         host.Do("wait 1.5");

@@ -18,17 +18,14 @@ static class Play
         return new Host(scene);
     }
 
-    // The office level on a new run of an archetype (as the archetype screen saves it), Random seeded unless seed is
-    // null, with these moves and the change made to the run. waves: false disables the spawner (it still answers the
-    // moves that call it); alone: no one but the hero and no waves (the spawner destroyed if still enabled); then wait.
-    public static Host Level(int archetype = 0, int? seed = 7, Action<GameState> change = null, string[] moves = null,
+    // The office level on a new run of an archetype (as the archetype screen saves it), Random seeded, with these moves
+    // and the change made to the run. waves: false disables the spawner (it still answers the moves that call it);
+    // alone: no one but the hero and no waves (the spawner destroyed if still enabled); then wait.
+    public static Host Level(int archetype = 0, int seed = 7, Action<GameState> change = null, string[] moves = null,
         bool waves = true, bool alone = false, float wait = 0f, params (string key, object value)[] prefs)
     {
         Prefs(prefs);
-        if (seed.HasValue)
-        {
-            UnityEngine.Random.InitState(seed.Value);
-        }
+        UnityEngine.Random.InitState(seed);
         new GameObject("Progress").AddComponent<GameProgressManager>().SaveArchitype(Assets.Archetypes[archetype]);
         GameState state = GameProgressManager.CurrentGameState;
         if (moves != null)
