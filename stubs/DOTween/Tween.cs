@@ -1,11 +1,9 @@
-// Stand-in for DOTween (Demigiant): Tween and Tweener move a value over their duration on the player loop and call back on completion.
+// Stand-in for DOTween (Demigiant): Tween and Tweener move a value over their duration on the player loop.
 using System;
 using UnityEngine;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
-
     public enum Ease
     {
         Unset,
@@ -16,12 +14,6 @@ namespace DG.Tweening
         InQuad,
         OutQuad,
         InOutQuad
-    }
-
-    public enum LoopType
-    {
-        Restart,
-        Yoyo
     }
 
     public enum RotateMode
@@ -36,35 +28,12 @@ namespace DG.Tweening
     {
         public object target;
         public bool isIndependentUpdate;
-        public TweenCallback onComplete;
 
         internal float _duration;
-        internal float _delay;
-        internal int _loops = 1;
-        internal LoopType _loopType;
         internal Ease _ease = Ease.Unset;
         internal bool _active = true;
         private bool _started;
         private float _position;
-        private int _completedLoops;
-
-        public bool IsActive()
-        {
-            return _active;
-        }
-
-        public void Kill(bool complete = false)
-        {
-            if (!_active)
-            {
-                return;
-            }
-            if (complete)
-            {
-                Finish();
-            }
-            _active = false;
-        }
 
         internal abstract void Startup();
 
@@ -72,7 +41,7 @@ namespace DG.Tweening
 
         internal bool TargetGone => target is UnityEngine.Object o && o == null;
 
-        // Returns false once the tween is over (completed, killed, or its target destroyed).
+        // Returns false once the tween is over (completed, failed, or its target destroyed).
         internal bool Tick(float dt)
         {
             if (!_active)
@@ -84,40 +53,14 @@ namespace DG.Tweening
                 _active = false;
                 return false;
             }
-            if (_delay > 0f)
-            {
-                _delay -= dt;
-                if (_delay > 0f)
-                {
-                    return true;
-                }
-                dt = -_delay;
-                _delay = 0f;
-            }
             _position += dt;
-            while (_position >= _duration)
+            if (_position >= _duration)
             {
-                _completedLoops++;
-                if (_loops >= 0 && _completedLoops >= _loops)
-                {
-                    Finish();
-                    _active = false;
-                    return false;
-                }
-                if (_duration <= 0f)
-                {
-                    _position = 0f;
-                    break;
-                }
-                _position -= _duration;
+                Finish();
+                return false;
             }
             EnsureStarted();
-            float t = _duration <= 0f ? 1f : _position / _duration;
-            if (_loopType == LoopType.Yoyo && _completedLoops % 2 == 1)
-            {
-                t = 1f - t;
-            }
-            Apply(Evaluate(_ease, t));
+            Apply(Evaluate(_ease, _position / _duration));
             return true;
         }
 
@@ -133,10 +76,8 @@ namespace DG.Tweening
         private void Finish()
         {
             EnsureStarted();
-            bool back = _loopType == LoopType.Yoyo && _loops > 0 && _loops % 2 == 0;
-            Apply(back ? 0f : 1f);
+            Apply(1f);
             _active = false;
-            onComplete?.Invoke();
         }
 
         internal static float Evaluate(Ease ease, float t)

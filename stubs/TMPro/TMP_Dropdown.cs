@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro: TMP_Dropdown holds its options and chosen value and shows the choice in its caption text.
+// Stand-in for TextMesh Pro: TMP_Dropdown holds its options and chosen value; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,20 +29,9 @@ namespace TMPro
         {
         }
 
-        [SerializeField] private TMP_Text m_CaptionText;
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        public TMP_Text captionText
-        {
-            get { return m_CaptionText; }
-            set
-            {
-                m_CaptionText = value;
-                RefreshShownValue();
-            }
-        }
 
         public List<OptionData> options
         {
@@ -52,12 +41,6 @@ namespace TMPro
                 m_Options = value;
                 RefreshShownValue();
             }
-        }
-
-        public DropdownEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public int value
@@ -84,10 +67,6 @@ namespace TMPro
 
         public void RefreshShownValue()
         {
-            if (m_CaptionText != null)
-            {
-                m_CaptionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? "" : "";
-            }
         }
 
         private void SetValue(int input)

@@ -43,18 +43,6 @@ namespace TMPro
             }
         }
 
-        public TMP_Text textComponent
-        {
-            get { return m_TextComponent; }
-            set
-            {
-                m_TextComponent = value;
-                ShowText();
-            }
-        }
-
-        public bool isFocused => _focused;
-
         public OnChangeEvent onValueChanged
         {
             get { return m_OnValueChanged; }
@@ -65,12 +53,6 @@ namespace TMPro
         {
             get { return m_OnEndEdit; }
             set { m_OnEndEdit = value; }
-        }
-
-        public SubmitEvent onSubmit
-        {
-            get { return m_OnSubmit; }
-            set { m_OnSubmit = value; }
         }
 
         // Host: keystrokes into the field; each character within the limit raises onValueChanged, '\b' erases one.
@@ -99,11 +81,6 @@ namespace TMPro
                     SetText(m_Text + c);
                 }
             }
-        }
-
-        public void ActivateInputField()
-        {
-            _focused = true;
         }
 
         public void DeactivateInputField()

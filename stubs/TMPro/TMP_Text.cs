@@ -17,12 +17,6 @@ namespace TMPro
             set { m_text = value ?? ""; }
         }
 
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set { m_fontSize = value; }
-        }
-
         public virtual Material fontSharedMaterial
         {
             get

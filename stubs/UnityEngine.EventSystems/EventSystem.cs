@@ -38,8 +38,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject => _currentSelected;
 
-        public bool alreadySelecting => _selecting;
-
         protected virtual void OnEnable()
         {
             if (!_systems.Contains(this))

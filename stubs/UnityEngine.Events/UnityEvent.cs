@@ -14,16 +14,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private List<Delegate> _calls = new List<Delegate>();
 
-        public int GetListenerCount()
-        {
-            return _calls.Count;
-        }
-
-        public void RemoveAllListeners()
-        {
-            _calls.Clear();
-        }
-
         internal void Add(Delegate call)
         {
             _calls.Add(call);
@@ -57,11 +47,6 @@ namespace UnityEngine.Events
             Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in Calls<UnityAction>())
@@ -77,11 +62,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
         }
 
         public void Invoke(T0 arg0)

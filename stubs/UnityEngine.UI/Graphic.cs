@@ -9,7 +9,6 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public static Material defaultGraphicMaterial
         {
@@ -38,12 +37,6 @@ namespace UnityEngine.UI
         }
 
         public virtual Material materialForRendering => material;
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
     }
 
     public abstract class MaskableGraphic : Graphic

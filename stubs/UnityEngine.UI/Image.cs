@@ -1,21 +1,14 @@
-// Stand-in for Unity UI (uGUI): Image holds its sprite and fill amount; nothing is drawn.
+// Stand-in for Unity UI (uGUI): Image holds its sprite; nothing is drawn.
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite
         {
             get { return m_Sprite; }
             set { m_Sprite = value; }
-        }
-
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
         }
     }
 }

@@ -42,16 +42,6 @@ namespace UnityEngine.UI
             return m_Interactable;
         }
 
-        public virtual void Select()
-        {
-            EventSystem system = EventSystem.current;
-            if (system == null || system.alreadySelecting)
-            {
-                return;
-            }
-            system.SetSelectedGameObject(gameObject);
-        }
-
         public virtual void OnMove(AxisEventData eventData)
         {
             Selectable next = FindSelectable(new Vector3(eventData.moveVector.x, eventData.moveVector.y, 0f));

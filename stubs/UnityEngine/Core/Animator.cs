@@ -13,14 +13,7 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
         public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
-
-        public void AddEvent(AnimationEvent evt)
-        {
-            List<AnimationEvent> list = new List<AnimationEvent>(events) { evt };
-            events = list.ToArray();
-        }
     }
 
     public sealed class AnimationEvent
@@ -31,7 +24,6 @@ namespace UnityEngine
         public int intParameter { get; set; }
         public string stringParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
-        public SendMessageOptions messageOptions { get; set; }
     }
 
     public class Animator : Behaviour
@@ -43,7 +35,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
 
         // Host: the state last played, and the time spent in it (seconds, animator speed applied).
         public string CurrentState { get; private set; }
@@ -94,21 +85,6 @@ namespace UnityEngine
             CurrentStateTime = start;
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration)
-        {
-            Play(stateName);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
-        {
-            Play(stateName, layer);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
-        {
-            Play(stateName);
-        }
-
         AnimationClip FindClip(string stateName)
         {
             AnimationClip[] clips = runtimeAnimatorController?.animationClips;
@@ -124,46 +100,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            _parameters[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return _parameters.TryGetValue(name, out object v) && v is bool b && b;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            _parameters[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            _parameters[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return _parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        }
-
-        public void SetTrigger(string name)
-        {
-            _parameters[name] = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            _parameters.Remove(name);
         }
 
         internal static void TickAll(float deltaTime)

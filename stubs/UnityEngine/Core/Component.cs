@@ -14,12 +14,6 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject?.transform;
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         internal override string GetName()
         {
             return _gameObject != null ? _gameObject.name : base.GetName();
@@ -63,16 +57,6 @@ namespace UnityEngine
             return _gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            return _gameObject.TryGetComponent(out component);
-        }
-
         public T[] GetComponents<T>()
         {
             return _gameObject.GetComponents<T>();
@@ -93,44 +77,9 @@ namespace UnityEngine
             return _gameObject.GetComponentsInChildren<T>(false);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return _gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             return _gameObject.GetComponentInParent<T>(false);
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return _gameObject.GetComponentInParent<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return _gameObject.GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return _gameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            _gameObject.SendMessage(methodName, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, value, options);
         }
 
         internal override void DestroyNow()

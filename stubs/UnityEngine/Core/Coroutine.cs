@@ -37,46 +37,6 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal enum Wait
@@ -90,7 +50,6 @@ namespace UnityEngine
         }
 
         internal readonly MonoBehaviour _owner;
-        internal string _methodName;
         readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal Wait _wait;
         internal float _until;
@@ -103,18 +62,6 @@ namespace UnityEngine
         {
             _owner = owner;
             _stack.Push(routine);
-        }
-
-        internal bool Runs(IEnumerator routine)
-        {
-            foreach (IEnumerator e in _stack)
-            {
-                if (ReferenceEquals(e, routine))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         internal void Stop()

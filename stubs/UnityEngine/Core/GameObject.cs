@@ -22,14 +22,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         internal GameObject(string name, bool forClone)
         {
             this.name = name;
@@ -146,47 +138,11 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in _components)
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-            {
-                if (c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             CollectOwn(list);
             return list.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            CollectOwn(results);
         }
 
         void CollectOwn<T>(List<T> list)
@@ -274,35 +230,7 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = _transform; t != null; t = t._parent)
-            {
-                if (includeInactive || t._gameObject.activeInHierarchy)
-                {
-                    t._gameObject.CollectOwn(list);
-                }
-            }
-            return list.ToArray();
-        }
-
         // Messages
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -312,24 +240,6 @@ namespace UnityEngine
                 {
                     Messages.Send(mb, methodName, value);
                 }
-            }
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            SendMessage(methodName, parameter, options);
-            foreach (Transform child in _transform._children.ToArray())
-            {
-                child._gameObject.BroadcastMessage(methodName, parameter, options);
             }
         }
 
@@ -364,36 +274,6 @@ namespace UnityEngine
                 t = t._parent;
             }
             return !path.StartsWith("/") || t == null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in _all)
-            {
-                if (!go._destroyed && go.activeInHierarchy && go._tag == tag)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in _all)
-            {
-                if (!go._destroyed && go.activeInHierarchy && go._tag == tag)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
         }
 
         internal override void DestroyNow()

@@ -16,8 +16,6 @@ namespace UnityEngine
         internal Action _lateUpdate;
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
         public static void print(object message)
         {
             Debug.Log(message);
@@ -43,58 +41,12 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            foreach (MethodInfo m in Messages.Find(GetType(), methodName))
-            {
-                int n = m.GetParameters().Length;
-                if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && (n == 0 || value != null))
-                {
-                    IEnumerator routine = (IEnumerator)m.Invoke(this, n == 0 ? null : new[] { value });
-                    Coroutine c = StartCoroutine(routine);
-                    if (c != null)
-                    {
-                        c._methodName = methodName;
-                    }
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null && routine._owner == this)
             {
                 routine.Stop();
                 _coroutines.Remove(routine);
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in _coroutines.ToArray())
-            {
-                if (c.Runs(routine))
-                {
-                    StopCoroutine(c);
-                }
-            }
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in _coroutines.ToArray())
-            {
-                if (c._methodName == methodName)
-                {
-                    StopCoroutine(c);
-                }
             }
         }
 
@@ -127,16 +79,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             PlayerLoop.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return PlayerLoop.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return PlayerLoop.IsInvoking(this, methodName);
         }
     }
 

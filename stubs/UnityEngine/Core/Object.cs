@@ -28,13 +28,6 @@ namespace UnityEngine
             _name = value;
         }
 
-        public static IReadOnlyList<GameObject> instances => GameObject._all;
-
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         public override string ToString()
         {
             return _destroyed ? "null" : name + " (" + GetType().Name + ")";
@@ -103,20 +96,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsDead(obj))
-            {
-                return;
-            }
-            obj.DestroyNow();
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
         internal virtual void DestroyNow()
         {
             _destroyed = true;
@@ -144,15 +123,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            foreach (Object o in Enumerate(typeof(T), includeInactive))
-            {
-                return (T)o;
-            }
-            return null;
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return FindObjectsOfType<T>(false);
@@ -167,20 +137,6 @@ namespace UnityEngine
                 result[i] = (T)found[i];
             }
             return result;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in Enumerate(type, false))
-            {
-                return o;
-            }
-            return null;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return (Object[])Enumerate(type, false).Clone();
         }
 
         internal static int _version;
@@ -220,19 +176,9 @@ namespace UnityEngine
 
         // Instantiate
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, false, null, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Cloner.Clone(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -243,26 +189,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Cloner.Clone(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Clone(original, parent, true, position, rotation);
         }
 
         internal Object ShallowCopy()

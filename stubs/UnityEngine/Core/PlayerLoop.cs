@@ -28,7 +28,6 @@ namespace UnityEngine
         internal static int fixedStepCount;
 
         public static event Action onUpdate;
-        public static int frameCount => Time.frameCount;
         public static int exceptionCount { get; private set; }
         public static Exception lastException { get; private set; }
 
@@ -165,11 +164,6 @@ namespace UnityEngine
             return _sorted;
         }
 
-        internal static void MarkDirty()
-        {
-            _dirty = true;
-        }
-
         static void RunStarts()
         {
             if (_pendingStart.Count == 0)
@@ -277,18 +271,6 @@ namespace UnityEngine
                     e.cancelled = true;
                 }
             }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            foreach (InvokeEntry e in _invokes)
-            {
-                if (!e.cancelled && ReferenceEquals(e.target, target) && (method == null || e.method == method))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         static void RunInvokes()

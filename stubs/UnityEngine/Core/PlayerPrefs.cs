@@ -117,11 +117,6 @@ namespace UnityEngine
             Set(key, value);
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value ?? "");
@@ -136,17 +131,6 @@ namespace UnityEngine
         {
             Load();
             return _values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            Load();
-            return _values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         }
 
         public static string GetString(string key)
@@ -164,15 +148,6 @@ namespace UnityEngine
         {
             Load();
             return _values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Load();
-            if (_values.Remove(key))
-            {
-                Write();
-            }
         }
 
         public static void DeleteAll()

@@ -19,30 +19,8 @@ namespace UnityEngine.SceneManagement
             _handle = handle;
         }
 
-        public int handle => _handle;
         public string name => SceneManager.Info(_handle)?.name;
         public bool isLoaded => SceneManager.Info(_handle)?.loaded ?? false;
-        public int buildIndex => SceneManager.Info(_handle)?.buildIndex ?? -1;
-        public string path => name;
-        public int rootCount => GetRootGameObjects().Length;
-
-        public bool IsValid()
-        {
-            return SceneManager.Info(_handle) != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in GameObject._all)
-            {
-                if (!go._destroyed && go.transform.parent is null && go._sceneHandle == _handle)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
-        }
 
         public bool Equals(Scene other)
         {
@@ -110,24 +88,9 @@ namespace UnityEngine.SceneManagement
             _builders[name] = build;
         }
 
-        public static int sceneCountInBuildSettings => _order.Count;
-        public static int sceneCount => 1;
-
         public static Scene GetActiveScene()
         {
             return new Scene(_active);
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (KeyValuePair<int, SceneInfo> kv in _scenes)
-            {
-                if (kv.Value.name == name && kv.Value.loaded)
-                {
-                    return new Scene(kv.Key);
-                }
-            }
-            return new Scene(0);
         }
 
         public static void LoadScene(string sceneName)
@@ -144,23 +107,6 @@ namespace UnityEngine.SceneManagement
             }
             _pending = (sceneName, mode);
         }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= _order.Count)
-            {
-                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded.");
-                return;
-            }
-            LoadScene(_order[sceneBuildIndex], mode);
-        }
-
-        public static bool hasPendingLoad => _pending.HasValue;
 
         internal static void ApplyPending()
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         static float _timeScale = 1f;
 
         public static float time => _inFixedStep ? _fixedTime : _time;
-        public static float fixedTime => _fixedTime;
         public static float deltaTime => _inFixedStep ? fixedDeltaTime : _deltaTime;
         public static float smoothDeltaTime => _deltaTime;
         public static float unscaledDeltaTime => _unscaledDeltaTime;
@@ -21,9 +20,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup => _unscaledTime;
         public static float timeSinceLevelLoad => _time - _levelLoadTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static int frameCount { get; internal set; }
-        public static bool inFixedTimeStep => _inFixedStep;
 
         public static float timeScale
         {

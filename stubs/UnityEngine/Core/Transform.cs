@@ -48,12 +48,6 @@ namespace UnityEngine
             set { localRotation = _parent is null ? value : CoreMath.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return CoreMath.ToEuler(rotation); }
-            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return CoreMath.ToEuler(_localRotation); }
@@ -95,20 +89,10 @@ namespace UnityEngine
             return _parent is null ? p : _parent.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = _parent is null ? position : _parent.InverseTransformPoint(position);
             return CoreMath.Div(CoreMath.Inverse(_localRotation) * (p - _localPosition), _localScale);
-        }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 TransformDirection(Vector3 direction)
@@ -116,50 +100,10 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 TransformDirection(float x, float y, float z)
-        {
-            return TransformDirection(new Vector3(x, y, z));
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return CoreMath.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return TransformPoint(vector) - TransformPoint(new Vector3(0f, 0f, 0f));
-        }
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            return InverseTransformPoint(vector) - InverseTransformPoint(new Vector3(0f, 0f, 0f));
-        }
-
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
             this.position = position;
             this.rotation = rotation;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position = position + (relativeTo == Space.World ? translation : TransformDirection(translation));
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
         }
 
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -175,35 +119,14 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
         {
             Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         }
 
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Quaternion q = CoreMath.AngleAxis(angle, relativeTo == Space.Self ? axis : InverseTransformDirection(axis));
-            localRotation = _localRotation * q;
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, new Vector3(0f, 1f, 0f));
-        }
-
         public void LookAt(Transform target, Vector3 worldUp)
         {
             LookAt(target.position, worldUp);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, new Vector3(0f, 1f, 0f));
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
@@ -267,16 +190,6 @@ namespace UnityEngine
             list.Insert(index, this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; !(t is null); t = t._parent)
@@ -310,14 +223,6 @@ namespace UnityEngine
                 t = next;
             }
             return t;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
         }
 
         public void SetParent(Transform p)

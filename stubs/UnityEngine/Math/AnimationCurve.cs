@@ -28,29 +28,7 @@ namespace UnityEngine
             }
         }
 
-        public int length => _keys.Count;
-
         public Keyframe this[int index] => _keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < _keys.Count; i++)
-            {
-                if (_keys[i].time == key.time)
-                {
-                    return -1;
-                }
-                if (_keys[i].time > key.time)
-                {
-                    _keys.Insert(i, key);
-                    return i;
-                }
-            }
-            _keys.Add(key);
-            return _keys.Count - 1;
-        }
 
         public float Evaluate(float time)
         {
@@ -74,16 +52,6 @@ namespace UnityEngine
                 }
             }
             return _keys[_keys.Count - 1].value;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
         }
     }
 }

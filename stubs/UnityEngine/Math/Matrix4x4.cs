@@ -82,66 +82,6 @@ namespace UnityEngine
 
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
         public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        public Vector3 GetPosition() => new Vector3(m03, m13, m23);
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x;
-            this[index, 1] = row.y;
-            this[index, 2] = row.z;
-            this[index, 3] = row.w;
-        }
-
-        public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude,
-            ((Vector3)GetColumn(2)).magnitude);
-
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 right = ((Vector3)GetColumn(0)).normalized;
-                Vector3 up = ((Vector3)GetColumn(1)).normalized;
-                Vector3 forward = ((Vector3)GetColumn(2)).normalized;
-                return Quaternion.FromAxes(right, up, forward);
-            }
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                var t = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++)
-                    {
-                        t[r, c] = this[c, r];
-                    }
-                }
-                return t;
-            }
-        }
-
-        public float determinant
-        {
-            get
-            {
-                Invert(this, out float det);
-                return det;
-            }
-        }
-
-        public Matrix4x4 inverse => Invert(this, out _);
-
-        public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
 
         private static Matrix4x4 Invert(Matrix4x4 m, out float determinant)
         {
@@ -179,56 +119,6 @@ namespace UnityEngine
                 result[i / 4, i % 4] = (float)(inv[i] / det);
             }
             return result;
-        }
-
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            Vector3 v = MultiplyPoint3x4(point);
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            return w != 0f && w != 1f ? v / w : v;
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 point)
-        {
-            return new Vector3(
-                m00 * point.x + m01 * point.y + m02 * point.z + m03,
-                m10 * point.x + m11 * point.y + m12 * point.z + m13,
-                m20 * point.x + m21 * point.y + m22 * point.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            return new Vector3(
-                m00 * vector.x + m01 * vector.y + m02 * vector.z,
-                m10 * vector.x + m11 * vector.y + m12 * vector.z,
-                m20 * vector.x + m21 * vector.y + m22 * vector.z);
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x;
-            m.m13 = vector.y;
-            m.m23 = vector.z;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = vector.x;
-            m.m11 = vector.y;
-            m.m22 = vector.z;
-            return m;
-        }
-
-        public static Matrix4x4 Rotate(Quaternion q)
-        {
-            Vector3 right = q * Vector3.right;
-            Vector3 up = q * Vector3.up;
-            Vector3 forward = q * Vector3.forward;
-            return new Matrix4x4(new Vector4(right.x, right.y, right.z, 0f), new Vector4(up.x, up.y, up.z, 0f),
-                new Vector4(forward.x, forward.y, forward.z, 0f), new Vector4(0f, 0f, 0f, 1f));
         }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)

@@ -65,28 +65,5 @@ namespace UnityEngine
         }
 
         public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(value);
-                return new Vector2(r * Mathf.Cos(angle), r * Mathf.Sin(angle));
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = value;
-                float u2 = Range(0f, 2f * Mathf.PI);
-                float u3 = Range(0f, 2f * Mathf.PI);
-                float a = Mathf.Sqrt(1f - u1);
-                float b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-            }
-        }
     }
 }

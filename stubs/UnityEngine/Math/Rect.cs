@@ -18,33 +18,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public Vector2 position
-        {
-            get => new Vector2(x, y);
-            set
-            {
-                x = value.x;
-                y = value.y;
-            }
-        }
-
-        public Vector2 size
-        {
-            get => new Vector2(width, height);
-            set
-            {
-                width = value.x;
-                height = value.y;
-            }
-        }
-
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
         public float xMin => Math.Min(x, x + width);
         public float xMax => Math.Max(x, x + width);
         public float yMin => Math.Min(y, y + height);

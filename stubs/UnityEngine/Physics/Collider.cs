@@ -16,22 +16,7 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public PhysicMaterial sharedMaterial { get; set; }
 
-        public PhysicMaterial material
-        {
-            get { return sharedMaterial ?? (sharedMaterial = new PhysicMaterial()); }
-            set { sharedMaterial = value; }
-        }
-
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-
-        public Bounds bounds
-        {
-            get
-            {
-                Shape s = GetShape();
-                return new Bounds((s.min + s.max) * 0.5f, s.max - s.min);
-            }
-        }
 
         public virtual Vector3 ClosestPoint(Vector3 position)
         {

@@ -17,14 +17,7 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; }
         public Vector3 relativeVelocity { get; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
         public ContactPoint[] contacts => (ContactPoint[])_contacts.Clone();
-        public int contactCount => _contacts.Length;
-
-        public ContactPoint GetContact(int index)
-        {
-            return _contacts[index];
-        }
     }
 
     public struct ContactPoint
@@ -61,14 +54,5 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider => _collider;
-        public Rigidbody rigidbody => _collider != null ? _collider.attachedRigidbody : null;
-        public Transform transform
-        {
-            get
-            {
-                Rigidbody body = rigidbody;
-                return body != null ? body.transform : _collider != null ? _collider.transform : null;
-            }
-        }
     }
 }

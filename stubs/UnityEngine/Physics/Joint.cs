@@ -55,7 +55,6 @@ namespace UnityEngine
         }
 
         public float breakForce { get; set; } = float.PositiveInfinity;
-        public float breakTorque { get; set; } = float.PositiveInfinity;
         public bool enableCollision { get; set; }
 
         internal virtual float LinearSlack => 0f;
@@ -92,8 +91,6 @@ namespace UnityEngine
         public JointDrive angularXDrive { get; set; } = Drive;
         public JointDrive angularYZDrive { get; set; } = Drive;
         public SoftJointLimit linearLimit { get; set; }
-        public Quaternion targetRotation { get; set; } = Quaternion.identity;
-        public Vector3 targetPosition { get; set; }
         Quaternion? _pose;
 
         // As strongly as the spring (which the game scales per movement state).

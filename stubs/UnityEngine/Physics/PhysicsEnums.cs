@@ -50,8 +50,6 @@ namespace UnityEngine
     public struct SoftJointLimit
     {
         public float limit { get; set; }
-        public float bounciness { get; set; }
-        public float contactDistance { get; set; }
     }
 
     public class PhysicMaterial : Object
@@ -60,13 +58,6 @@ namespace UnityEngine
         {
         }
 
-        public PhysicMaterial(string name)
-        {
-            this.name = name;
-        }
-
         public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public float bounciness { get; set; }
     }
 }

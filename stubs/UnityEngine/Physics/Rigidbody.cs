@@ -19,12 +19,6 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
-        }
-
         public Vector3 position
         {
             get { return transform.position; }
@@ -65,11 +59,6 @@ namespace UnityEngine
 
         public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
-        public void ResetCenterOfMass()
-        {
-            _centerOfMassSet = false;
-        }
-
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
@@ -81,16 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
-        {
-            AddForce(new Vector3(x, y, z), mode);
-        }
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            AddForce(transform.TransformDirection(force), mode);
-        }
-
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
@@ -100,11 +79,6 @@ namespace UnityEngine
                 case ForceMode.Impulse: _dw += torque / Inertia(); break;
                 default: _dw += torque; break;
             }
-        }
-
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
-        {
-            AddTorque(new Vector3(x, y, z), mode);
         }
 
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)

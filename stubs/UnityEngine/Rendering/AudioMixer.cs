@@ -12,7 +12,5 @@ namespace UnityEngine.Audio
             _values[name] = value;
             return true;
         }
-
-        public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
     }
 }

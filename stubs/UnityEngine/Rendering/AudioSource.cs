@@ -6,17 +6,11 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play()
         {
             isPlaying = true;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
         }
     }
 }

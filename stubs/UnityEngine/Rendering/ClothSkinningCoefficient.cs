@@ -4,6 +4,5 @@ namespace UnityEngine
     public struct ClothSkinningCoefficient
     {
         public float maxDistance;
-        public float collisionSphereDistance;
     }
 }

@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
     }
 }

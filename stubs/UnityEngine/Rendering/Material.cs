@@ -43,23 +43,14 @@ namespace UnityEngine
             _colors[name] = value;
         }
 
-        public float GetFloat(string name) => _floats.TryGetValue(name, out float f) ? f : 0f;
-
         public void SetFloat(string name, float value)
         {
             _floats[name] = value;
         }
 
-        public Vector4 GetVector(string name) => _vectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero;
-
         public void SetVector(string name, Vector4 value)
         {
             _vectors[name] = value;
-        }
-
-        public bool HasProperty(string name)
-        {
-            return _colors.ContainsKey(name) || _floats.ContainsKey(name) || _vectors.ContainsKey(name);
         }
     }
 }

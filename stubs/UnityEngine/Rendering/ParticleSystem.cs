@@ -20,11 +20,6 @@ namespace UnityEngine
             isPlaying = false;
         }
 
-        public void Emit(int count)
-        {
-            particleCount += count;
-        }
-
         public void Emit(EmitParams emitParams, int count)
         {
             particleCount += count;

@@ -9,7 +9,5 @@ namespace UnityEngine
         {
             _level = index;
         }
-
-        public static int GetQualityLevel() => _level;
     }
 }

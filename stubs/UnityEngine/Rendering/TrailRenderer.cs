@@ -18,8 +18,6 @@ namespace UnityEngine
             _positions.Add(position);
         }
 
-        public Vector3 GetPosition(int index) => _positions[index];
-
         public void Clear()
         {
             _positions.Clear();
