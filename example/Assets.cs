@@ -79,7 +79,8 @@ public static class Assets
         return sprite;
     }
 
-    static T Get<T>(string name, System.Func<T> make) where T : Object
+    // The one of each kind and name the scenes share, made again after a scene load destroyed it.
+    internal static T Get<T>(string name, System.Func<T> make) where T : Object
     {
         string key = typeof(T).Name + "/" + name;
         if (!_made.TryGetValue(key, out Object made) || !made)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -7,30 +6,29 @@ using Object = UnityEngine.Object;
 // events the states rely on (one clip per state name the states play).
 public static class Moves
 {
-    static readonly Dictionary<string, Object> _made = new Dictionary<string, Object>();
 
     // Movement states of every character (CharacterMovement's serialized state fields).
 
-    public static MobileMovementState Idle => Get("Idle", () => Mobile("Idle", 0f));
+    public static MobileMovementState Idle => Assets.Get("Idle", () => Mobile("Idle", 0f));
 
-    public static MobileMovementState Run => Get("Run", () => Mobile("Run", 0f));
+    public static MobileMovementState Run => Assets.Get("Run", () => Mobile("Run", 0f));
 
-    public static MobileMovementState RunInjured => Get("Run Injured", () => Mobile("RunInjured", 0f));
+    public static MobileMovementState RunInjured => Assets.Get("Run Injured", () => Mobile("RunInjured", 0f));
 
-    public static MobileMovementState JumpUp => Get("Jump Up", () => Mobile("JumpUp", 0f));
+    public static MobileMovementState JumpUp => Assets.Get("Jump Up", () => Mobile("JumpUp", 0f));
 
-    public static MobileMovementState Fall => Get("Fall", () => Mobile("Fall", 0f));
+    public static MobileMovementState Fall => Assets.Get("Fall", () => Mobile("Fall", 0f));
 
-    public static MobileMovementState Land => Get("Land", () => Mobile("Land", 0f));
+    public static MobileMovementState Land => Assets.Get("Land", () => Mobile("Land", 0f));
 
-    public static TurnAroundMovementState TurnAround => Get("Turn Around", () =>
+    public static TurnAroundMovementState TurnAround => Assets.Get("Turn Around", () =>
     {
         TurnAroundMovementState state = State<TurnAroundMovementState>("TurnAround");
         state.canThinkDuring = true;
         return state;
     });
 
-    public static GetUpMovementState GetUp => Get("Get Up", () =>
+    public static GetUpMovementState GetUp => Assets.Get("Get Up", () =>
     {
         GetUpMovementState state = State<GetUpMovementState>(null);
         state.getUpFrontAnimationState = "GetUpFront";
@@ -40,7 +38,7 @@ public static class Moves
         return state;
     });
 
-    public static FallingMovementState Tumble => Get("Tumble", () =>
+    public static FallingMovementState Tumble => Assets.Get("Tumble", () =>
     {
         FallingMovementState state = State<FallingMovementState>("Tumble");
         state.minTime = 0.3f;
@@ -51,7 +49,7 @@ public static class Moves
         return state;
     });
 
-    public static StunnedMovementState Stunned => Get("Stunned", () =>
+    public static StunnedMovementState Stunned => Assets.Get("Stunned", () =>
     {
         StunnedMovementState state = State<StunnedMovementState>("Stunned");
         state.getUpState = GetUp;
@@ -62,20 +60,20 @@ public static class Moves
         return state;
     });
 
-    public static StunnedMovementState IdleStunned => Get("Idle Stunned", () =>
+    public static StunnedMovementState IdleStunned => Assets.Get("Idle Stunned", () =>
     {
         StunnedMovementState state = State<StunnedMovementState>("IdleStunned");
         state.getUpState = GetUp;
         return state;
     });
 
-    public static StaggeredMovementState Staggered => Get("Staggered", () => Stagger("Staggered", 0.5f));
+    public static StaggeredMovementState Staggered => Assets.Get("Staggered", () => Stagger("Staggered", 0.5f));
 
-    public static StaggeredMovementState HeadHurt => Get("Head Hurt", () => Stagger("HeadHurt", 0.6f));
+    public static StaggeredMovementState HeadHurt => Assets.Get("Head Hurt", () => Stagger("HeadHurt", 0.6f));
 
-    public static StaggeredMovementState StaggeredHeadHurt => Get("Staggered Head Hurt", () => Stagger("StaggeredHeadHurt", 0.8f));
+    public static StaggeredMovementState StaggeredHeadHurt => Assets.Get("Staggered Head Hurt", () => Stagger("StaggeredHeadHurt", 0.8f));
 
-    public static StunnedMovementState GroinPain => Get("Groin Pain", () =>
+    public static StunnedMovementState GroinPain => Assets.Get("Groin Pain", () =>
     {
         StunnedMovementState state = State<StunnedMovementState>("GroinPain");
         state.getUpState = GetUp;
@@ -84,7 +82,7 @@ public static class Moves
         return state;
     });
 
-    public static StunnedMovementState SlapSpin => Get("Slap Spin", () =>
+    public static StunnedMovementState SlapSpin => Assets.Get("Slap Spin", () =>
     {
         StunnedMovementState state = State<StunnedMovementState>("SlapSpin");
         state.getUpState = GetUp;
@@ -94,7 +92,7 @@ public static class Moves
         return state;
     });
 
-    public static CharacterMovementState Death => Get("Death", () =>
+    public static CharacterMovementState Death => Assets.Get("Death", () =>
     {
         CharacterMovementState state = State<CharacterMovementState>("Death");
         state.holdUprightForceM = 0f;
@@ -106,21 +104,21 @@ public static class Moves
         return state;
     });
 
-    public static WallClimbMovementState WallClimb => Get("Wall Climb", () =>
+    public static WallClimbMovementState WallClimb => Assets.Get("Wall Climb", () =>
     {
         WallClimbMovementState state = State<WallClimbMovementState>("WallClimb");
         state.takeFullControl = true;
         return state;
     });
 
-    public static ClimbLadderMovementState ClimbLadder => Get("Climb Ladder", () =>
+    public static ClimbLadderMovementState ClimbLadder => Assets.Get("Climb Ladder", () =>
     {
         ClimbLadderMovementState state = State<ClimbLadderMovementState>("ClimbLadder");
         state.takeFullControl = true;
         return state;
     });
 
-    public static LedgeGrappleMovementState LedgeGrapple => Get("Ledge Grapple", () =>
+    public static LedgeGrappleMovementState LedgeGrapple => Assets.Get("Ledge Grapple", () =>
     {
         LedgeGrappleMovementState state = State<LedgeGrappleMovementState>("LedgeGrapple");
         state.takeFullControl = true;
@@ -128,7 +126,7 @@ public static class Moves
         return state;
     });
 
-    public static SitOnChairMovementState SitOnChair => Get("Sit On Chair", () =>
+    public static SitOnChairMovementState SitOnChair => Assets.Get("Sit On Chair", () =>
     {
         SitOnChairMovementState state = State<SitOnChairMovementState>("SitOnChair");
         state.exitStateName = "StandUpFromChair";
@@ -139,14 +137,14 @@ public static class Moves
     });
 
     // A worker starts the level already at its desk (StartSeated): put straight onto the chair.
-    public static SitOnChairMovementState SeatedAtDesk => Get("Seated At Desk", () =>
+    public static SitOnChairMovementState SeatedAtDesk => Assets.Get("Seated At Desk", () =>
     {
         SitOnChairMovementState state = (SitOnChairMovementState)SitOnChair.CreateInstanceFromPrefab(null);
         state.teleportToSitting = true;
         return state;
     });
 
-    public static MoveInZMovementState ExitElevator => Get("Exit Elevator", () =>
+    public static MoveInZMovementState ExitElevator => Assets.Get("Exit Elevator", () =>
     {
         MoveInZMovementState state = State<MoveInZMovementState>("Run");
         state.targetZ = 0f;
@@ -156,7 +154,7 @@ public static class Moves
     });
 
     // The enemies' own punch (CharacterMovement.attackState).
-    public static PunchMovementState EnemyPunch => Get("Enemy Punch", () =>
+    public static PunchMovementState EnemyPunch => Assets.Get("Enemy Punch", () =>
     {
         PunchMovementState state = Punch("Enemy Punch", Damage("Enemy Punch Damage", 1f, DamageType.Melee, DamageSourceType.Arm, false));
         state.punchSpeed = 16f;
@@ -166,7 +164,7 @@ public static class Moves
     // The hero's moves by name (OfficeArchitype.startingMoves, UpgradeManager.movesList).
     public static CharacterMovementState Move(string name)
     {
-        return Get(name, () =>
+        return Assets.Get(name, () =>
         {
             CharacterMovementState move;
             switch (name)
@@ -211,7 +209,7 @@ public static class Moves
 
     public static DamageData Damage(string name, float damage, DamageType type, DamageSourceType source, bool hero)
     {
-        return Get(name, () =>
+        return Assets.Get(name, () =>
         {
             DamageData data = ScriptableObject.CreateInstance<DamageData>();
             data.isHeroDamage = hero;
@@ -273,7 +271,7 @@ public static class Moves
     }
 
     // The animator controller every character shares: clips named after the states, with their events.
-    public static RuntimeAnimatorController Controller => Get("Character Animations", () =>
+    public static RuntimeAnimatorController Controller => Assets.Get("Character Animations", () =>
     {
         RuntimeAnimatorController controller = new RuntimeAnimatorController();
         controller.animationClips = new[]
@@ -316,7 +314,7 @@ public static class Moves
     });
 
     // A dead body keeps no pose: it topples over (SendAnimationMessages.SpinBackwards).
-    static AnimationMessageData Topple => Get("Topple", () =>
+    static AnimationMessageData Topple => Assets.Get("Topple", () =>
     {
         AnimationMessageData data = ScriptableObject.CreateInstance<AnimationMessageData>();
         data.speed = -14f;
@@ -324,7 +322,7 @@ public static class Moves
         return data;
     });
 
-    static AnimationMessageData FartData => Get("Fart Data", () =>
+    static AnimationMessageData FartData => Assets.Get("Fart Data", () =>
     {
         AnimationMessageData data = ScriptableObject.CreateInstance<AnimationMessageData>();
         data.time = 0.3f;
@@ -337,7 +335,7 @@ public static class Moves
     // A jump of the whole body (SendAnimationMessages.LiftUp): the kicking foot moves with it, fast enough to hurt.
     static AnimationMessageData Lunge(string name, float forward, float up)
     {
-        return Get(name, () =>
+        return Assets.Get(name, () =>
         {
             AnimationMessageData data = ScriptableObject.CreateInstance<AnimationMessageData>();
             data.instantForce = new Vector3(forward, up, 0f);
@@ -346,7 +344,7 @@ public static class Moves
         });
     }
 
-    static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
+    internal static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
     {
         AnimationClip clip = new AnimationClip();
         clip.name = name;
@@ -355,25 +353,18 @@ public static class Moves
         return clip;
     }
 
-    static AnimationEvent Event(float time, string function, Object argument = null)
+    internal static AnimationEvent Event(float time, string function, Object argument = null)
     {
         return new AnimationEvent { time = time, functionName = function, objectReferenceParameter = argument };
     }
 
-    static AnimationEvent Event(float time, string function, int argument)
+    internal static AnimationEvent Event(float time, string function, float argument)
     {
-        return new AnimationEvent { time = time, functionName = function, intParameter = argument };
+        return new AnimationEvent { time = time, functionName = function, floatParameter = argument };
     }
 
-    static T Get<T>(string name, Func<T> make) where T : Object
+    internal static AnimationEvent Event(float time, string function, int argument)
     {
-        string key = typeof(T).Name + "/" + name;
-        if (!_made.TryGetValue(key, out Object made) || !made)
-        {
-            made = make();
-            made.name = name;
-            _made[key] = made;
-        }
-        return (T)made;
+        return new AnimationEvent { time = time, functionName = function, intParameter = argument };
     }
 }

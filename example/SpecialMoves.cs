@@ -7,9 +7,8 @@ using Object = UnityEngine.Object;
 // explosion, black hole, mind ring, poo). Force moves push enemies with 0 damage; weapons hurt with their DamageData.
 public static class SpecialMoves
 {
-    static readonly Dictionary<string, Object> _made = new Dictionary<string, Object>();
     static Transform _prefabs;
-    static readonly AnimationEvent _spawnBlackHole = Event(0.2f, "SpawnObjectAtHands");
+    static readonly AnimationEvent _spawnBlackHole = Moves.Event(0.2f, "SpawnObjectAtHands");
 
     // The move of that name, or null when it is none of these.
     public static CharacterMovementState Make(string name)
@@ -77,24 +76,24 @@ public static class SpecialMoves
     {
         List<AnimationClip> clips = new List<AnimationClip>(controller.animationClips)
         {
-            Clip("Shout", 0.6f, Event(0.1f, "Shout", ShoutData), Event(0.12f, "ForcePush", ShoutData)),
-            Clip("ForcePush", 0.5f, Event(0.05f, "PushHandsForward"), Event(0.1f, "ForcePush", PushData)),
-            Clip("EggMayoFart", 0.8f, Event(0.1f, "MakeFart", EggMayoData)),
-            Clip("Gossip", 0.6f, Event(0.05f, "Talk", 0.8f), Event(0.2f, "CauseGossip", GossipData)),
-            Clip("Yawn", 0.8f, Event(0.05f, "Talk", 1f), Event(0.1f, "CreateSleepZ"), Event(0.3f, "CauseSleepiness", SleepData)),
-            Clip("MobJustice", 0.6f, Event(0.05f, "Talk", 1f), Event(0.2f, "CauseMobJustice", MobData)),
-            Clip("MindBlast", 0.6f, Event(0.2f, "CauseFloorWideHeadaches")),
-            Clip("Headache", 2f),
-            Clip("Levitate", 0.6f, Event(0.2f, "LevitateEverything", LevitateData)),
-            Clip("GroundSlam", 1f, Event(0.02f, "JumpUp", 5.5f), Event(0.15f, "SetupEarthquakeSlam")),
-            Clip("ThunderClap", 0.5f, Event(0.2f, "CauseThunderClap", 8f)),
-            Clip("BlackHole", 0.6f, _spawnBlackHole),
-            Clip("Teleport", 0.3f),
-            Clip("FireGun", 0.25f, Event(0.02f, "StartWeaponTargetting"), Event(0.08f, "PerformAction"), Event(0.08f, "UseAmmo")),
-            Clip("MachineGun", 0.5f, Event(0.02f, "ShowWeapon", (int)WeaponType.MachineGun), Event(0.03f, "StartWeaponTargetting"), Event(0.1f, "FireWeapon"), Event(0.2f, "FireWeapon"), Event(0.3f, "FireWeapon")),
-            Clip("MailBomb", 0.5f, Event(0.05f, "ShowWeapon", (int)WeaponType.MailBomb), Event(0.2f, "FireWeapon")),
-            Clip("Reload", 0.5f, Event(0.3f, "PerformAction"), Event(0.45f, "ExitState")),
-            Clip("CoffeeDrink", 0.6f, Event(0.05f, "ShowWeapon", (int)WeaponType.CoffeeMugDrink), Event(0.3f, "PerformAction"), Event(0.55f, "ExitState")),
+            Moves.Clip("Shout", 0.6f, Moves.Event(0.1f, "Shout", ShoutData), Moves.Event(0.12f, "ForcePush", ShoutData)),
+            Moves.Clip("ForcePush", 0.5f, Moves.Event(0.05f, "PushHandsForward"), Moves.Event(0.1f, "ForcePush", PushData)),
+            Moves.Clip("EggMayoFart", 0.8f, Moves.Event(0.1f, "MakeFart", EggMayoData)),
+            Moves.Clip("Gossip", 0.6f, Moves.Event(0.05f, "Talk", 0.8f), Moves.Event(0.2f, "CauseGossip", GossipData)),
+            Moves.Clip("Yawn", 0.8f, Moves.Event(0.05f, "Talk", 1f), Moves.Event(0.1f, "CreateSleepZ"), Moves.Event(0.3f, "CauseSleepiness", SleepData)),
+            Moves.Clip("MobJustice", 0.6f, Moves.Event(0.05f, "Talk", 1f), Moves.Event(0.2f, "CauseMobJustice", MobData)),
+            Moves.Clip("MindBlast", 0.6f, Moves.Event(0.2f, "CauseFloorWideHeadaches")),
+            Moves.Clip("Headache", 2f),
+            Moves.Clip("Levitate", 0.6f, Moves.Event(0.2f, "LevitateEverything", LevitateData)),
+            Moves.Clip("GroundSlam", 1f, Moves.Event(0.02f, "JumpUp", 5.5f), Moves.Event(0.15f, "SetupEarthquakeSlam")),
+            Moves.Clip("ThunderClap", 0.5f, Moves.Event(0.2f, "CauseThunderClap", 8f)),
+            Moves.Clip("BlackHole", 0.6f, _spawnBlackHole),
+            Moves.Clip("Teleport", 0.3f),
+            Moves.Clip("FireGun", 0.25f, Moves.Event(0.02f, "StartWeaponTargetting"), Moves.Event(0.08f, "PerformAction"), Moves.Event(0.08f, "UseAmmo")),
+            Moves.Clip("MachineGun", 0.5f, Moves.Event(0.02f, "ShowWeapon", (int)WeaponType.MachineGun), Moves.Event(0.03f, "StartWeaponTargetting"), Moves.Event(0.1f, "FireWeapon"), Moves.Event(0.2f, "FireWeapon"), Moves.Event(0.3f, "FireWeapon")),
+            Moves.Clip("MailBomb", 0.5f, Moves.Event(0.05f, "ShowWeapon", (int)WeaponType.MailBomb), Moves.Event(0.2f, "FireWeapon")),
+            Moves.Clip("Reload", 0.5f, Moves.Event(0.3f, "PerformAction"), Moves.Event(0.45f, "ExitState")),
+            Moves.Clip("CoffeeDrink", 0.6f, Moves.Event(0.05f, "ShowWeapon", (int)WeaponType.CoffeeMugDrink), Moves.Event(0.3f, "PerformAction"), Moves.Event(0.55f, "ExitState")),
         };
         controller.animationClips = clips.ToArray();
     }
@@ -174,10 +173,10 @@ public static class SpecialMoves
     });
 
     // What a mind blast gives every enemy on the floor (CharacterMovement.headacheState): holding its head, 2 s.
-    public static TemporaryMovementState Headache => Get("Headache", () => Timed("Headache", 2f));
+    public static TemporaryMovementState Headache => Assets.Get("Headache", () => Timed("Headache", 2f));
 
     // Where a yawn puts the enemies it reaches: standing asleep while their stun lasts.
-    static StunnedMovementState Sleeping => Get("Sleeping", () =>
+    static StunnedMovementState Sleeping => Assets.Get("Sleeping", () =>
     {
         StunnedMovementState state = State<StunnedMovementState>("Sleeping");
         state.getUpState = Moves.GetUp;
@@ -186,7 +185,7 @@ public static class SpecialMoves
         return state;
     });
 
-    static Projectile Bullet => Get("Bullet", () =>
+    static Projectile Bullet => Assets.Get("Bullet", () =>
     {
         Projectile bullet = Shot("Bullet", 0.05f, Moves.Damage("Bullet Damage", 1f, DamageType.Bullet, DamageSourceType.Arm, true));
         bullet.GetComponent<Rigidbody>().useGravity = false;
@@ -196,7 +195,7 @@ public static class SpecialMoves
     });
 
     // Thrown in an arc; blows up where it lands or hits.
-    static Projectile MailBomb => Get("MailBomb", () =>
+    static Projectile MailBomb => Assets.Get("MailBomb", () =>
     {
         Projectile bomb = Shot("MailBomb", 0.12f, Moves.Damage("Mail Bomb Damage", 1f, DamageType.Bullet, DamageSourceType.Arm, true));
         Scenes.Set(bomb, "_speed", 6f);
@@ -207,7 +206,7 @@ public static class SpecialMoves
         return bomb;
     });
 
-    static Projectile Poo => Get("Poo", () =>
+    static Projectile Poo => Assets.Get("Poo", () =>
     {
         Projectile poo = Shot("Poo", 0.08f, Moves.Damage("Poo Damage", 1f, DamageType.Bullet, DamageSourceType.Leg, true));
         Scenes.Set(poo, "_speed", 12f);
@@ -226,7 +225,7 @@ public static class SpecialMoves
         return projectile;
     }
 
-    static Explosion Explosion => Get("Explosion", () =>
+    static Explosion Explosion => Assets.Get("Explosion", () =>
     {
         GameObject go = Scenes.Obj("Explosion", Prefabs);
         go.AddComponent<Rigidbody>().isKinematic = true;
@@ -241,7 +240,7 @@ public static class SpecialMoves
     });
 
     // Pulls the enemies within 4 units of it off their feet for its 2 seconds.
-    static GameObject BlackHole => Get("BlackHole", () =>
+    static GameObject BlackHole => Assets.Get("BlackHole", () =>
     {
         GameObject go = Scenes.Obj("BlackHole", Prefabs);
         go.AddComponent<BlackHoleSuction>();
@@ -249,7 +248,7 @@ public static class SpecialMoves
         return go;
     });
 
-    static MindAttackRing MindRing => Get("MindAttackRing", () =>
+    static MindAttackRing MindRing => Assets.Get("MindAttackRing", () =>
     {
         GameObject go = Scenes.Obj("MindAttackRing", Prefabs);
         MindAttackRing ring = go.AddComponent<MindAttackRing>();
@@ -293,43 +292,11 @@ public static class SpecialMoves
 
     static AnimationMessageData Data(string name, System.Action<AnimationMessageData> set)
     {
-        return Get(name, () =>
+        return Assets.Get(name, () =>
         {
             AnimationMessageData data = ScriptableObject.CreateInstance<AnimationMessageData>();
             set(data);
             return data;
         });
-    }
-
-    static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
-    {
-        return new AnimationClip { name = name, length = length, events = events };
-    }
-
-    static AnimationEvent Event(float time, string function, Object argument = null)
-    {
-        return new AnimationEvent { time = time, functionName = function, objectReferenceParameter = argument };
-    }
-
-    static AnimationEvent Event(float time, string function, float argument)
-    {
-        return new AnimationEvent { time = time, functionName = function, floatParameter = argument };
-    }
-
-    static AnimationEvent Event(float time, string function, int argument)
-    {
-        return new AnimationEvent { time = time, functionName = function, intParameter = argument };
-    }
-
-    static T Get<T>(string name, System.Func<T> make) where T : Object
-    {
-        string key = typeof(T).Name + "/" + name;
-        if (!_made.TryGetValue(key, out Object made) || !made)
-        {
-            made = make();
-            made.name = name;
-            _made[key] = made;
-        }
-        return (T)made;
     }
 }
