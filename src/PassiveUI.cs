@@ -25,7 +25,6 @@ public class PassiveUI : MonoBehaviour, ISelectHandler, ISubmitHandler
             SingletonBehaviour<PassiveManager>.Instance.activePassiveUpgrades.Add(passiveCardstats);
             SingletonBehaviour<UnitManager>.Instance.GetHero().Health.extraHealth += passiveCardstats.increaseMaxHealth;
             SingletonBehaviour<PassiveManager>.Instance.CalculateHeroMaxHealth();
-            SingletonBehaviour<UnitManager>.Instance.GetHero().Health.SetCurrentHealth(SingletonBehaviour<UnitManager>.Instance.GetHero().Health.CurrentHealth + passiveCardstats.increaseMaxHealth);
             SingletonBehaviour<HealthBar>.Instance.UpdateHealthBar(SingletonBehaviour<UnitManager>.Instance.GetHero().Health.CurrentHealth, SingletonBehaviour<UnitManager>.Instance.GetHero().Health.maxHealth);
             SingletonBehaviour<PassiveManager>.Instance.SetComboMultiplier();
             if (!passiveCardstats.canRepeat)

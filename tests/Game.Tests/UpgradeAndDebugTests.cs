@@ -105,6 +105,18 @@ public class UpgradeAndDebugTests
         Assert.Equal(0, PlayerLoop.exceptionCount);
     }
 
+    // A max-health perk raises the health by the rise of the max, once: Thick Skin at 6/10 gives 11/15.
+    [Fact]
+    public void AMaxHealthPerkHealsByItsRiseOnly()
+    {
+        Host host = Start(3);
+        PassiveManager.Instance.passiveList.RemoveAll(p => p.name != "Thick Skin");
+        Do(host, "press KeypadMinus", "press KeypadMinus", "press KeypadMinus", "press KeypadMinus");
+        Assert.Contains("+5 MAX HEALTH", Promote(host));
+        Do(host, "submit", "wait 1");
+        Assert.Equal((11f, 15f), (Hero.Health.CurrentHealth, Hero.Health.maxHealth));
+    }
+
     // F2-F4 and F6 slow time and toggle back, F12 unlocks every archetype, Ctrl+L with the screen open skips to the next
     // promotion; in the boss level Tab makes the enemies (the boss) say "YOU'RE FIRED!".
     [Fact]
