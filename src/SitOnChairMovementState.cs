@@ -208,6 +208,7 @@ public class SitOnChairMovementState : CharacterMovementState
         }
         character.Torso.transform.position = character.Torso.transform.position.WithZ(0f);
         character.Torso.constraints = RigidbodyConstraints.FreezePositionZ;
+        physics.SetMaintainHeightComponents(true);
     }
 
     public override void SetChair(CharacterMovement character, OfficeChair chair)

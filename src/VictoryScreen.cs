@@ -19,6 +19,8 @@ public class VictoryScreen : SingletonBehaviour<VictoryScreen>
     {
         _hasWon = true;
         SingletonBehaviour<UnlockManager>.Instance.UnlockTrophy();
+        SingletonBehaviour<UnlockManager>.Instance.RaiseWage();
+        SingletonBehaviour<PlayerPromotion>.Instance.SavePlayerPromotion();
         _victoryScreen.SetActive(true);
         FindObjectOfType<EventSystem>().SetSelectedGameObject(_firstSelected);
     }

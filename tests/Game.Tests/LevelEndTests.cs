@@ -96,9 +96,13 @@ public class LevelEndTests
         Assert.True(Time.timeScale < 0.5f);
         Assert.Equal(1, PlayerPromotion.bossesDefeated);
         Assert.Equal(1, PlayerPrefs.GetInt("Trophy 0"));
+        Assert.Equal(1, PlayerPrefs.GetInt("MinimumWage"));
         host.Do("submit");
         Assert.Equal("Unlock", ActiveScene);
         Assert.InRange(Time.timeScale, 0.9f, 1f);
+        host.Do("wait 0.1");
+        Assert.Contains("UnlockCard(Clone)/Name: Caffeine Addict", host.Do("look"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Unlock 3"));
     }
 
     [Fact]

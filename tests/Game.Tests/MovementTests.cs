@@ -92,6 +92,7 @@ public class MovementTests
     {
         Host host = Level(alone: true, wait: 0.5f);
         Put(host, 2f, 0);
+        float standing = Hero.Movement.Torso.position.y;
         Do(host, "press C", "wait 1.5");
         Assert.Equal("Sit On Chair", State(Hero));
         Assert.True(Hero.Movement.IsBusyWorking());
@@ -99,14 +100,17 @@ public class MovementTests
         Do(host, "press C", "wait 1.5");
         Assert.NotEqual("Sit On Chair", State(Hero));
         Assert.InRange(Hero.Movement.Torso.worldCenterOfMass.z, -0.05f, 0.05f);
+        Assert.Equal(standing, Hero.Movement.Torso.position.y, 1);
         Assert.Equal(0, PlayerLoop.exceptionCount);
     }
 
-    // A worker starts seated at its desk's chair, so that chair cannot be taken; the hero coming near gets it up.
+    // A worker starts seated at its desk's chair, so that chair cannot be taken; the hero coming near gets it up, and it
+    // stands as the hero does and comes at it.
     [Fact]
     public void WorkersStartSeatedAtTheirDesksAndGetUpWhenTheHeroComes()
     {
         Host host = Level(wait: 0.5f);
+        float standing = Hero.Movement.Torso.position.y;
         Unit worker = Array.Find(UnityEngine.Object.FindObjectsOfType<Unit>(), u => u.name.StartsWith("Worker") && u.Floor == 0);
         Assert.Equal("Seated At Desk", State(worker));
         Assert.True(worker.Movement.IsBusyWorking());
@@ -114,6 +118,9 @@ public class MovementTests
         Do(host, "hold Right", "wait 1", "release Right", "wait 2");
         Assert.False(worker.Movement.IsBusyWorking());
         Assert.NotEqual("Seated At Desk", State(worker));
+        Assert.Equal(standing, worker.Movement.Torso.position.y, 1);
+        host.Do("wait 1");
+        Assert.True(Hero.Health.CurrentHealth < Hero.Health.maxHealth);
     }
 
     [Fact]
