@@ -180,6 +180,8 @@ public class CharacterPhysics : MonoBehaviour
 
 	public void TeleportToPosition(Quaternion rotation, Vector3 position, bool resetVelocity)
 	{
+		// The legs are no longer held at the x of the place left (the elevator's, see ElevatorEnterTrigger).
+		_hasLegCorrectionX = false;
 		Transform torso = _movement.Torso.transform;
 		Quaternion turn = rotation * Quaternion.Inverse(torso.rotation);
 		Vector3 torsoPosition = torso.position;
