@@ -62,6 +62,25 @@ public class OfficeTests
     }
 
     [Fact]
+    public void AfterEachRideTheHeroRunsOutOfTheElevatorAtItsNormalSpeed()
+    {
+        // The first second of running from the start is the normal distance; Right goes back into the elevator.
+        Host host = Level(alone: true, wait: 0.5f);
+        Do(host, "hold Right", "wait 1");
+        float normal = Hero.Position.x;
+        Do(host, "wait 0.5", "release Right", "wait 0.5");
+        for (int floor = 1; floor <= 2; floor++)
+        {
+            Do(host, "hold C", "wait 0.5", "release C", "wait 2");
+            Assert.Equal(floor, Hero.Floor);
+            float x = Hero.Position.x;
+            Do(host, "hold Left", "wait 1", "release Left");
+            Assert.InRange(x - Hero.Position.x, normal - 0.5f, normal + 0.5f);
+            Do(host, "hold Right", "wait 1", "release Right", "wait 0.5");
+        }
+    }
+
+    [Fact]
     public void AFullXPBarOpensThePromotionDoorAndEnteringItOffersUpgrades()
     {
         Host host = Level();
