@@ -15,10 +15,10 @@ public static class Assets
             {
                 _archetypes = new[]
                 {
-                    Archetype("The Temp", "Does whatever it takes to get the job.", 0, 0, "", new[] { "Punch", "Kick" }, null),
-                    Archetype("Jogger", "Fast on the feet, faster with the fists.", 5, 0, "", new[] { "Punch", "Dropkick", "Dodge" }, "Ninja Run"),
-                    Archetype("Slob", "Not much for work, great at breaks.", 10, 0, "", new[] { "Slap", "Fart" }, "Body Odour"),
-                    Archetype("Caffeine Addict", "Ten cups before nine.", 0, 1, "Defeat The Boss", new[] { "Punch", "Coffee Throw" }, "Caffeine High"),
+                    Archetype("The Temp", "Does whatever it takes to get the job.", 0, 0, "", new[] { "Punch", "Kick" }, null, null),
+                    Archetype("Jogger", "Fast on the feet, faster with the fists.", 5, 0, "", new[] { "Punch", "Dropkick", "Dodge" }, "Ninja Run", p => p.ninjaRun = true),
+                    Archetype("Slob", "Not much for work, great at breaks.", 10, 0, "", new[] { "Slap", "Fart" }, "Body Odour", p => p.bodyOdour = true),
+                    Archetype("Caffeine Addict", "Ten cups before nine.", 0, 1, "Defeat The Boss", new[] { "Punch", "Coffee Throw" }, "Caffeine High", p => p.caffeineHigh = true),
                 };
                 _archetypes[0].unlocked = true;
             }
@@ -26,7 +26,7 @@ public static class Assets
         }
     }
 
-    static OfficeArchitype Archetype(string name, string description, int promotions, int bosses, string lockedDescription, string[] moves, string perk)
+    static OfficeArchitype Archetype(string name, string description, int promotions, int bosses, string lockedDescription, string[] moves, string perk, System.Action<PassiveCards> effect)
     {
         OfficeArchitype archetype = ScriptableObject.CreateInstance<OfficeArchitype>();
         archetype.name = name;
@@ -45,7 +45,9 @@ public static class Assets
         archetype.startingPassives = new List<PassiveCards>();
         if (perk != null)
         {
-            archetype.startingPassives.Add(Perk(perk));
+            PassiveCards passive = Perk(perk);
+            effect(passive);
+            archetype.startingPassives.Add(passive);
         }
         return archetype;
     }

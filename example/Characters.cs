@@ -225,7 +225,7 @@ public static class Characters
         Scenes.Set(movement, "idleStateStunned", Moves.IdleStunned);
         Scenes.Set(movement, "runState", Moves.Run);
         Scenes.Set(movement, "runInjuredState", Moves.RunInjured);
-        Scenes.Set(movement, "runNinjaState", Moves.Run);
+        Scenes.Set(movement, "runNinjaState", Moves.RunNinja);
         Scenes.Set(movement, "turnAroundState", Moves.TurnAround);
         Scenes.Set(movement, "jumpUpState", Moves.JumpUp);
         Scenes.Set(movement, "jumpDownState", Moves.Fall);
@@ -236,6 +236,7 @@ public static class Characters
         Scenes.Set(movement, "fallOverHeadacheState", Moves.Tumble);
         Scenes.Set(movement, "standingPanic", Moves.IdleStunned);
         Scenes.Set(movement, "groinPainState", Moves.GroinPain);
+        Scenes.Set(movement, "revulsedState", Moves.Revulsed);
         Scenes.Set(movement, "headHurtState", Moves.HeadHurt);
         Scenes.Set(movement, "staggeredHeadHurt", Moves.StaggeredHeadHurt);
         Scenes.Set(movement, "slapSpin", Moves.SlapSpin);

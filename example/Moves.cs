@@ -12,6 +12,8 @@ public static class Moves
 
     public static MobileMovementState Run => Assets.Get("Run", () => Mobile("Run", 0f));
 
+    public static MobileMovementState RunNinja => Assets.Get("Run Ninja", () => Mobile("RunNinja", 0f));
+
     public static MobileMovementState RunInjured => Assets.Get("Run Injured", () => Mobile("RunInjured", 0f));
 
     public static MobileMovementState JumpUp => Assets.Get("Jump Up", () => Mobile("JumpUp", 0f));
@@ -71,6 +73,8 @@ public static class Moves
     public static StaggeredMovementState HeadHurt => Assets.Get("Head Hurt", () => Stagger("HeadHurt", 0.6f));
 
     public static StaggeredMovementState StaggeredHeadHurt => Assets.Get("Staggered Head Hurt", () => Stagger("StaggeredHeadHurt", 0.8f));
+
+    public static StaggeredMovementState Revulsed => Assets.Get("Revulsed", () => Stagger("Revulsed", 0.8f));
 
     public static StunnedMovementState GroinPain => Assets.Get("Groin Pain", () =>
     {
@@ -279,6 +283,7 @@ public static class Moves
             Clip("IdleStunned", 1f),
             Clip("Run", 0.5f),
             Clip("RunInjured", 0.6f),
+            Clip("RunNinja", 0.4f),
             Clip("TurnAround", 0.3f),
             Clip("JumpUp", 0.5f),
             Clip("Fall", 0.5f),
@@ -288,6 +293,7 @@ public static class Moves
             Clip("HeadHurt", 0.6f),
             Clip("StaggeredHeadHurt", 0.8f),
             Clip("GroinPain", 1f),
+            Clip("Revulsed", 0.8f),
             Clip("SlapSpin", 0.6f),
             Clip("Tumble", 1f),
             Clip("Death", 1f, Event(0f, "SpinBackwards", Topple)),

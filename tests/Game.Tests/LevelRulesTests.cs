@@ -90,6 +90,32 @@ public class LevelRulesTests
         Assert.Equal(26f, enemy.Health.CurrentHealth);
     }
 
+    // The archetypes' starting perks: the Jogger's ninja run, the Slob's body odour where it teleports, and the Caffeine
+    // Addict's caffeine high (no damage taken while its next hit is doubled).
+    [Fact]
+    public void EachArchetypesStartingPerkActs()
+    {
+        Host host = Level(archetype: 1, alone: true, wait: 0.1f);
+        Do(host, "hold Left", "wait 0.5");
+        Assert.Equal("Run Ninja", State(Hero));
+
+        host = Level(archetype: 2, moves: new[] { "Teleport" }, waves: false, alone: true, wait: 0.5f);
+        Unit enemy = EnemyAt(host, 3.8f);
+        Do(host, "press Z", "wait 0.35");
+        Assert.Equal("Revulsed", State(enemy));
+
+        PassiveCards perk = Assets.Perk("Screaming Corpses");
+        perk.screamingCorpses = true;
+        host = Level(archetype: 3, change: state => state.passivesList.Add(perk), alone: true, wait: 0.1f);
+        Unit corpse = Opponent(host, -4f, 3f);
+        corpse.Health.TakeDamage(new Damage(Hero, 3f, DamageType.Melee));
+        host.Do("wait 0.5");
+        corpse.Health.TakeDamage(new Damage(Hero, 1f, DamageType.Melee));
+        Hero.Health.TakeDamage(new Damage(corpse, 2f, DamageType.Melee));
+        Assert.Equal(Hero.Health.maxHealth, Hero.Health.CurrentHealth);
+        Assert.Equal(1, ComboCounter.Instance.GetDamageMultiplier());
+    }
+
     // --- 15 Health: damage numbers and flash, the enemy health bar, falling out of the screen ---
 
     [Fact]
