@@ -75,8 +75,9 @@ public static partial class Scenes
         GameObject floor = Obj(name, prefabs);
         FloorHolder holder = floor.AddComponent<FloorHolder>();
         Slab(floor.transform, elevators);
-        Block(floor.transform, "WallLeft", new Vector3(-10f, 2f, 1f), new Vector3(0.4f, 4f, 8f), Ground);
-        Block(floor.transform, "WallRight", new Vector3(10f, 2f, 1f), new Vector3(0.4f, 4f, 8f), Ground);
+        // The outer walls (inner faces at x -9.8 and 9.8) are thicker than a teleport's nudge of a blocked landing point.
+        Block(floor.transform, "WallLeft", new Vector3(-10.8f, 2f, 1f), new Vector3(2f, 4f, 8f), Ground);
+        Block(floor.transform, "WallRight", new Vector3(10.8f, 2f, 1f), new Vector3(2f, 4f, 8f), Ground);
         Set(holder, "_workerDummies", new Transform[0]);
         Ladder(floor.transform, holder, prefabs);
         if (!elevators)

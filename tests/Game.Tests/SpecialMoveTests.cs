@@ -137,6 +137,17 @@ public class SpecialMoveTests
         Assert.Equal(0, PlayerLoop.exceptionCount);
     }
 
+    // A landing point in the outer wall is moved back inside, not through it.
+    [Fact]
+    public void TeleportingTowardTheOuterWallLandsInside()
+    {
+        Host host = Start("Teleport");
+        Hero.Movement.CharacterPhysics.TeleportToPosition(Hero.Movement.Torso.rotation, new Vector3(6.8f, 0.65f, 0f), true);
+        Do(host, "hold Right", "wait 0.2", "release Right", "wait 0.3", "press Z", "wait 1");
+        Assert.InRange(Hero.Position.x, 6.8f, 9.8f);
+        Assert.Equal(0, Hero.Floor);
+    }
+
     [Fact]
     public void MailBombExplodesAndEarthquakeLevitateAndBlackHoleThrowEnemiesAbout()
     {
