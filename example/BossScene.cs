@@ -14,7 +14,8 @@ public static partial class Scenes
         Transform prefabs = Prefabs();
         Presents(managers.AddComponent<PresentSpawner>(), prefabs);
         Effects(Obj("Effects"), prefabs);
-        Characters.Hero(new Vector3(-4f, 0.1f, 0f));
+        // No elevator brings the hero back up here: a fall off the roof ends the run.
+        Characters.Hero(new Vector3(-4f, 0.1f, 0f)).gameObject.AddComponent<KillOutOfScreen>();
         ColorsProfile dusk = LevelAssets.Colors("Dusk", new Color(0.9f, 0.5f, 0.3f), false);
         Sky(CameraRig(), dusk);
         Building(Roof(prefabs), dusk);

@@ -119,6 +119,16 @@ public class LevelEndTests
         Assert.Equal(5, Reinforcements);
     }
 
+    // No elevator brings the hero back on the roof: falling off it ends the run.
+    [Fact]
+    public void AHeroFallingOffTheRoofGetsGameOver()
+    {
+        Host host = Scene("Boss");
+        Do(host, "hold Left", "wait 1", "release Left", "wait 9");
+        Assert.False(Hero.Health.IsAlive);
+        Assert.Contains("GameOverScreen/Heading: GAME OVER", host.Do("look"));
+    }
+
     [Fact]
     public void TheHelicopterBringsTheFallenBossBack()
     {
