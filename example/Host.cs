@@ -93,6 +93,19 @@ public class Host
                     button.onClick.Invoke();
                 }
                 break;
+            case "choose":
+                int split = arg.IndexOf(' ');
+                TMP_Dropdown list = Named(split < 0 ? arg : arg.Substring(0, split))?.GetComponent<TMP_Dropdown>();
+                int option = list == null ? -1 : list.options.FindIndex(o => o.text == arg.Substring(split + 1).Trim());
+                if (option < 0)
+                {
+                    Console.WriteLine("no option " + arg);
+                }
+                else
+                {
+                    list.value = option;
+                }
+                break;
             case "type":
                 TypeText(arg);
                 break;
@@ -104,7 +117,7 @@ public class Host
                 Application.Quit();
                 return;
             default:
-                Console.WriteLine("commands: hold KEY, release KEY, press KEY, wait SECONDS, select NAME, click NAME, submit, type TEXT, look, quit");
+                Console.WriteLine("commands: hold KEY, release KEY, press KEY, wait SECONDS, select NAME, click NAME, choose LIST OPTION, submit, type TEXT, look, quit");
                 return;
         }
         if (!Done)
@@ -188,6 +201,7 @@ public class Host
     static void Look()
     {
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+        Console.WriteLine("screen: " + Screen.width + " x " + Screen.height);
         foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
         {
             if (text.enabled && !string.IsNullOrEmpty(text.text) && OnScreen(text))

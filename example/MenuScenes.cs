@@ -237,6 +237,7 @@ public static partial class Scenes
         Sprite off = Assets.Sprite("Unchecked");
         SettingsMenu menu = panel.AddComponent<SettingsMenu>();
         menu.resolutionDropDown = Ui("Resolution", panel.transform).AddComponent<TMP_Dropdown>();
+        menu.resolutionDropDown.onValueChanged.AddListener(menu.SetResolution); // its On Value Changed
         GameObject fullScreen = Button(panel.transform, "FullScreen", "FULL SCREEN", menu, "SetFullScreen");
         fullScreen.GetComponent<Image>().sprite = on;
         Set(menu, "_buttonImage", fullScreen.GetComponent<Image>());

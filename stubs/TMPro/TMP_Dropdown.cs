@@ -43,6 +43,8 @@ namespace TMPro
             }
         }
 
+        public DropdownEvent onValueChanged => m_OnValueChanged;
+
         public int value
         {
             get { return m_Value; }

@@ -117,10 +117,15 @@ public class MenuTests
     }
 
     [Fact]
-    public void PerformanceModesSwitchLightsAndAreSaved()
+    public void TheResolutionIsChosenAndPerformanceModesSwitchLightsAndAreSaved()
     {
         Host host = Scene("Archetype");
         Assert.Contains("list Canvas/Settings/Resolution: 1280 x 720, 1600 x 900, 1920 x 1080 (chosen 2)", host.Do("look"));
+        host.Do("choose Resolution 1600 x 900");
+        Assert.Contains("screen: 1600 x 900", host.Do("look"));
+        host.Do("choose Resolution 1280 x 720");
+        Assert.Contains("screen: 1280 x 720", host.Do("look"));
+        host.Do("choose Resolution 1920 x 1080");
         host.Do("click AveragePC");
         Assert.Equal(1, PlayerPrefs.GetInt("Settings_onlyHasAveragePC"));
         Assert.False(GameObject.Find("SpotLight").GetComponent<Light>().enabled);
