@@ -23,6 +23,7 @@ public class PropsAndWavesTests
     public void SleepersWakeWhenTheHeroArrivesThenTheDelayedEnemiesAndALateHealthPresentCome()
     {
         Host host = Level(seed: 1);
+        Hero.Health.SetInvulnerable(1000f); // unhurt, so the present for clearing the floor is no health present
         host.Do("wait 3");
         Unit[] sleepers = Units("Sleeper", 1);
         Assert.Equal(2, sleepers.Length);
