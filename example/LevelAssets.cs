@@ -61,7 +61,20 @@ public static class LevelAssets
         CharacterMovementState kick = Assets.Move("Kick");
         kick.combinedMove = Assets.Move("Flying Kick");
         kick.combinedMove.moveDescription = "A KICK WITH A RUN-UP";
+        Assets.Move("Pistol").combinedMove = Move("Machine Gun", "THREE SHOTS AT A TIME");
+        Assets.Move("Fart").combinedMove = Move("Egg Mayo Fart", "A FART THAT FIRES POO BEHIND YOU"); // the Slob's move
         return new[] { Assets.Move("Punch"), kick, Assets.Move("Slap"), Assets.Move("Dropkick"), Assets.Move("Headbutt"),
-            Assets.Move("Shout"), Assets.Move("Gossip"), Assets.Move("Yawn"), Assets.Move("Teleport"), Assets.Move("Pistol"), Assets.Move("Mail Bomb"), Assets.Move("Reload") };
+            Assets.Move("Shout"), Assets.Move("Gossip"), Assets.Move("Yawn"), Assets.Move("Teleport"), Assets.Move("Pistol"), Assets.Move("Mail Bomb"), Assets.Move("Reload"),
+            Move("Mob Justice", "THE FLOOR TURNS ON ONE WORKER, WHO FLEES"), Move("Levitate", "LIFTS EVERY ENEMY ON THE FLOOR"),
+            Move("Earthquake", "JUMP AND SLAM THE FLOOR, KNOCKING ENEMIES OVER"), Move("Mind Blast", "GIVES EVERY ENEMY ON THE FLOOR A HEADACHE"),
+            Move("Black Hole", "PULLS THE ENEMIES AROUND YOU IN"), Move("Thunder Clap", "A CLAP THAT KNOCKS DOWN THE ENEMIES AROUND YOU"),
+            Move("Coffee Break", "DOUBLE XP FOR THE NEXT 3 KILLS"), Move("Force Push", "PUSHES THE ENEMIES IN FRONT AWAY") };
+    }
+
+    static CharacterMovementState Move(string name, string description)
+    {
+        CharacterMovementState move = Assets.Move(name);
+        move.moveDescription = description;
+        return move;
     }
 }

@@ -166,6 +166,58 @@ public class UpgradeAndDebugTests
         return enemies;
     }
 
+    // The dealt move card of that name is picked, rerolling until it is dealt.
+    static void Pick(Host host, string card)
+    {
+        for (int i = 0; i < 3 && !Dealt().Contains(card); i++)
+        {
+            Do(host, "select ReRollCard(Clone)", "submit", "wait 0.6");
+        }
+        Assert.Contains(card, Dealt());
+        Do(host, "select UpgradeCard(Clone)#" + (System.Array.IndexOf(Dealt(), card) + 1), "submit", "wait 1");
+    }
+
+    // Thunder clap and black hole are dealt on the upgrade screen, the pistol mutates into the machine gun, and each does
+    // its work on the enemies: the gun fires 3 shots, the clap knocks down those around, the black hole pulls them in.
+    [Fact]
+    public void SpecialMovesArePickedOrMutatedIntoAndWorkOnEnemies()
+    {
+        Host host = Start(0, "Punch", "Pistol");
+        Promote(host);
+        Pick(host, "THUNDER CLAP");
+        Promote(host);
+        Pick(host, "BLACK HOLE");
+        Assert.Contains("MUTATION!", Promote(host));
+        Do(host, "select MoveCard(Clone)#2", "wait 0.6");
+        Assert.Contains("text Canvas/MutateScreen/MutationName: Machine Gun", host.Do("look"));
+        Do(host, "submit", "wait 1");
+        Assert.Equal(new[] { "Punch", "Machine Gun", "Thunder Clap", "Black Hole" }, MoveNames());
+        Assert.False(PauseMenuContoller.Instance.isMenuOpen);
+
+        // The punch goes by with no one near; three shots kill an enemy of 3 health.
+        Enemies(host);
+        Do(host, "press Z", "wait 0.5");
+        Unit[] enemies = Enemies(host, 2.5f);
+        host.Do("press Z");
+        Assert.Equal("Machine Gun", State(Hero));
+        host.Do("wait 0.6");
+        Assert.False(enemies[0].Health.IsAlive);
+        Assert.Equal(3, UpgradeManager.Instance.moveAmmo[1].currentAmmo);
+
+        enemies = Enemies(host, 1.5f, -1.5f);
+        host.Do("press Z");
+        Assert.Equal("Thunder Clap", State(Hero));
+        host.Do("wait 0.4");
+        Assert.All(enemies, e => Assert.True(e.Movement.IsStunned));
+
+        enemies = Enemies(host, 2.5f, -2.5f);
+        Do(host, "wait 0.3", "press Z");
+        Assert.Equal("Black Hole", State(Hero));
+        host.Do("wait 0.6");
+        Assert.All(enemies, e => Assert.InRange(e.Position.x, -1.6f, 1.6f));
+        Assert.Equal(0, PlayerLoop.exceptionCount);
+    }
+
     // With the drunken master perk a broken combo of more than 4 makes the enemies on the floor panic; mob justice's
     // victim is neutral for its 5 s and an enemy again after them.
     [Fact]
