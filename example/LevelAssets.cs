@@ -44,6 +44,23 @@ public static class LevelAssets
             Perk("Vampire", "HEAL 1 FOR EACH KILL", p => p.stealHealth = 1f),
             Perk("Thick Hide", "TAKE 1 LESS DAMAGE", p => p.reduceDamage = 1),
             Perk("Pacifist", "SKIPPING A FLOOR REWARDS ITS ENEMIES' XP", p => p.pacifist = true),
+            Perk("Groin Vampire", "HEAL 1 FOR EACH HIT IN THE GROIN", p => p.stealHealthGroin = 1f),
+            Perk("Low Blow", "HITS IN THE GROIN STUN 1 S LONGER", p => p.groinPainTime = 1f),
+            Perk("Second Wind", "HEAL A LITTLE WITH EACH MOVE AFTER THE FIFTH", p => p.increaseHealthCombo = true),
+            Perk("Well Rounded", "+1 MAX HEALTH FOR EACH MOVE YOU HAVE", p => p.increaseMaxHealthPerMove = true),
+            Perk("Iron Fist", "ARM ATTACKS DO 1 MORE DAMAGE", p => p.increasePunchDamage = 1),
+            Perk("Steel Toes", "KICKS DO 1 MORE DAMAGE", p => p.increaseKickDamage = 1),
+            Perk("Rotten Corpses", "KILLED ENEMIES MAY FART", p => p.corpsesCanFart = true),
+            Perk("Lucky Bullet", "1 IN 5 KILLS TOSSES UP A LUCKY BULLET", p => p.luckyBullet = true),
+            Perk("Second Chance", "ONE MISSED ATTACK DOESN'T BREAK YOUR COMBO", p => p.canMissAttackWithoutBreakingCombo = true),
+            Perk("Retail Therapy", "EACH REROLL HEALS 6", p => p.reRollsHeal = true),
+            Perk("Clumsy Enemies", "ENEMIES SLIP WHEN THEY MISS OR LAND", p => p.clumsyEnemies = true),
+            Perk("Bigger Clips", "+2 AMMO FOR EACH MOVE WITH AMMO", p => p.increaseAmmoSupply = 2),
+            Perk("Drunken Master", "BREAKING A COMBO OF 5+ BLASTS AWAY AND PANICS THE ENEMIES", p => p.drunkenMaster = true),
+            Perk("Scrounger", "TWO PRESENTS AFTER A PROMOTION DOOR", p => p.scrounger = true),
+            Perk("Screaming Corpses", "HITTING A CORPSE DOUBLES YOUR NEXT HIT", p => p.screamingCorpses = true),
+            Perk("Overtime", "A BONUS WAVE WHEN YOU CLEAR A FLOOR, EVERY 3 FLOORS", p => p.moreEnemies = true),
+            Perk("Loud Mouth", "SHOUTS REACH FURTHER AND PUSH HARDER", p => p.loudMouth = true),
         };
     }
 

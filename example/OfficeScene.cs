@@ -439,6 +439,9 @@ public static partial class Scenes
         PassiveManager passives = managers.AddComponent<PassiveManager>();
         passives.passiveList = LevelAssets.Perks();
         passives.cardDescription = upgrades.cardDescription;
+        GameObject bullet = Obj("LuckyBullet", prefabs); // what a kill with the lucky bullet perk may toss up
+        Set(bullet.AddComponent<DestroyAfterTime>(), "time", 2f);
+        Set(passives, "_luckyBulletPrefab", bullet.AddComponent<Rigidbody>());
         GameObject perk = CardPrefab(prefabs, "PerkCard", CardState.PassiveCard);
         perk.AddComponent<PassiveUI>().cardName = Text(perk.transform, "Name", "");
         passives.emptyPassiveCard = perk;

@@ -218,6 +218,49 @@ public class UpgradeAndDebugTests
         Assert.Equal(0, PlayerLoop.exceptionCount);
     }
 
+    // The dealt perk of that name is chosen.
+    static void Choose(Host host, string perk)
+    {
+        string[] dealt = PassiveManager.Instance.activePassiveList.Select(c => c.GetComponent<PassiveUI>().passiveCardstats.name).ToArray();
+        Assert.True(dealt.Contains(perk), string.Join(", ", dealt));
+        Do(host, "select PerkCard(Clone)#" + (System.Array.IndexOf(dealt, perk) + 1), "submit", "wait 1");
+    }
+
+    // Perks chosen on the perk screens act: Loud Mouth makes a shout reach further than its 3, Well Rounded gives +1 max
+    // health a move, Retail Therapy heals 6 a reroll.
+    [Fact]
+    public void ChosenPerksLengthenTheShoutAddHealthPerMoveAndHealOnRerolls()
+    {
+        Host host = Start(3, "Punch", "Shout", "Pistol");
+        Promote(host);
+        Choose(host, "Loud Mouth");
+        Skip(host, 3);
+        Promote(host);
+        Choose(host, "Well Rounded");
+        Assert.Contains("text Canvas/HUD/Health/Max: 13", host.Do("look"));
+        Skip(host, 3);
+        Promote(host);
+        Choose(host, "Retail Therapy");
+
+        Enemies(host);
+        Do(host, "press Z", "wait 0.5");
+        Unit enemy = Enemies(host, 4.3f)[0];
+        enemy.AI.PauseInput(3f);
+        Do(host, "press Z", "wait 0.4");
+        Assert.Equal("Shout", State(Hero));
+        Assert.True(enemy.Movement.IsStunned, "the shout did not reach x 4.3");
+
+        for (int i = 0; i < 7; i++)
+        {
+            host.Do("press KeypadMinus");
+        }
+        Skip(host, 1);
+        Promote(host);
+        Do(host, "select ReRollCard(Clone)", "submit", "wait 0.6");
+        Assert.Equal(12f, Hero.Health.CurrentHealth);
+        Assert.Equal(0, PlayerLoop.exceptionCount);
+    }
+
     // With the drunken master perk a broken combo of more than 4 makes the enemies on the floor panic; mob justice's
     // victim is neutral for its 5 s and an enemy again after them.
     [Fact]
