@@ -251,6 +251,9 @@ public static class Characters
         Scenes.Set(movement, "climbLadderState", Moves.ClimbLadder);
         Scenes.Set(movement, "sitOnChairState", Moves.SitOnChair);
         Scenes.Set(movement, "deathState", Moves.Death);
+        Scenes.Set(movement, "deathFartState", Moves.DeathFart);
+        Scenes.Set(movement, "slipForwardsState", Moves.Tumble);
+        Scenes.Set(movement, "slipBackwardsState", Moves.Tumble);
         Scenes.Set(movement, "deathStateFear", Moves.Death);
         Scenes.Set(movement, "attackState", Moves.EnemyPunch);
         Scenes.Set(movement, "attackPunchLeftState", Moves.EnemyPunch);

@@ -95,9 +95,13 @@ public static class Moves
         return state;
     });
 
-    public static CharacterMovementState Death => Assets.Get("Death", () =>
+    public static CharacterMovementState Death => Assets.Get("Death", () => Dying("Death"));
+
+    public static CharacterMovementState DeathFart => Assets.Get("Death Fart", () => Dying("DeathFart"));
+
+    static CharacterMovementState Dying(string animation)
     {
-        CharacterMovementState state = State<CharacterMovementState>("Death");
+        CharacterMovementState state = State<CharacterMovementState>(animation);
         state.holdUprightForceM = 0f;
         state.facingDirectionM = 0f;
         state.legJointFollowForceM = 0.2f;
@@ -105,7 +109,7 @@ public static class Moves
         state.canInterrupt = false;
         state.takeFullControl = true;
         return state;
-    });
+    }
 
     public static WallClimbMovementState WallClimb => Assets.Get("Wall Climb", () =>
     {
@@ -182,6 +186,7 @@ public static class Moves
                     break;
                 case "Kick":
                     move = Timed(name, "Kick", 0.4f, Damage("Kick Damage", 2f, DamageType.Melee, DamageSourceType.Leg, true));
+                    move.damageData.extraForce = new Vector3(1f, 3f, 0f); // kicks up: a groin kick
                     break;
                 case "Dropkick":
                     move = Timed(name, "Dropkick", 0.7f, Damage("Dropkick Damage", 2f, DamageType.Melee, DamageSourceType.Leg, true));
@@ -297,6 +302,7 @@ public static class Moves
             Clip("SlapSpin", 0.6f),
             Clip("Tumble", 1f),
             Clip("Death", 1f, Event(0f, "SpinBackwards", Topple)),
+            Clip("DeathFart", 1f, Event(0f, "SpinBackwards", Topple), Event(0.3f, "MakeFart", FartData)),
             Clip("GetUpFront", 0.7f, Event(0.35f, "PerformAction"), Event(0.6f, "ExitState")),
             Clip("GetUpBack", 0.7f, Event(0.35f, "PerformAction"), Event(0.6f, "ExitState")),
             Clip("WallClimb", 1f),

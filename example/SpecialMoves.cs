@@ -20,7 +20,7 @@ public static class SpecialMoves
             case "Force Push":
                 return Timed("ForcePush", 0.5f);
             case "Egg Mayo Fart":
-                return Timed("EggMayoFart", 0.8f);
+                return Timed("FartEggMayo", 0.8f);
             case "Gossip":
                 return Timed("Gossip", 0.6f);
             case "Yawn":
@@ -78,7 +78,7 @@ public static class SpecialMoves
         {
             Moves.Clip("Shout", 0.6f, Moves.Event(0.1f, "Shout", ShoutData), Moves.Event(0.12f, "ForcePush", ShoutData)),
             Moves.Clip("ForcePush", 0.5f, Moves.Event(0.05f, "PushHandsForward"), Moves.Event(0.1f, "ForcePush", PushData)),
-            Moves.Clip("EggMayoFart", 0.8f, Moves.Event(0.1f, "MakeFart", EggMayoData)),
+            Moves.Clip("FartEggMayo", 0.8f, Moves.Event(0.1f, "MakeFart", EggMayoData)),
             Moves.Clip("Gossip", 0.6f, Moves.Event(0.05f, "Talk", 0.8f), Moves.Event(0.2f, "CauseGossip", GossipData)),
             Moves.Clip("Yawn", 0.8f, Moves.Event(0.05f, "Talk", 1f), Moves.Event(0.1f, "CreateSleepZ"), Moves.Event(0.3f, "CauseSleepiness", SleepData)),
             Moves.Clip("MobJustice", 0.6f, Moves.Event(0.05f, "Talk", 1f), Moves.Event(0.2f, "CauseMobJustice", MobData)),
