@@ -76,8 +76,7 @@ public static class LevelAssets
     public static CharacterMovementState[] UpgradeMoves()
     {
         CharacterMovementState kick = Assets.Move("Kick");
-        kick.combinedMove = Assets.Move("Flying Kick");
-        kick.combinedMove.moveDescription = "A KICK WITH A RUN-UP";
+        kick.combinedMove = Move("Flying Kick", "A KICK WITH A RUN-UP");
         Assets.Move("Pistol").combinedMove = Move("Machine Gun", "THREE SHOTS AT A TIME");
         Assets.Move("Fart").combinedMove = Move("Egg Mayo Fart", "A FART THAT FIRES POO BEHIND YOU"); // the Slob's move
         return new[] { Assets.Move("Punch"), kick, Assets.Move("Slap"), Assets.Move("Dropkick"), Assets.Move("Headbutt"),

@@ -99,18 +99,6 @@ public static class Moves
 
     public static CharacterMovementState DeathFart => Assets.Get("Death Fart", () => Dying("DeathFart"));
 
-    static CharacterMovementState Dying(string animation)
-    {
-        CharacterMovementState state = State<CharacterMovementState>(animation);
-        state.holdUprightForceM = 0f;
-        state.facingDirectionM = 0f;
-        state.legJointFollowForceM = 0.2f;
-        state.armsJointFollowForceM = 0.2f;
-        state.canInterrupt = false;
-        state.takeFullControl = true;
-        return state;
-    }
-
     public static WallClimbMovementState WallClimb => Assets.Get("Wall Climb", () =>
     {
         WallClimbMovementState state = State<WallClimbMovementState>("WallClimb");
@@ -237,6 +225,18 @@ public static class Moves
         MobileMovementState state = State<MobileMovementState>(animation);
         state.maintainHeightOffset = heightOffset;
         state.canThinkDuring = true;
+        return state;
+    }
+
+    static CharacterMovementState Dying(string animation)
+    {
+        CharacterMovementState state = State<CharacterMovementState>(animation);
+        state.holdUprightForceM = 0f;
+        state.facingDirectionM = 0f;
+        state.legJointFollowForceM = 0.2f;
+        state.armsJointFollowForceM = 0.2f;
+        state.canInterrupt = false;
+        state.takeFullControl = true;
         return state;
     }
 
