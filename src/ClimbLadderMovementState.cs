@@ -58,7 +58,7 @@ public class ClimbLadderMovementState : CharacterMovementState
     public override void ExitState(CharacterMovement character, CharacterInput input, CharacterPhysics physics, float time)
     {
         base.ExitState(character, input, physics, time);
-        physics.SetMaintainHeightComponents(true);
+        physics.SetMaintainHeightComponents(character.Health.IsAlive);
         if (_ladderColliders != null)
         {
             IgnoreColliderGroups.IgnoreColliders(_characterColliders, _ladderColliders, false);

@@ -208,7 +208,7 @@ public class SitOnChairMovementState : CharacterMovementState
         }
         character.Torso.transform.position = character.Torso.transform.position.WithZ(0f);
         character.Torso.constraints = RigidbodyConstraints.FreezePositionZ;
-        physics.SetMaintainHeightComponents(true);
+        physics.SetMaintainHeightComponents(character.Health.IsAlive);
     }
 
     public override void SetChair(CharacterMovement character, OfficeChair chair)

@@ -123,6 +123,18 @@ public class MovementTests
         Assert.True(Hero.Health.CurrentHealth < Hero.Health.maxHealth);
     }
 
+    // Killed in its chair, a worker lies down where it died: leaving the chair holds up only the living.
+    [Fact]
+    public void AWorkerKilledInItsChairLiesDownWhereItDied()
+    {
+        Host host = Level(wait: 0.1f);
+        Unit worker = Array.Find(UnityEngine.Object.FindObjectsOfType<Unit>(), u => u.name.StartsWith("Worker") && u.Floor == 0);
+        Do(host, "hold LeftControl", "press Home", "release LeftControl", "wait 3");
+        Assert.Equal("Death", State(worker));
+        Assert.InRange(worker.Movement.Torso.position.y, 0.1f, 0.35f);
+        Assert.InRange(worker.Movement.Torso.position.x, 1f, 3f);
+    }
+
     [Fact]
     public void AFallBelowTheScreenPutsTheHeroBackAtTheHighestElevator()
     {
