@@ -81,6 +81,7 @@ public static class Characters
             prefab.transform.SetParent(Holder, false);
             Build(name, prefab, Vector3.zero, FactionType.Enemy, 3f, 10, working);
             prefab.AddComponent<KillOutOfScreen>(); // thrown or fallen out of the screen, an enemy dies
+            prefab.AddComponent<AdjustHealthBasedOnDifficulty>(); // tougher at the difficulty of the salary asked
         }
         return prefab;
     }

@@ -75,12 +75,15 @@ public static class LevelAssets
     // Moves every run can pick on the upgrade screen (UnlockManager._alwaysUnlockedMoves); a combined move is a mutation.
     public static CharacterMovementState[] UpgradeMoves()
     {
-        CharacterMovementState kick = Assets.Move("Kick");
+        CharacterMovementState kick = Move("Kick", "A KICK THAT LIFTS THE ENEMY OFF ITS FEET");
         kick.combinedMove = Move("Flying Kick", "A KICK WITH A RUN-UP");
         Assets.Move("Pistol").combinedMove = Move("Machine Gun", "THREE SHOTS AT A TIME");
         Assets.Move("Fart").combinedMove = Move("Egg Mayo Fart", "A FART THAT FIRES POO BEHIND YOU"); // the Slob's move
-        return new[] { Assets.Move("Punch"), kick, Assets.Move("Slap"), Assets.Move("Dropkick"), Assets.Move("Headbutt"),
-            Assets.Move("Shout"), Assets.Move("Gossip"), Assets.Move("Yawn"), Assets.Move("Teleport"), Assets.Move("Pistol"), Assets.Move("Mail Bomb"), Assets.Move("Reload"),
+        return new[] { Move("Punch", "A QUICK PUNCH"), kick, Move("Slap", "A SLAP, LEFT THEN RIGHT"), Move("Dropkick", "JUMP AT THE ENEMY FEET FIRST"),
+            Move("Headbutt", "A QUICK BLOW WITH THE HEAD"), Move("Shout", "A SHOUT THAT BLOWS THE ENEMIES IN FRONT BACK"),
+            Move("Gossip", "THE ENEMIES IN FRONT TURN ON ONE OF THEM"), Move("Yawn", "PUTS THE ENEMIES AROUND YOU TO SLEEP"),
+            Move("Teleport", "TAKES YOU 3 STEPS AHEAD IN A FLASH"), Move("Pistol", "SHOOTS THE ENEMY IN FRONT, 6 ROUNDS"),
+            Move("Mail Bomb", "THROWS A PARCEL THAT EXPLODES, 2 OF THEM"), Move("Reload", "ONE MORE ROUND FOR 2 OF YOUR MOVES"),
             Move("Mob Justice", "THE FLOOR TURNS ON ONE WORKER, WHO FLEES"), Move("Levitate", "LIFTS EVERY ENEMY ON THE FLOOR"),
             Move("Earthquake", "JUMP AND SLAM THE FLOOR, KNOCKING ENEMIES OVER"), Move("Mind Blast", "GIVES EVERY ENEMY ON THE FLOOR A HEADACHE"),
             Move("Black Hole", "PULLS THE ENEMIES AROUND YOU IN"), Move("Thunder Clap", "A CLAP THAT KNOCKS DOWN THE ENEMIES AROUND YOU"),

@@ -198,7 +198,7 @@ public static partial class Scenes
         TextMeshProUGUI description = Text(panel.transform, "SalaryDescription", "");
         Transform cards = Line(panel.transform, "Cards", -500, 0, 500);
         string[] titles = { "$10 AN HOUR", "$25 AN HOUR", "$60 AN HOUR" };
-        string[] descriptions = { "Minimum wage. Normal difficulty.", "A fair wage. Hard: enemies hit harder.", "Executive pay. Very hard: enemies hit much harder." };
+        string[] descriptions = { "Minimum wage. Normal difficulty.", "A fair wage. Hard: tougher enemies and boss.", "Executive pay. Very hard: much tougher enemies and boss." };
         Button[] buttons = new Button[titles.Length];
         for (int i = 0; i < titles.Length; i++)
         {

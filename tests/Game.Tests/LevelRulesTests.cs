@@ -171,6 +171,16 @@ public class LevelRulesTests
         Assert.False(EnemyHealthBar.Instance.barHolder.activeSelf);
     }
 
+    // The salary asked (difficulty 1) makes the office's enemies tougher: 3 health becomes 4.
+    [Fact]
+    public void AHigherDifficultyGivesTheOfficeEnemiesMoreHealth()
+    {
+        Level(wait: 0.5f, prefs: ("difficulty", 1));
+        Unit worker = Array.Find(UnityEngine.Object.FindObjectsOfType<Unit>(), u => u.name.StartsWith("Worker"));
+        Assert.Equal(4f, worker.Health.maxHealth);
+        Assert.Equal(4f, worker.Health.CurrentHealth);
+    }
+
     [Fact]
     public void AnEnemyFallingOutOfTheScreenDiesAndGivesItsXP()
     {

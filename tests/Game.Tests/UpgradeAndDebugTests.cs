@@ -177,6 +177,23 @@ public class UpgradeAndDebugTests
         Do(host, "select UpgradeCard(Clone)#" + (System.Array.IndexOf(Dealt(), card) + 1), "submit", "wait 1");
     }
 
+    // Each dealt move card shows what its move does in the description box.
+    [Fact]
+    public void EveryDealtMoveCardShowsADescription()
+    {
+        Host host = Start(0, "Punch");
+        Promote(host);
+        for (int reroll = 0; reroll < 3; reroll++)
+        {
+            for (int card = 1; card <= 3; card++)
+            {
+                string look = host.Do("select UpgradeCard(Clone)#" + card) + host.Do("look");
+                Assert.Matches("DescriptionBox/Description: .", look);
+            }
+            Do(host, "select ReRollCard(Clone)", "submit", "wait 0.6");
+        }
+    }
+
     // Thunder clap and black hole are dealt on the upgrade screen, the pistol mutates into the machine gun, and each does
     // its work on the enemies: the gun fires 3 shots, the clap knocks down those around, the black hole pulls them in.
     [Fact]
