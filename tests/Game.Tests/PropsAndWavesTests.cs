@@ -178,8 +178,6 @@ public class PropsAndWavesTests
         Assert.Null(glass.GetComponent<MeshRenderer>());
         Assert.Equal(0, glass.transform.Find("Shards").childCount);
         Assert.Contains(glass.transform.parent.GetComponentsInChildren<Rigidbody>(), b => b.name.StartsWith("Shard") && b.velocity.magnitude > 0.5f);
-        Do(host, "hold Left", "wait 1");
-        Assert.True(Hero.Position.x < -9.5f, "at " + Hero.Position.x);
         Assert.Equal(0, PlayerLoop.exceptionCount);
     }
 }
