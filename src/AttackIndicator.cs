@@ -35,6 +35,7 @@ public class AttackIndicator : MonoBehaviour
 			_smoothTrail.GetComponent<LineRenderer>().colorGradient = grad;
 		} else {
 			_spriteRenderer.color = _enemyColor;
+			_trailRenderer.startColor = _enemyColor;
 			_trailRenderer.endColor = _enemyColor.WithAlpha(0f);
 			
 			var grad = _smoothTrail.GetComponent<LineRenderer>().colorGradient;

@@ -34,7 +34,7 @@ public class BossHelicopter : SingletonBehaviour<BossHelicopter>
 		_helicopterHolder.SetActive(false);
 
 		_targetHeight = transform.position.y;
-		transform.position = (Vector3.up * (_targetHeight + 5));
+		transform.position = transform.position.WithY(_targetHeight + 5);
 	}
 
 	public void TeleportToHelicopter(CharacterMovement _transportingCharacter)

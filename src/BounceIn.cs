@@ -24,7 +24,7 @@ public class BounceIn : MonoBehaviour
 		counter = 0;
 		if (_scale)
 		{
-			transform.localScale = Vector3.one * (_bounceCurve.Evaluate(0) * _bounceOffset);
+			transform.localScale = Vector3.one * _bounceCurve.Evaluate(0);
 		}
 		else if(_yMovement)
 		{

@@ -105,7 +105,7 @@ public class BreakableProp : MonoBehaviour, IDamageableProp
         {
             SingletonBehaviour<EffectsController>.Instance.MakeGlassChips(UnityEngine.Random.Range(4, 9), _rigidbody.worldCenterOfMass, collisionVelocity * 0.66f * _pieceShatterVelocityM + _lastVelocity * 0.66f * _pieceShatterVelocityM, collisionVelocity.magnitude * 0.7f);
         }
-        if (_breakIntoPieces)
+        if (_breakIntoPieces && _piecesHolder != null)
         {
             _piecesHolder.transform.parent = transform.parent;
             _piecesHolder.gameObject.SetActive(true);
@@ -121,6 +121,8 @@ public class BreakableProp : MonoBehaviour, IDamageableProp
 
     public void TakeDamage(Damage damage)
     {
+        if (_broken) return;
+        _broken = true;
         BreakApart(damage.damageVelocity, damage.damagePoint);
     }
 }

@@ -42,6 +42,7 @@ public class Button3D : MonoBehaviour
 	{
 		_animGlyphs.SetAmplitude(0f);
 		this.StopAllCoroutines();
+		_isBeingClicked = false;
 		_onMouseExitRoutine = StartCoroutine(OnMouseExitRoutine());
 		SetColour(defaultColour);
 	}

@@ -35,6 +35,8 @@ public class CameraShake : SingletonBehaviour<CameraShake>
             if(duration < 0.06f)
                 duration = 0.06f;
 
+            if (rumbleShakeTime <= 0)
+                rumbleStengthM = 0;
             rumbleShakeTime = Mathf.Max(rumbleShakeTime, duration);
             rumbleShakeDuration = rumbleShakeTime;
             rumbleStengthM = Mathf.Max(rumbleStengthM, strengthM);
@@ -55,7 +57,10 @@ public class CameraShake : SingletonBehaviour<CameraShake>
                 duration = 0.3f;
 
             if (yShakeTime <= 0)
+            {
                 yShakeCounter = reversed ? Mathf.PI : 0;
+                yStengthM = 0;
+            }
             yShakeTime = Mathf.Max(yShakeTime, duration);
             yShakeDuration = yShakeTime;
             yStengthM = Mathf.Max(yStengthM, strengthM);
@@ -76,7 +81,10 @@ public class CameraShake : SingletonBehaviour<CameraShake>
                 duration = 0.3f;
 
             if (yShakeTime <= 0)
+            {
                 yShakeCounter = 0;
+                yStengthM = 0;
+            }
             yShakeTime = Mathf.Max(yShakeTime, duration);
             yShakeDuration = yShakeTime;
             yStengthM = Mathf.Max(yStengthM, strengthM);

@@ -150,7 +150,7 @@ public class CharacterColors : MonoBehaviour
         }
         else if (_growingBrighter)
         {
-            _flashCounter += Time.unscaledDeltaTime;
+            _flashCounter = Mathf.Min(_flashCounter + Time.unscaledDeltaTime, _flashDuration);
             float t = Mathf.Clamp01(_flashCounter / _flashDuration);
             if (t > 0)
             {

@@ -844,7 +844,7 @@ public class CharacterMovement : MonoBehaviour
 				if (array.Length != 0)
 				{
 					Ladder componentInParent = array[0].GetComponentInParent<Ladder>();
-					if (componentInParent != null && this._currentMovementState != null && this._currentMovementState.prefab != this.climbLadderState)
+					if (componentInParent != null && (this._currentMovementState == null || this._currentMovementState.prefab != this.climbLadderState))
 					{
 						if (this.PlayMovementState(this.climbLadderState, false, -1))
 						{

@@ -191,7 +191,7 @@ public class CollisionDamager : MonoBehaviour
 				CollisionDamager component = collision.rigidbody.GetComponent<CollisionDamager>();
 				if (component != null && component.enabled && component != this)
 				{
-					base.enabled = false;
+					Disable();
 					return;
 				}
 			}

@@ -84,7 +84,6 @@ public class ColorsController : SingletonBehaviour<ColorsController>
 			if (_timeBlendAmount >= 1) {
 				_timeBlendAmount = 1;
 				_transitioning = false;
-				_baseProfile = _blendProfile;
 			}
 			ColorsProfile.AssignSkyColors(_baseProfile, _blendProfile, _timeBlendAmount, _skyTop, _skyBottom);
 			ColorsProfile.AssignAmbientOcclusion(_baseProfile, _blendProfile, _timeBlendAmount, _ambientOcclusion);
@@ -116,6 +115,10 @@ public class ColorsController : SingletonBehaviour<ColorsController>
 				foreach (var volume in _volumesInLevel) {
 					volume.weight = _timeBlendAmount;
 				}
+			}
+
+			if (!_transitioning) {
+				_baseProfile = _blendProfile;
 			}
 		}
 

@@ -33,7 +33,7 @@ public class ComboCounter : SingletonBehaviour<ComboCounter> {
 
 	private int _doubleDamageUntilMove = -1;
 
-	private int _upgradedMovesLeft = -1;
+	private int _upgradedMovesLeft = 0;
 
 	private TextMeshProUGUI text;
 
@@ -142,6 +142,8 @@ public class ComboCounter : SingletonBehaviour<ComboCounter> {
 	}
 
 	public void UseUpgradedAmmo() {
-		this._upgradedMovesLeft--;
+		if (this._upgradedMovesLeft > 0) {
+			this._upgradedMovesLeft--;
+		}
 	}
 }

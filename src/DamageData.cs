@@ -735,7 +735,7 @@ public class DamageData : ScriptableEnum
 
 	public Vector3 GetExtraForce(int facingDirection, int direction)
 	{
-		float multipler = 1 + (isHeroDamage && SingletonBehaviour<ComboCounter>.HasInstance? 1 + Mathf.Floor(SingletonBehaviour<ComboCounter>.Instance.ComboLevel) * .25f : 0);
+		float multipler = 1 + (isHeroDamage && SingletonBehaviour<ComboCounter>.HasInstance? Mathf.Floor(SingletonBehaviour<ComboCounter>.Instance.ComboLevel) * .25f : 0);
 		return new Vector3(extraForce.x * (alwaysDamageFacingDirection ? facingDirection : direction) * multipler,
 			extraForce.y * multipler, 0); 
 	}

@@ -27,7 +27,7 @@ public class DelayedTalking : MonoBehaviour
 	{
 		if (Time.timeSinceLevelLoad > 0.1f && _delay > 0f) {
 			if (!_waitForEnabledAI || _character.AI.enabled) {
-				if (!_character.IsBusyWorking() && _character.Health.IsAlive && UnitManager.Instance.GetHero().Floor == _character.Unit.Floor && UnitManager.Instance.GetHero().Movement.enabled) {
+				if (!_character.IsBusyWorking() && _character.Health.IsAlive && UnitManager.Instance.GetHero() != null && UnitManager.Instance.GetHero().Floor == _character.Unit.Floor && UnitManager.Instance.GetHero().Movement.enabled) {
 					if (!_waitForNotWorkingPlayer || !UnitManager.Instance.GetHero().Movement.IsBusyWorking()) {
 						_delay -= Mathf.Clamp(Time.deltaTime, 0f, 0.0334f);
 						if (_delay <= 0f) {

@@ -233,6 +233,7 @@ public class Elevator : MonoBehaviour
         _closingDoors = true;
         _openingDoors = false;
         _doorCounter = 0;
+        _doorCloseDelay = 0;
     }
 
     public void CloseDoors(float delay)

@@ -58,7 +58,7 @@ public class ElevatorController : SingletonBehaviour<ElevatorController>
 				}
 
 				int currentEnemiesOnFloor = SingletonBehaviour<UnitManager>.Instance.NumberOfOthersOnFloor(heroFloor, Mathf.RoundToInt(_currentFloor.height / 4.0f), FactionType.Hero);
-				int enemiesOnElevatorFloor = SingletonBehaviour<UnitManager>.Instance.NumberOfOthersOnFloor(elevatorFloor, Mathf.RoundToInt(_currentFloor.height / 4.0f), FactionType.Hero);
+				int enemiesOnElevatorFloor = SingletonBehaviour<UnitManager>.Instance.NumberOfOthersOnFloor(elevatorFloor, Mathf.RoundToInt(_highestFloorBeforeElevator.height / 4.0f), FactionType.Hero);
 
 				if(currentEnemiesOnFloor == 0 && _lastEnemiesOnFloor > 0 && _currentFloor.Elevator != null && SingletonBehaviour<PassiveManager>.Instance.HasMoreEnemies())
 				{

@@ -16,7 +16,7 @@ public class ElevatorEnterTrigger : MonoBehaviour, ICollectible
         _elevator.CloseDoors(1f);
         _elevator.ResetMaterials();
 
-        character.CharacterPhysics.TeleportPosition(Vector3.forward * 3f, true);
+        character.CharacterPhysics.TeleportPosition(Vector3.forward * _elevatorBackgroundDistance, true);
         character.Health.RemoveEmbeddedObjects();
 
         character.PlayIdleState();

@@ -43,6 +43,7 @@ public class EnemyChargerAIState : EnemyAIState
         var dif = ai.TargetUnit.Position - ai.Unit.Position;
         if (Mathf.Abs(dif.y) < 3f && ai.TargetUnit.Floor == ai.Unit.Floor)
         {
+            direction.y = 0;
             if (dif.x < -.5f)
                 direction.x = -1;
             else if (dif.x > .5f)

@@ -41,6 +41,7 @@ public class EnemyFleeingAIState : EnemyAIState
             //the player is in the same level so remove y dir and run/walk away
             if (Mathf.Abs(dif.y) < 3)
             {
+                direction.y = 0;
                 if (dif.x < -.2f)
                 {
                     direction.x = 1;
@@ -60,11 +61,11 @@ public class EnemyFleeingAIState : EnemyAIState
                 direction = Vector3.zero;
                 if (dif.y < 0 && ai.Unit.Movement.Torso.transform.up.y > 0.4f && !Physics.Raycast(new Ray(ai.Unit.Position.WithX(ai.Unit.Position.x + ai.Unit.Movement.FacingDirection*5), Vector3.down),2.5f,1<<EnvironmentManager.platformLayer))
                 {
-                    //the player is below and the ai is standing up. need to find a way down
+                    //the player is below and the ai is standing up. need to run away from them
                     if (dif.x < -.5f)
-                        direction.x = -1f;
-                    else if (dif.x > .5f)
                         direction.x = 1f;
+                    else if (dif.x > .5f)
+                        direction.x = -1f;
 
                     if (!Physics.Raycast(new Ray(ai.Unit.Position.WithX( ai.Unit.Position.x+ai.Unit.Movement.FacingDirection*.7f), Vector3.down),2.5f,(1 << EnvironmentManager.platformLayer | 1 << EnvironmentManager.groundLayer)))
                     {

@@ -15,7 +15,7 @@ public class EnemyHealthBar : SingletonBehaviour<EnemyHealthBar> {
     }
     // Update is called once per frame
     void Update() {
-        if (enemyHealth != null && enemyHealth.IsAlive && barHolder.activeSelf == false) {
+        if (enemyHealth != null && enemyHealth.IsAlive) {
             barHolder.SetActive(true);
             disappearDelay = 2f;
         } else if (enemyHealth == null || enemyHealth.IsAlive == false) {

@@ -46,6 +46,7 @@ public class EnemyRunAwayState : EnemyAIState
 
     public override void Exit(EnemyAI ai)
     {
+        ai.CancelInvoke("UpdatePath");
     }
 
     public override void Update(EnemyAI ai)
@@ -59,7 +60,7 @@ public class EnemyRunAwayState : EnemyAIState
         else
             hasReachedPlayer = false;
 
-        Vector3 dir = ai.path.vectorPath[ai.currentWayPoint].WithZ(0) - (ai.Unit.Position.WithZ(0) - Vector3.up * .3f);
+        Vector3 dir = ai.path.vectorPath[Mathf.Min(ai.currentWayPoint, ai.path.vectorPath.Count - 1)].WithZ(0) - (ai.Unit.Position.WithZ(0) - Vector3.up * .3f);
         direction = dir.normalized;
 
         if (dir.magnitude < ai.nextWayPointDistance)

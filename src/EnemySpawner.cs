@@ -147,7 +147,7 @@ public class EnemySpawner : SingletonBehaviour<EnemySpawner>
 
         int index = 0;
 
-        while (_enemyCount > 0)
+        while (_enemyCount > 0 && availableSpawnPoints.Count > 0)
         {
             for (int i = 0; i < availableSpawnPoints.Count; i++)
             {

@@ -202,7 +202,7 @@ public class Experience : SingletonBehaviour<Experience>
                 maxTop += 4f;
                 for (int i = 0; i < _promotionDoors.Count; i++)
                 {
-                    if (_promotionDoors[i].transform.position.y < maxTop && ((_promotionDoors[i].transform.position.y + 0.2f)/4f >= minFloor))
+                    if (_promotionDoors[i] != null && _promotionDoors[i].transform.position.y < maxTop && ((_promotionDoors[i].transform.position.y + 0.2f)/4f >= minFloor))
                     {
                         possibleDoors.Add(_promotionDoors[i]);
                     }

@@ -85,7 +85,6 @@ public class Explosion : MonoBehaviour
 
     void TryDealDamage(Collider c, Health h, Collision collision)
     {
-        if (_hasDamaged) return;
         h.TakeDamage(new Damage(_unit, _damage.GetDamage(), _damage.damageType, collision?.rigidbody, transform.position, transform.forward * 0f * _damage.velocitySpeedM + _damage.GetExtraForce((int) Mathf.Sign(_rb.velocity.x),(int)Mathf.Sign(_rb.velocity.x)), _rb, _damage.explosionForce, _damage));
         _unit.Movement.HasDealtDamageTo(h);
         _hasDamaged = true;

@@ -28,7 +28,7 @@ public class FadeAfterTime : MonoBehaviour
         else
         {
             _fadeCounter += Time.deltaTime;
-            if (_fadeCounter <= _fadeTime)
+            if (_fadeCounter - Time.deltaTime < _fadeTime)
             {
                 float normalisedTime = _fadeCounter / _fadeTime;
                 _renderer.color = _renderer.color.WithAlpha(_originalAlpha * Mathf.Clamp01(1 - normalisedTime));

@@ -15,11 +15,13 @@ public class GetUpMovementState : SlowMovementMovementState
         {
             fullBodyAnimationState = getUpFrontAnimationState;
             gettingUpFromFront = true;
+            gettingUpFromBack = false;
         }
         else
         {
             fullBodyAnimationState = getUpBackAnimationState;
             gettingUpFromBack = true;
+            gettingUpFromFront = false;
         }
         
         base.EnterState(character, input, physics);

@@ -198,6 +198,7 @@ public class Health : MonoBehaviour
 
     void Die(Damage damage)
     {
+        _deathTime = Time.time;
         if (_character != null)
         {
             _character.Die(damage);

@@ -15,6 +15,7 @@ public class HumanProjectileMovementState : CharacterMovementState {
 			Debug.Log("force Exit projectile state");
 			character.ApplyGravityToAllBodies(true);
 			character.ExitState();
+			return;
 		}
 
 		if (time < 0.3f && character.Torso.velocity.y < riseSpeed) {
@@ -84,6 +85,7 @@ public class HumanProjectileMovementState : CharacterMovementState {
 	public override void EnterState(CharacterMovement character, CharacterInput input, CharacterPhysics physics) {
 		Debug.Log("EnterState human projectile");
 		base.EnterState(character, input, physics);
+		_hasRisen = false;
 		character.ApplyGravityToAllBodies(false);
 		character.Torso.velocity = character.Torso.velocity.WithY(riseSpeed);
 		character.Torso.constraints = RigidbodyConstraints.FreezePositionZ;
@@ -97,6 +99,7 @@ public class HumanProjectileMovementState : CharacterMovementState {
 		startAdjustingHeight = copyState.startAdjustingHeight;
 		diveState = copyState.diveState;
 		facingForce = copyState.facingForce;
+		riseSpeed = copyState.riseSpeed;
 	}
 
 	public override void ExitState(CharacterMovement character, CharacterInput input, CharacterPhysics physics, float time) {

@@ -37,7 +37,7 @@ public class IgnoreOverlappingColliders : MonoBehaviour
         }
         else
         {
-            Collider[] overlaps = Physics.OverlapBox(transform.position, thisBoxCollider.size * (ignoreSize * 0.5f), transform.rotation);
+            Collider[] overlaps = Physics.OverlapBox(transform.position, Vector3.Scale(thisBoxCollider.size, transform.lossyScale) * (ignoreSize * 0.5f), transform.rotation);
  
             foreach (var col in overlaps)
             {

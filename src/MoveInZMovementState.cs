@@ -41,7 +41,7 @@ public class MoveInZMovementState : CharacterMovementState {
     public override void ExitState(CharacterMovement character, CharacterInput input, CharacterPhysics physics, float time) {
         base.ExitState(character, input, physics, time);
 
-        if (targetZ - character.Torso.worldCenterOfMass.z > 0.2f)
+        if (Mathf.Abs(targetZ - character.Torso.worldCenterOfMass.z) > 0.2f)
         {
             character.Torso.gameObject.AddComponent<LerpToZPosition>().SetZTarget(targetZ);
         }

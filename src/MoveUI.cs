@@ -200,7 +200,7 @@ public class MoveUI : MonoBehaviour, ISelectHandler, IDeselectHandler, ISubmitHa
 	}
 
     public void SetSelectableMove() {
-        if (SingletonBehaviour<UpgradeManager>.Instance.upgradeScreenStates != UpgradeScreenStates.None  || !SingletonBehaviour<MutateManager>.Instance.isMutation) {
+        if (SingletonBehaviour<UpgradeManager>.Instance.upgradeScreenStates != UpgradeScreenStates.None  || SingletonBehaviour<MutateManager>.Instance.isMutation) {
             StartCoroutine(SwitchOnCard());
         } else {
             _selectable.enabled = false;

@@ -255,7 +255,7 @@ public class PassiveManager : SingletonBehaviour<PassiveManager>
         }
 
         // Spawning Cards
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 3 && filteredList.Count > 0; i++)
         {
             int randomPassiveIndex = Random.Range(0, filteredList.Count);
             GameObject emptyPassiveCardObj = Instantiate(emptyPassiveCard, transform.position, transform.rotation);

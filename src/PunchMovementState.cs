@@ -116,6 +116,11 @@ public class PunchMovementState : CharacterMovementState
                 flag = (Physics.OverlapSphere(_punchingFist.transform.TransformPoint(Vector3.up * 0.3f), 0.66f, 262400).Length != 0);
                 hasTriedToDealDamage = true;
             }
+            if (flag && !hasHitEnemies)
+            {
+                firstPunchTime = Time.time;
+            }
+            hasHitGround = flag;
         }
         if (hasSwung && !hasHitEnemies && Time.time - swingTime > 0.04f)
         {
@@ -130,6 +135,11 @@ public class PunchMovementState : CharacterMovementState
                 flag2 = (Physics.OverlapSphere(_punchingFist.transform.TransformPoint(Vector3.up * 0.3f), 0.55f, 1024).Length != 0);
                 hasTriedToDealDamage = true;
             }
+            if (flag2 && !hasHitGround)
+            {
+                firstPunchTime = Time.time;
+            }
+            hasHitEnemies = flag2;
         }
         if (hasTriedToDealDamage)
         {

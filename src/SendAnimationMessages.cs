@@ -72,6 +72,7 @@ public class SendAnimationMessages : MonoBehaviour
         if (messageData == null)
         {
             Debug.LogError("No message data " + _movement.CurrentMovementState.name);
+            return;
         }
         _movement.AddVelocityToAllBodies(messageData.instantForce.WithX(messageData.instantForce.x * _movement.FacingDirection));
         AddForceForTime.AddForce(
@@ -144,6 +145,7 @@ public class SendAnimationMessages : MonoBehaviour
         if (messageData == null)
         {
             Debug.LogError("Missing messagedata " + _movement.CurrentMovementState.name);
+            return;
         }
         _movement.AddVelocityToAllBodies(messageData.instantForce.WithX(messageData.instantForce.x * _movement.FacingDirection));
         AddForceForTime.AddForce(
@@ -301,6 +303,7 @@ public class SendAnimationMessages : MonoBehaviour
         if (messageData == null)
         {
             Debug.LogError("No message data " + _movement.CurrentMovementState.name);
+            return;
         }
         _movement.LockTorsoHeight.LockForTime(messageData);
     }
@@ -555,6 +558,7 @@ public class SendAnimationMessages : MonoBehaviour
         if (messageData == null)
         {
             Debug.LogError("Force push, null data " + _movement.CurrentMovementState.name);
+            return;
         }
         bool hasLoudMouthPassive = _movement.Unit.Faction == FactionType.Hero && messageData.isVocalEffect && SingletonBehaviour<PassiveManager>.HasInstance && SingletonBehaviour<PassiveManager>.Instance.HasLoudMouth();
 

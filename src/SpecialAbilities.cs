@@ -183,6 +183,7 @@ public class SpecialAbilities : SingletonBehaviour<SpecialAbilities>
     {
         if (_timeSlowCoroutine != null)
         {
+            StopCoroutine(_timeSlowCoroutine);
             EndTimeSlowCoroutine();
         }
     }

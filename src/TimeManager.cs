@@ -30,7 +30,7 @@ public class TimeManager : SingletonBehaviour<TimeManager>
     
     void Start()
     {
-        if (_adjustFixedDeltaTimeWithTimeScale)
+        if (!_adjustFixedDeltaTimeWithTimeScale)
         {
             Time.fixedDeltaTime = _lowerTimestepInitiallyTo;
         }

@@ -37,7 +37,7 @@ public class UnitManager : SingletonBehaviour<UnitManager>
         CalculateNumberOfEnemies();
     }
 
-    public Unit GetHero() { return _allHeroes[0]; }
+    public Unit GetHero() { return _allHeroes.Count > 0 ? _allHeroes[0] : null; }
 
     public bool IsHeroHurt()
     {

@@ -247,7 +247,7 @@ public class UpgradeManager : SingletonBehaviour<UpgradeManager>
 
             for (int m = 0; m < GameProgressManager.CurrentGameState.architype.commonMoves.Count; m++)
             {
-                if (_upgradeCardOptions.Contains(GameProgressManager.CurrentGameState.architype.commonMoves[m]))
+                if (!_upgradeCardOptions.Contains(GameProgressManager.CurrentGameState.architype.commonMoves[m]))
                 {
                     _upgradeCardOptions.Add(GameProgressManager.CurrentGameState.architype.commonMoves[m]);
                 }

@@ -306,6 +306,20 @@ public class LevelRulesTests
         host.Do("wait 1");
         Assert.Equal(0f, (camera.position - rig.position).magnitude, 3);
 
+        // A light shake after a strong one has ended is light.
+        CameraShake.Instance.ShakeY(0.5f, 4f);
+        CameraShake.Instance.ShakeRumble(0.5f, 4f, 1f);
+        host.Do("wait 1");
+        CameraShake.Instance.ShakeY(0.5f, 0.05f);
+        CameraShake.Instance.ShakeRumble(0.5f, 0.05f, 1f);
+        float largest = 0f;
+        for (int i = 0; i < 30; i++)
+        {
+            host.Do("");
+            largest = Math.Max(largest, (camera.position - rig.position).magnitude);
+        }
+        Assert.InRange(largest, 0.001f, 0.05f);
+
         UpFloors(host, 2);
         host.Do("wait 2");
         Assert.Equal(2, Hero.Floor);

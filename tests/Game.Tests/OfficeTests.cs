@@ -132,6 +132,8 @@ public class OfficeTests
             host.Do("press KeypadMinus");
         }
         Assert.False(Hero.Health.IsAlive);
+        // For a second after its death the hero still counts where it lies (the spawners and the promotion doors ask).
+        Assert.Equal(Hero.Movement.GetFollowPosition, UnitManager.Instance.GetHeroCenter());
         host.Do("wait 3");
         string look = host.Do("look");
         Assert.Contains("YOU GOT 0 PROMOTIONS", look);
@@ -183,6 +185,12 @@ public class OfficeTests
         Do(host, "wait 5");
         Assert.False(SpecialAbilities.Instance.IsInSlowMo);
         Assert.Equal(1f, Time.timeScale);
+
+        // A promotion while time slows down ends the slow motion: the upgrade screen's pause holds.
+        Do(host, "press KeypadPlus", "press KeypadPlus", "press X", "wait 0.1", "hold LeftControl", "press L", "release LeftControl", "wait 1");
+        Assert.True(PauseMenuContoller.Instance.isMenuOpen);
+        Assert.False(SpecialAbilities.Instance.IsInSlowMo);
+        Assert.True(TimeManager.Instance.IsPaused, "time runs at " + Time.timeScale);
     }
 
     [Fact]

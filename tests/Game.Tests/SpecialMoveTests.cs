@@ -159,6 +159,7 @@ public class SpecialMoveTests
         host.Do("wait 0.6");
         Assert.False(enemies[0].Health.IsAlive, "the bomb's enemy has " + enemies[0].Health.CurrentHealth);
         Assert.True(enemies[1].Movement.IsStunned, "the blast did not reach the enemy beside");
+        Assert.True(enemies[1].Health.CurrentHealth < enemies[1].Health.maxHealth, "the blast did not hurt the enemy beside");
 
         // The slam's landing shakes the floor around the hero.
         enemies = Enemies(host, 1.5f, -2f);

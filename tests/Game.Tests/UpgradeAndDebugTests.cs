@@ -194,6 +194,22 @@ public class UpgradeAndDebugTests
         }
     }
 
+    // The archetype's common moves join the options once each: with the Punch always unlocked and the Temp's own Punch
+    // and Kick, a common Headbutt (and the Punch again) make three options, all dealt.
+    [Fact]
+    public void TheArchetypesCommonMovesAreDealtOnce()
+    {
+        Host host = Level(change: state =>
+        {
+            state.architype = Object.Instantiate(state.architype, null);
+            state.architype.commonMoves = new System.Collections.Generic.List<CharacterMovementState> { Moves.Move("Headbutt"), Moves.Move("Punch") };
+        }, moves: new[] { "Punch" }, waves: false);
+        UnlockManager.Instance._alwaysUnlockedMoves = new[] { Moves.Move("Punch") };
+        Promote(host);
+        Assert.Equal(new[] { "HEADBUTT", "KICK", "PUNCH" }, Dealt().OrderBy(c => c));
+        Assert.Equal(0, PlayerLoop.exceptionCount);
+    }
+
     // Thunder clap and black hole are dealt on the upgrade screen, the pistol mutates into the machine gun, and each does
     // its work on the enemies: the gun fires 3 shots, the clap knocks down those around, the black hole pulls them in.
     [Fact]
@@ -241,6 +257,18 @@ public class UpgradeAndDebugTests
         string[] dealt = PassiveManager.Instance.activePassiveList.Select(c => c.GetComponent<PassiveUI>().passiveCardstats.name).ToArray();
         Assert.True(dealt.Contains(perk), string.Join(", ", dealt));
         Do(host, "select PerkCard(Clone)#" + (System.Array.IndexOf(dealt, perk) + 1), "submit", "wait 1");
+    }
+
+    // With every perk but two already taken, the perk screen deals those two.
+    [Fact]
+    public void WithTwoPerksLeftThePerkScreenDealsThoseTwo()
+    {
+        Host host = Start(3, "Punch");
+        PassiveManager.Instance.activePassiveUpgrades.AddRange(PassiveManager.Instance.passiveList.Skip(2));
+        Promote(host);
+        string[] dealt = PassiveManager.Instance.activePassiveList.Select(c => c.GetComponent<PassiveUI>().passiveCardstats.name).ToArray();
+        Assert.Equal(new[] { "Team Player", "Thick Skin" }, dealt.OrderBy(p => p));
+        Assert.Equal(0, PlayerLoop.exceptionCount);
     }
 
     // Perks chosen on the perk screens act: Loud Mouth makes a shout reach further than its 3, Well Rounded gives +1 max
