@@ -36,6 +36,8 @@ public class UpgradeAndDebugTests
 
     static string[] Dealt() => UpgradeManager.Instance.currentUpgradesList.Select(c => c.cardName.text).ToArray();
 
+    static string[] DealtPerks() => PassiveManager.Instance.activePassiveList.Select(c => c.GetComponent<PassiveUI>().passiveCardstats.name).ToArray();
+
     // From the fifth promotion, each odd one (not a perk one) deals the next special card first: full health when the
     // hero is below half health, then fast track, then remove a move with swap and extra rerolls.
     [Fact]
@@ -254,7 +256,7 @@ public class UpgradeAndDebugTests
     // The dealt perk of that name is chosen.
     static void Choose(Host host, string perk)
     {
-        string[] dealt = PassiveManager.Instance.activePassiveList.Select(c => c.GetComponent<PassiveUI>().passiveCardstats.name).ToArray();
+        string[] dealt = DealtPerks();
         Assert.True(dealt.Contains(perk), string.Join(", ", dealt));
         Do(host, "select PerkCard(Clone)#" + (System.Array.IndexOf(dealt, perk) + 1), "submit", "wait 1");
     }
@@ -266,8 +268,7 @@ public class UpgradeAndDebugTests
         Host host = Start(3, "Punch");
         PassiveManager.Instance.activePassiveUpgrades.AddRange(PassiveManager.Instance.passiveList.Skip(2));
         Promote(host);
-        string[] dealt = PassiveManager.Instance.activePassiveList.Select(c => c.GetComponent<PassiveUI>().passiveCardstats.name).ToArray();
-        Assert.Equal(new[] { "Team Player", "Thick Skin" }, dealt.OrderBy(p => p));
+        Assert.Equal(new[] { "Team Player", "Thick Skin" }, DealtPerks().OrderBy(p => p));
         Assert.Equal(0, PlayerLoop.exceptionCount);
     }
 
