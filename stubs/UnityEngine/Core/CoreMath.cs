@@ -27,7 +27,6 @@ namespace UnityEngine
 
         public static Vector3 ToEuler(Quaternion q)
         {
-            const float rad = 180f / (float)Math.PI;
             float sx = 2f * (q.w * q.x - q.y * q.z);
             sx = Math.Max(-1f, Math.Min(1f, sx));
             float x = (float)Math.Asin(sx);
@@ -43,7 +42,7 @@ namespace UnityEngine
                 y = (float)Math.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y));
                 z = (float)Math.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z));
             }
-            return new Vector3(Wrap(x * rad), Wrap(y * rad), Wrap(z * rad));
+            return new Vector3(Wrap(x * Mathf.Rad2Deg), Wrap(y * Mathf.Rad2Deg), Wrap(z * Mathf.Rad2Deg));
         }
 
         static float Wrap(float a)
@@ -67,7 +66,7 @@ namespace UnityEngine
             {
                 return new Quaternion(0f, 0f, 0f, 1f);
             }
-            float half = angle * (float)Math.PI / 360f;
+            float half = angle * Mathf.PI / 360f;
             float s = (float)Math.Sin(half) / len;
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
         }
