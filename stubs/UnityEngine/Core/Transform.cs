@@ -177,17 +177,17 @@ namespace UnityEngine
             {
                 return;
             }
-            List<Transform> list = _parent._children;
-            list.Remove(this);
+            List<Transform> siblings = _parent._children;
+            siblings.Remove(this);
             if (index < 0)
             {
                 index = 0;
             }
-            if (index > list.Count)
+            if (index > siblings.Count)
             {
-                index = list.Count;
+                index = siblings.Count;
             }
-            list.Insert(index, this);
+            siblings.Insert(index, this);
         }
 
         public bool IsChildOf(Transform parent)
