@@ -151,13 +151,13 @@ namespace UnityEngine
         static void SendEvent(MonoBehaviour mb, AnimationEvent e)
         {
             MethodInfo[] methods = Messages.Find(mb.GetType(), e.functionName);
-            MethodInfo none = null;
+            MethodInfo noArgs = null;
             foreach (MethodInfo m in methods)
             {
                 ParameterInfo[] ps = m.GetParameters();
                 if (ps.Length == 0)
                 {
-                    none = none ?? m;
+                    noArgs = noArgs ?? m;
                     continue;
                 }
                 if (TryArgument(ps[0].ParameterType, e, out object arg))
@@ -166,9 +166,9 @@ namespace UnityEngine
                     return;
                 }
             }
-            if (none != null)
+            if (noArgs != null)
             {
-                Messages.Invoke(none, mb, null);
+                Messages.Invoke(noArgs, mb, null);
             }
         }
 
