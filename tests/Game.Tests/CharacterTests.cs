@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The character jobs (movement, attacks, health and death, enemy AI), played in the office scene with the example's
+// The characters (movement, attacks, health and death, enemy AI), played in the office scene with the example's
 // own character prefabs and commands.
 public class CharacterTests
 {

@@ -8,7 +8,7 @@ using static Play;
 // the screen, the pacifist perk, colours, weather and camera, game over's buttons and the level's exits.
 public class LevelRulesTests
 {
-    // --- 14 Combo counter ---
+    // --- Combo counter ---
 
     // One enemy of the given health in front of the hero (alone on its floor: no waves, no workers).
     static Unit Opponent(Host host, float x, float health = 30f)
@@ -116,7 +116,7 @@ public class LevelRulesTests
         Assert.Equal(1, ComboCounter.Instance.GetDamageMultiplier());
     }
 
-    // --- 15 Health: damage numbers and flash, the enemy health bar, falling out of the screen ---
+    // --- Health: damage numbers and flash, the enemy health bar, falling out of the screen ---
 
     [Fact]
     public void AHitShowsItsDamageNumberRisingAndFlashesTheEnemy()
@@ -195,7 +195,7 @@ public class LevelRulesTests
         Assert.True(Hero.Health.IsAlive);
     }
 
-    // --- 27 Pacifist perk ---
+    // --- Pacifist perk ---
 
     // Up the floor's ladder (x = -4) to the next floor, or back down it.
     static void Climb(Host host, string key, float toY)
@@ -237,7 +237,7 @@ public class LevelRulesTests
         Assert.Null(enemy.GetComponent<SkippedEnemy>());
     }
 
-    // --- 29 Colours, weather and camera ---
+    // --- Colours, weather and camera ---
 
     static Color SkyTop => GameObject.Find("SkyTop").GetComponent<SpriteRenderer>().color;
 
@@ -326,7 +326,7 @@ public class LevelRulesTests
         Assert.Equal(10f, rig.position.y, 1);
     }
 
-    // --- 9 Game over's other buttons (retry: OfficeTests) ---
+    // --- Game over's other buttons (retry: OfficeTests) ---
 
     // The hero's death, then game over's cards once they are on.
     static string Die(Host host)
@@ -379,7 +379,7 @@ public class LevelRulesTests
         Assert.True(host.Done);
     }
 
-    // --- 18 The level's exits ---
+    // --- The level's exits ---
 
     // Up to the roof (floor 8) with the debug key that clears each floor on the way; the hero lands at x.
     static void ClimbToTheRoof(Host host, float x)

@@ -4,7 +4,7 @@ using static Play;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The menu jobs, played through the example's own scenes and commands.
+// The menus, played through the example's own scenes and commands.
 public class MenuTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static Play;
 
-// The office level's jobs, played through the example's Office scene and commands.
+// The office level, played through the example's Office scene and commands.
 public class OfficeTests
 {
     [Fact]

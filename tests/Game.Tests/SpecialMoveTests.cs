@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The special and weapon moves (job 24) and the hit stutter (job 23): each played by the hero with Z from its move
+// The special and weapon moves and the hit stutter: each played by the hero with Z from its move
 // list in the office scene, the hero alone on its floor with the enemies a test places.
 public class SpecialMoveTests
 {

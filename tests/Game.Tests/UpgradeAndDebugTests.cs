@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The upgrade screen's cards (job 20), the debug keys kept in builds (job 30) and the enemies' panic and faction
-// switch (job 16), in the example's Office scene.
+// The upgrade screen's cards, the debug keys kept in builds and the enemies' panic and faction switch, in the
+// example's Office scene.
 public class UpgradeAndDebugTests
 {
     // A new run with these moves, no waves, promoted `level` times (the level starts each run at promotion 0).
