@@ -39,12 +39,6 @@ public static partial class Scenes
         });
     }
 
-    static void Placeholder(string name)
-    {
-        Obj(name);
-        Debug.Log("Scene " + name + " (placeholder: the level scenes come later)");
-    }
-
     // Unity's own way to fill a serialized field, private ones included.
     public static void Set(object target, string field, object value)
     {
