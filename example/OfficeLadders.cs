@@ -6,7 +6,7 @@ using UnityEngine;
 public static partial class Scenes
 {
     const int LadderLayer = 14;
-    const int LadderPlatform = 15;
+    const int LadderPlatform = EnvironmentManager.platformLayer;
     const float LadderX = -4f;
 
     // The floor's slab; above a ladder (every floor but the lowest) it leaves the ladder's hole open.

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     public const string OfficeScene = "Office";
-    const int Ground = 8;
+    const int Ground = EnvironmentManager.groundLayer;
     const int Collectible = 19;
 
     static void Office()
