@@ -14,20 +14,20 @@ public class ReloadMovementState : SlowMovementMovementState
     public override void PerformAction(CharacterMovement character, CharacterPhysics physics, int actionCount, AnimationMessageData data = null)
     {
         base.PerformAction(character, physics, actionCount, data);
-        int num = SingletonBehaviour<UpgradeManager>.Instance.movesList.Count * (1 + reloadForMovesCount);
-        int num2 = SingletonBehaviour<UnitManager>.Instance.GetMoveIndex();
-        for (int num3 = SingletonBehaviour<UnitManager>.Instance.GetMoveIndex() - 1; reloadForMovesCount > 0 && num > 0; num--, num2++)
+        int triesLeft = SingletonBehaviour<UpgradeManager>.Instance.movesList.Count * (1 + reloadForMovesCount);
+        int moveIndex = SingletonBehaviour<UnitManager>.Instance.GetMoveIndex();
+        for (int currentMoveIndex = SingletonBehaviour<UnitManager>.Instance.GetMoveIndex() - 1; reloadForMovesCount > 0 && triesLeft > 0; triesLeft--, moveIndex++)
         {
-            if (num2 % SingletonBehaviour<UpgradeManager>.Instance.movesList.Count != num3 % SingletonBehaviour<UpgradeManager>.Instance.movesList.Count)
+            if (moveIndex % SingletonBehaviour<UpgradeManager>.Instance.movesList.Count != currentMoveIndex % SingletonBehaviour<UpgradeManager>.Instance.movesList.Count)
             {
-                MoveUI moveUI = SingletonBehaviour<UpgradeManager>.Instance.moveUIList[num2 % SingletonBehaviour<UpgradeManager>.Instance.moveUIList.Count];
+                MoveUI moveUI = SingletonBehaviour<UpgradeManager>.Instance.moveUIList[moveIndex % SingletonBehaviour<UpgradeManager>.Instance.moveUIList.Count];
                 if (moveUI.maxAmmo <= 0f || !(moveUI.currentAmmo < moveUI.maxAmmo))
                 {
                     continue;
                 }
                 moveUI.AddOneAmmo();
                 reloadForMovesCount--;
-                num--;
+                triesLeft--;
                 if (reloadForMovesCount <= 0)
                 {
                     break;
@@ -35,7 +35,7 @@ public class ReloadMovementState : SlowMovementMovementState
             }
             else
             {
-                Debug.Log("Try to reload itself " + num2.ToString() + " currentMoveIndex " + num3.ToString());
+                Debug.Log("Try to reload itself " + moveIndex.ToString() + " currentMoveIndex " + currentMoveIndex.ToString());
             }
         }
         if (upgradeForMovesCount > 0)
