@@ -57,7 +57,7 @@ public class PunchMovementState : CharacterMovementState
             }
             _punchingFist = character.LeftHand;
             _otherFist = character.RightHand;
-            facingDirection = new Vector3((float)character.FacingDirection * 0.8f, 0f, (float)character.FacingDirection * 0.5f);
+            facingDirection = new Vector3(character.FacingDirection * 0.8f, 0f, character.FacingDirection * 0.5f);
         }
         else
         {
@@ -67,25 +67,25 @@ public class PunchMovementState : CharacterMovementState
             }
             _punchingFist = character.RightHand;
             _otherFist = character.LeftHand;
-            facingDirection = new Vector3((float)character.FacingDirection * 0.8f, 0f, (float)character.FacingDirection * -0.5f);
+            facingDirection = new Vector3(character.FacingDirection * 0.8f, 0f, character.FacingDirection * -0.5f);
         }
         if (input.HoldingLeft() || input.HoldingRight())
         {
-            SingletonBehaviour<EffectsController>.Instance.MakeSparks(character.Torso.worldCenterOfMass, Vector3.right * (float)(9 * character.FacingDirection));
+            SingletonBehaviour<EffectsController>.Instance.MakeSparks(character.Torso.worldCenterOfMass, Vector3.right * (9 * character.FacingDirection));
         }
     }
 
     public override void PerformAction(CharacterMovement character, CharacterPhysics physics, int actionCount, AnimationMessageData data = null)
     {
         base.PerformAction(character, physics, actionCount, null);
-        _punchingFist.velocity = Vector3.right * ((float)character.FacingDirection * punchSpeed);
+        _punchingFist.velocity = Vector3.right * (character.FacingDirection * punchSpeed);
         if (punchIndex % 2 == 0)
         {
-            facingDirection = new Vector3((float)character.FacingDirection * 0.8f, 0f, (float)character.FacingDirection * -0.5f);
+            facingDirection = new Vector3(character.FacingDirection * 0.8f, 0f, character.FacingDirection * -0.5f);
         }
         else
         {
-            facingDirection = new Vector3((float)character.FacingDirection * 0.8f, 0f, (float)character.FacingDirection * 0.5f);
+            facingDirection = new Vector3(character.FacingDirection * 0.8f, 0f, character.FacingDirection * 0.5f);
         }
         swingTime = Time.time;
         hasSwung = true;
@@ -93,11 +93,11 @@ public class PunchMovementState : CharacterMovementState
 
     public override void RunState(CharacterMovement character, CharacterInput input, CharacterPhysics physics, float time)
     {
-        _punchingFist.velocity = Vector3.Lerp(_punchingFist.velocity, Vector3.right * ((float)character.FacingDirection * punchSpeed), Time.deltaTime * 14f);
-        _otherFist.velocity = Vector3.Lerp(_otherFist.velocity, Vector3.right * ((float)(-character.FacingDirection) * punchSpeed), Time.deltaTime * 9f);
+        _punchingFist.velocity = Vector3.Lerp(_punchingFist.velocity, Vector3.right * (character.FacingDirection * punchSpeed), Time.deltaTime * 14f);
+        _otherFist.velocity = Vector3.Lerp(_otherFist.velocity, Vector3.right * (-character.FacingDirection * punchSpeed), Time.deltaTime * 9f);
         if (input.HoldingLeft() || input.HoldingRight())
         {
-            character.Torso.velocity = character.Torso.velocity.WithX(Mathf.Lerp(character.Torso.velocity.x, character.RunSpeed * (float)character.FacingDirection, Time.deltaTime * 12f));
+            character.Torso.velocity = character.Torso.velocity.WithX(Mathf.Lerp(character.Torso.velocity.x, character.RunSpeed * character.FacingDirection, Time.deltaTime * 12f));
         }
         else
         {
@@ -105,41 +105,39 @@ public class PunchMovementState : CharacterMovementState
         }
         if (hasSwung && !hasHitGround && Time.time - swingTime > 0.04f)
         {
-            bool flag;
+            bool hitGround;
             if (hasHitEnemies && Time.time - firstPunchTime > 0.12f)
             {
-                flag = true;
+                hitGround = true;
             }
             else
             {
-                float magnitude = _punchingFist.velocity.magnitude;
-                flag = (Physics.OverlapSphere(_punchingFist.transform.TransformPoint(Vector3.up * 0.3f), 0.66f, 262400).Length != 0);
+                hitGround = (Physics.OverlapSphere(_punchingFist.transform.TransformPoint(Vector3.up * 0.3f), 0.66f, LayerMasks.Ground | 262144).Length != 0);
                 hasTriedToDealDamage = true;
             }
-            if (flag && !hasHitEnemies)
+            if (hitGround && !hasHitEnemies)
             {
                 firstPunchTime = Time.time;
             }
-            hasHitGround = flag;
+            hasHitGround = hitGround;
         }
         if (hasSwung && !hasHitEnemies && Time.time - swingTime > 0.04f)
         {
-            bool flag2;
+            bool hitEnemies;
             if (hasHitGround && Time.time - firstPunchTime > 0.12f)
             {
-                flag2 = true;
+                hitEnemies = true;
             }
             else
             {
-                float magnitude2 = _punchingFist.velocity.magnitude;
-                flag2 = (Physics.OverlapSphere(_punchingFist.transform.TransformPoint(Vector3.up * 0.3f), 0.55f, 1024).Length != 0);
+                hitEnemies = (Physics.OverlapSphere(_punchingFist.transform.TransformPoint(Vector3.up * 0.3f), 0.55f, 1024).Length != 0);
                 hasTriedToDealDamage = true;
             }
-            if (flag2 && !hasHitGround)
+            if (hitEnemies && !hasHitGround)
             {
                 firstPunchTime = Time.time;
             }
-            hasHitEnemies = flag2;
+            hasHitEnemies = hitEnemies;
         }
         if (hasTriedToDealDamage)
         {
