@@ -29,10 +29,10 @@ public class GuaranteeClimbingLadder : MonoBehaviour
 			return;
 		}
 		_counter -= Time.deltaTime;
-		Collider[] array = Physics.OverlapSphere(_movement.Torso.worldCenterOfMass.WithZ(0.6f), 0.4f, 16384);
-		if (array.Length != 0 && !_movement.IsClimbingLadder())
+		Collider[] ladderColliders = Physics.OverlapSphere(_movement.Torso.worldCenterOfMass.WithZ(0.6f), 0.4f, 16384);
+		if (ladderColliders.Length != 0 && !_movement.IsClimbingLadder())
 		{
-			Ladder ladder = array[0].GetComponentInParent<Ladder>();
+			Ladder ladder = ladderColliders[0].GetComponentInParent<Ladder>();
 			if (ladder != null && _movement.PlayMovementState(_climbLadderState, true))
 			{
 				_movement.CurrentMovementState.SetLadder(_movement, ladder);
