@@ -14,13 +14,13 @@ public class MobileMovementState : CharacterMovementState
             bool rightFoundGround =
                 Physics.SphereCast(
                     new Ray(character.Torso.transform.TransformPoint(Vector3.down * 0.1f).PlusX(-0.25f), Vector3.down), 0.12f,
-                    out rightHit, 1.5f, 33024);
+                    out rightHit, 1.5f, LayerMasks.Ground | 32768);
 
             RaycastHit leftHit;
             bool leftFoundGround =
                 Physics.SphereCast(
                     new Ray(character.Torso.transform.TransformPoint(Vector3.down * 0.1f).PlusX(0.25f), Vector3.down), 0.12f,
-                    out leftHit, 1.5f, 33024);
+                    out leftHit, 1.5f, LayerMasks.Ground | 32768);
 
             if (rightFoundGround && leftFoundGround)
             {
