@@ -416,8 +416,8 @@ public class Projectile : MonoBehaviour {
             } else if (otherBody != null) {
                 IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), otherBody.GetComponentsInChildren<Collider>(), true);
             } else if (c != null && c.gameObject.layer == 8) {
-                var overlapSphere = Physics.OverlapSphere(point, 0.2f, 256);
-                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), overlapSphere, true);
+                var groundColliders = Physics.OverlapSphere(point, 0.2f, LayerMasks.Ground);
+                IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), groundColliders, true);
             } else if (c != null) {
                 IgnoreColliderGroups.IgnoreColliders(GetComponentsInChildren<Collider>(), c.GetComponentsInChildren<Collider>(), true);
             }
