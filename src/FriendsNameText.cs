@@ -18,10 +18,10 @@ public class FriendsNameText : MonoBehaviour {
             if (!friendNameText.IsNullOrEmpty()) {
                 GetComponent<TextMeshPro>().text = friendNameText.ToUpper();
             } else {
-                string name = PlayerPrefs.GetString("friendName");
-                Debug.Log("Set friend text from player prefs " +name);
-                if (!name.IsNullOrEmpty()) {
-                    GetComponent<TextMeshPro>().text = name.ToUpper();
+                string savedName = PlayerPrefs.GetString("friendName");
+                Debug.Log("Set friend text from player prefs " +savedName);
+                if (!savedName.IsNullOrEmpty()) {
+                    GetComponent<TextMeshPro>().text = savedName.ToUpper();
                 }
             }
         }
