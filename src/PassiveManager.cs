@@ -34,8 +34,8 @@ public class PassiveManager : SingletonBehaviour<PassiveManager>
 
     void Update()
     {
-        int currentCombo = SingletonBehaviour<UnitManager>.Instance.GetCurrentlyPerformingMoveOrMoveIndex();
-        IncreaseHealthCombo(currentCombo);
+        int comboCount = SingletonBehaviour<UnitManager>.Instance.GetCurrentlyPerformingMoveOrMoveIndex();
+        IncreaseHealthCombo(comboCount);
     }
 
     public void Choose3PassCardUpgrades()
