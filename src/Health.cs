@@ -33,7 +33,7 @@ public class Health : MonoBehaviour
 
     public CharacterColors Colorizer => _colorizer;
 
-    public float NormalizedHealth => Mathf.Clamp01((float) _health / maxHealth);
+    public float NormalizedHealth => Mathf.Clamp01(_health / maxHealth);
 
     public float CurrentHealth => _health;
 
@@ -239,9 +239,9 @@ public class Health : MonoBehaviour
 
     public void RemoveEmbeddedObjects()
     {
-        foreach (var obj in _embeddedObjects)
+        foreach (var embeddedObject in _embeddedObjects)
         {
-            Destroy(obj);
+            Destroy(embeddedObject);
         }
     }
 
