@@ -238,16 +238,16 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
         float maxDist = -1;
 
         Vector3 heroPos = SingletonBehaviour<UnitManager>.Instance.GetHeroCenter();
-        int elevatorIndex = Mathf.FloorToInt(heroPos.y / 4f);
+        int heroFloor = Mathf.FloorToInt(heroPos.y / 4f);
 
-        FloorHolder highestFloor = SingletonBehaviour<LevelGenerator>.Instance.GetHighestFloorBeforeElevator(elevatorIndex);
+        FloorHolder highestFloor = SingletonBehaviour<LevelGenerator>.Instance.GetHighestFloorBeforeElevator(heroFloor);
         float maxY = highestFloor.transform.position.y + highestFloor.height - 0.25f;
 
         foreach (var point in _presentSpawnPoints)
         {
             if (point != null && point != _lastSpawnPoint)
             {
-                if (point.transform.position.y <= maxY && Mathf.Floor(point.transform.position.y / 4f) >= elevatorIndex)
+                if (point.transform.position.y <= maxY && Mathf.Floor(point.transform.position.y / 4f) >= heroFloor)
                 {
                     if (point.transform.position.y < Camera.main.transform.position.y + 6.5f)
                     {
