@@ -33,9 +33,9 @@ public class MenuTroopsSpawner : MonoBehaviour {
         if (_spawnCounter > _spawnRate) {
             _spawnCounter = _spawnCounter - _spawnRate;
 
-            float _posX = -_rows * _xDist / 2 + _spawnCount % _rows * _xDist;
+            float posX = -_rows * _xDist / 2 + _spawnCount % _rows * _xDist;
 
-            GameObject thing = Instantiate(_thing, transform.position.PlusX(-_posX), Quaternion.identity, transform);
+            Instantiate(_thing, transform.position.PlusX(-posX), Quaternion.identity, transform);
 
             _spawnCount++;
         }
