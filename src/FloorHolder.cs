@@ -58,9 +58,9 @@ public class FloorHolder : MonoBehaviour
 		}
 	}
 
-	public void SpawnWorkers(int startingIndex, GameObject[] _workerPrefabs)
+	public void SpawnWorkers(int startingIndex, GameObject[] workerPrefabs)
 	{
-		if (_workerPrefabs.Length <= 0)
+		if (workerPrefabs.Length <= 0)
 		{
 			return;
 		}
@@ -68,7 +68,7 @@ public class FloorHolder : MonoBehaviour
 		{
 			if (_workerDummies[i] != null)
 			{
-				Instantiate(_workerPrefabs[(startingIndex + i) % _workerPrefabs.Length], _workerDummies[i].position, _workerDummies[i].rotation, transform);
+				Instantiate(workerPrefabs[(startingIndex + i) % workerPrefabs.Length], _workerDummies[i].position, _workerDummies[i].rotation, transform);
 			}
 		}
 	}
