@@ -110,11 +110,11 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
         }
     }
 
-    private BonusPresent ChoosePresent(FloorHolder _floor)
+    private BonusPresent ChoosePresent(FloorHolder floor)
     {
         Dictionary<BonusPresent, float> possiblePresents = new Dictionary<BonusPresent, float>();
 
-        if (_floor == null || _floor.CanSpawnPromotionPresents)
+        if (floor == null || floor.CanSpawnPromotionPresents)
         {
             if (_lastPresentPrefab != _promotionPresentPrefab)
             {
@@ -138,9 +138,9 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
 
         if(possiblePresents.Count == 0)
         {
-            if (_floor == null || _floor.CanSpawnPromotionPresents)
+            if (floor == null || floor.CanSpawnPromotionPresents)
             {
-                if (_floor != null && _floor.Elevator != null)
+                if (floor != null && floor.Elevator != null)
                 {
                     possiblePresents.Add(_trapPresentPrefab, 1.5f);
                 }
@@ -153,36 +153,36 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
             }
         }
         
-        float _maxPriority = 0;
+        float maxPriority = 0;
 
-        foreach (var _priority in possiblePresents)
+        foreach (var priority in possiblePresents)
         {
-            _maxPriority += _priority.Value;
+            maxPriority += priority.Value;
         }
 
-        float _currentRoll = Random.value;
-        float _currentRollIndex = 0;
-        BonusPresent _chosenPresent = null;
+        float currentRoll = Random.value;
+        float currentRollIndex = 0;
+        BonusPresent chosenPresent = null;
 
-        foreach (var _priority in possiblePresents)
+        foreach (var priority in possiblePresents)
         {
-            _currentRollIndex += _priority.Value / _maxPriority;
+            currentRollIndex += priority.Value / maxPriority;
 
-            if (_currentRollIndex > _currentRoll)
+            if (currentRollIndex > currentRoll)
             {
-                _chosenPresent = _priority.Key;
+                chosenPresent = priority.Key;
                 break;
             }
         }
 
-        if(_chosenPresent != null)
+        if(chosenPresent != null)
         {
-            if (_chosenPresent == _purgePresentPrefab || _chosenPresent == _swapPresentPrefab)
+            if (chosenPresent == _purgePresentPrefab || chosenPresent == _swapPresentPrefab)
             {
                 _purgeOrSwapCount++;
             }
 
-            return _chosenPresent;
+            return chosenPresent;
         }
         else
         {
@@ -195,7 +195,7 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
 
     BonusPresentSpawnPoint GetSpawnPointOnFloor(FloorHolder floor)
     {
-        BonusPresentSpawnPoint _bestSpawnPoint = null;
+        BonusPresentSpawnPoint bestSpawnPoint = null;
         float maxDist = -1;
 
         Vector3 heroPos = SingletonBehaviour<UnitManager>.Instance.GetHeroCenter();
@@ -213,18 +213,18 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
                     if (dist > maxDist)
                     {
                         maxDist = dist;
-                        _bestSpawnPoint = point;
+                        bestSpawnPoint = point;
                     }
                 }
             }
         }
 
-        if (_bestSpawnPoint == null)
+        if (bestSpawnPoint == null)
         {
-            _bestSpawnPoint = _presentSpawnPoints[0];
+            bestSpawnPoint = _presentSpawnPoints[0];
         }
 
-        return _bestSpawnPoint;
+        return bestSpawnPoint;
     }
 
     BonusPresentSpawnPoint GetFurthestSpawnPoint()
@@ -234,7 +234,7 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
             return null;
         }
 
-        BonusPresentSpawnPoint _bestSpawnPoint = null;
+        BonusPresentSpawnPoint bestSpawnPoint = null;
         float maxDist = -1;
 
         Vector3 heroPos = SingletonBehaviour<UnitManager>.Instance.GetHeroCenter();
@@ -257,20 +257,20 @@ public class PresentSpawner : SingletonBehaviour<PresentSpawner>
                         if (dist > maxDist)
                         {
                             maxDist = dist;
-                            _bestSpawnPoint = point;
+                            bestSpawnPoint = point;
                         }
                     }
                 }
             }
         }
 
-        if (_bestSpawnPoint == null)
+        if (bestSpawnPoint == null)
         {
-            _bestSpawnPoint = _presentSpawnPoints[0];
+            bestSpawnPoint = _presentSpawnPoints[0];
             Debug.Log("No spawn point");
         }
 
-        return _bestSpawnPoint;
+        return bestSpawnPoint;
     }
 
 }
