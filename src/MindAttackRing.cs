@@ -9,7 +9,7 @@ public class MindAttackRing : MonoBehaviour
     [SerializeField] private float _growthSpeed = 4f;
     [SerializeField] private float _fadeSpeed = 1f;
 
-    private Color color;
+    private Color _ringColor;
 
     public void Setup(Vector3 pos, int floor)
     {
@@ -17,7 +17,7 @@ public class MindAttackRing : MonoBehaviour
         _ringTransform.position = pos;
         _ring.size = new Vector2(10.24f, 10.24f);
         _ringTransform.localScale = Vector3.one * _ringSize / 10.24f;
-        color = _ring.color;
+        _ringColor = _ring.color;
     }
 
     private void Update()
@@ -30,12 +30,12 @@ public class MindAttackRing : MonoBehaviour
             _ringTransform.localScale = Vector3.one;
             _ring.size = new Vector2(_ringSize, 10.24f);
         }
-        color.a -= _fadeSpeed * Time.deltaTime;
-        if (color.a <= 0)
+        _ringColor.a -= _fadeSpeed * Time.deltaTime;
+        if (_ringColor.a <= 0)
         {
             Destroy(gameObject);
             return;
         } 
-        _ring.color = color;
+        _ring.color = _ringColor;
     }
 }
