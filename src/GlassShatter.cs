@@ -99,11 +99,11 @@ public class GlassShatter : MonoBehaviour, IDamageableProp
 
             if (_hasCollided)
             {
-                Vector3 d = pieceObject.transform.position - _collisionPoint;
-                float pieceDistance = d.magnitude;
+                Vector3 fromCollision = pieceObject.transform.position - _collisionPoint;
+                float pieceDistance = fromCollision.magnitude;
                 float impactStrength = Mathf.Clamp01((0.5f + _collisionSpeed / 10f) * this._shardsAffectDistM - pieceDistance);
 
-                pieceRigidbody.AddForce(((d / pieceDistance) + _collisionVelocity / _collisionSpeed) * impactStrength * _collisionSpeed, ForceMode.VelocityChange);
+                pieceRigidbody.AddForce(((fromCollision / pieceDistance) + _collisionVelocity / _collisionSpeed) * impactStrength * _collisionSpeed, ForceMode.VelocityChange);
             }
         }
 
