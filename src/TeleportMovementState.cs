@@ -65,31 +65,31 @@ public class TeleportMovementState : CharacterMovementState
         teleportPoint = character.Torso.worldCenterOfMass.WithY(ground) + Vector3.right * teleportDistance * character.FacingDirection;
 
         //no blocks, otherwise shorten it
-        if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+        if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
         {
             teleportPoint += Vector3.right * 0.33f * character.FacingDirection;
-            if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+            if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
             {
                 teleportPoint += Vector3.right * 0.33f * character.FacingDirection;
-                if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+                if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
                 {
                     teleportPoint += Vector3.right * 0.33f * character.FacingDirection;
-                    if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+                    if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
                     {
                         teleportPoint = character.Torso.worldCenterOfMass.WithY(ground) + Vector3.right * teleportDistance * 0.82f * character.FacingDirection;
-                        if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+                        if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
                         {
                             teleportPoint = character.Torso.worldCenterOfMass.WithY(ground) + Vector3.right * teleportDistance * 0.66f * character.FacingDirection;
-                            if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+                            if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
                             {
                                 teleportPoint = character.Torso.worldCenterOfMass.WithY(ground) + Vector3.right * teleportDistance * 0.5f * character.FacingDirection;
-                                if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+                                if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
                                 {
                                     teleportPoint = character.Torso.worldCenterOfMass.WithY(ground) + Vector3.right * teleportDistance * 0.33f * character.FacingDirection;
-                                    if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+                                    if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
                                     {
                                         teleportPoint = character.Torso.worldCenterOfMass.WithY(ground);
-                                        if (Physics.CheckSphere(teleportPoint, 0.5f, (int)(LayerMasks.Ground | LayerMasks.Default)))
+                                        if (Physics.CheckSphere(teleportPoint, 0.5f, LayerMasks.Ground | LayerMasks.Default))
                                         {
                                             teleportPoint = character.Torso.worldCenterOfMass;
                                         }
