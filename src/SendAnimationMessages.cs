@@ -633,7 +633,7 @@ public class SendAnimationMessages : MonoBehaviour
             }
         }
 
-        Collider[] colliders2 = Physics.OverlapSphere(position, 3.4f, 257);
+        Collider[] colliders2 = Physics.OverlapSphere(position, 3.4f, LayerMasks.Ground | LayerMasks.Default);
         List<Rigidbody> affectedBodies = new List<Rigidbody>();
         foreach (var c in colliders2)
         {
@@ -972,7 +972,7 @@ public class SendAnimationMessages : MonoBehaviour
         }
         List<Rigidbody> alreadyMovedBodies = new List<Rigidbody>();
 
-        var ground = Physics.OverlapBox(new Vector3(0, _movement.Unit.Floor * 4 + 1.5f, 0), new Vector3(10, 2, 6), Quaternion.identity, 257);
+        var ground = Physics.OverlapBox(new Vector3(0, _movement.Unit.Floor * 4 + 1.5f, 0), new Vector3(10, 2, 6), Quaternion.identity, LayerMasks.Ground | LayerMasks.Default);
         foreach (var col in ground)
         {
             var rb = col.GetComponentInParent<Rigidbody>();

@@ -18,7 +18,7 @@ public class StartSeated : MonoBehaviour
 	private void Update()
 	{
 		if (!_hasSeated) {
-			foreach (var seat in Physics.OverlapSphere(transform.position + Vector3.up + (Vector3.forward * 0.7f * 2f), 0.5f, 256)) {
+			foreach (var seat in Physics.OverlapSphere(transform.position + Vector3.up + (Vector3.forward * 0.7f * 2f), 0.5f, LayerMasks.Ground)) {
 				if (seat.GetComponentInParent<OfficeChair>() != null) {
 					_chair = seat.GetComponentInParent<OfficeChair>();
 					break;
