@@ -351,8 +351,8 @@ public class SendAnimationMessages : MonoBehaviour
 
     public void PushHandsForward()
     {
-        AddForceForTime.AddForce(_movement.LeftHand.gameObject, (float)_movement.FacingDirection * Vector3.right * 90, Vector3.up * 0.3f, 0.15f);
-        AddForceForTime.AddForce(_movement.RightHand.gameObject, (float)_movement.FacingDirection * Vector3.right * 90, Vector3.up * 0.3f, 0.15f);
+        AddForceForTime.AddForce(_movement.LeftHand.gameObject, _movement.FacingDirection * Vector3.right * 90, Vector3.up * 0.3f, 0.15f);
+        AddForceForTime.AddForce(_movement.RightHand.gameObject, _movement.FacingDirection * Vector3.right * 90, Vector3.up * 0.3f, 0.15f);
     }
 
     public void FrontFootForward()
@@ -533,8 +533,8 @@ public class SendAnimationMessages : MonoBehaviour
         SingletonBehaviour<EffectsController>.Instance.
             MakeSparks(
                 _talkingHead.transform,
-                (float)_movement.FacingDirection * Vector3.right * messageData.force.x / 64,
-                Vector3.right * messageData.force.x * (float)_movement.FacingDirection + Vector3.up * messageData.force.y,
+                _movement.FacingDirection * Vector3.right * messageData.force.x / 64,
+                Vector3.right * messageData.force.x * _movement.FacingDirection + Vector3.up * messageData.force.y,
                 15,
                 messageData.size > 0 ? messageData.size : 1,
                 _movement.Unit.Faction
