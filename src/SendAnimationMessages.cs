@@ -425,14 +425,14 @@ public class SendAnimationMessages : MonoBehaviour
         var colliders = Physics.OverlapSphere(_movement.Torso.worldCenterOfMass, 1.2f, _movement.Unit.Faction == FactionType.Hero ? 1024 : 512);
         if (colliders.Length > 0)
         {
-            List<CharacterMovement> callout = new List<CharacterMovement>();
+            List<CharacterMovement> releasedMovements = new List<CharacterMovement>();
             foreach (Collider c in colliders)
             {
                 CharacterMovement movement = c.GetComponentInParent<CharacterMovement>();
-                if (!callout.Contains(movement))
+                if (!releasedMovements.Contains(movement))
                 {
                     movement.ReleaseGrab(forced);
-                    callout.Add(movement);
+                    releasedMovements.Add(movement);
                 }
 
             }
@@ -633,9 +633,9 @@ public class SendAnimationMessages : MonoBehaviour
             }
         }
 
-        Collider[] colliders2 = Physics.OverlapSphere(position, 3.4f, LayerMasks.Ground | LayerMasks.Default);
+        Collider[] environmentColliders = Physics.OverlapSphere(position, 3.4f, LayerMasks.Ground | LayerMasks.Default);
         List<Rigidbody> affectedBodies = new List<Rigidbody>();
-        foreach (var c in colliders2)
+        foreach (var c in environmentColliders)
         {
             var rb = c.GetComponentInParent<Rigidbody>();
             if (rb != null && !affectedBodies.Contains(rb))
@@ -676,9 +676,9 @@ public class SendAnimationMessages : MonoBehaviour
         AddForceForTime.AddForce(_movement.Torso.gameObject, data.force.WithX(data.force.x * _movement.FacingDirection) / data.time, data.time);
         if (data.forwardForce != 0)
         {
-            var add = AddForceForTime.AddForce(_movement.Torso.gameObject, data.forwardForce * _movement.Torso.transform.forward / data.time, data.time);
-            add.SetLocalOffset(Vector3.forward - Vector3.up * 0.2f);
-            add.SetLocalDirection();
+            var forwardPush = AddForceForTime.AddForce(_movement.Torso.gameObject, data.forwardForce * _movement.Torso.transform.forward / data.time, data.time);
+            forwardPush.SetLocalOffset(Vector3.forward - Vector3.up * 0.2f);
+            forwardPush.SetLocalDirection();
         }
 
         var facingDir = _movement.FacingDirection;
@@ -756,11 +756,11 @@ public class SendAnimationMessages : MonoBehaviour
 
     public void CauseSleepiness(AnimationMessageData data)
     {
-        var aMassageTherapistMightAppreciate = _movement.Head.worldCenterOfMass.WithZ(0);
-        Collider[] colliders = Physics.OverlapBox(aMassageTherapistMightAppreciate, new Vector3(data.range / 2, 1f, 2f), Quaternion.identity, _movement.Unit.Faction == FactionType.Hero ? 1024 : 512);
+        var headPosition = _movement.Head.worldCenterOfMass.WithZ(0);
+        Collider[] colliders = Physics.OverlapBox(headPosition, new Vector3(data.range / 2, 1f, 2f), Quaternion.identity, _movement.Unit.Faction == FactionType.Hero ? 1024 : 512);
         List<Unit> enemies = SingletonBehaviour<UnitManager>.Instance.GetAllEnemyUnitsInColliders(colliders, _movement.Unit);
-        SingletonBehaviour<EffectsController>.Instance.MakeSleepLine(aMassageTherapistMightAppreciate + Vector3.right * 0.25f, Vector3.right * data.range * data.speed);
-        SingletonBehaviour<EffectsController>.Instance.MakeSleepLine(aMassageTherapistMightAppreciate + Vector3.left * 0.25f, Vector3.left * data.range * data.speed);
+        SingletonBehaviour<EffectsController>.Instance.MakeSleepLine(headPosition + Vector3.right * 0.25f, Vector3.right * data.range * data.speed);
+        SingletonBehaviour<EffectsController>.Instance.MakeSleepLine(headPosition + Vector3.left * 0.25f, Vector3.left * data.range * data.speed);
 
         for (int i = enemies.Count - 1; i >= 0; i--)
         {
