@@ -61,12 +61,12 @@ public class SitOnChairMovementState : CharacterMovementState
         }
         if (_sittingActionCount <= 1 && !_isExiting)
         {
-            float num = _chair.transform.position.x - character.Torso.worldCenterOfMass.x;
-            character.Torso.velocity = character.Torso.velocity.WithX(Mathf.Lerp(character.Torso.velocity.x, num * 14f, Time.deltaTime * 25f));
-            if (Mathf.Abs(num) < 0.4f)
+            float offsetX = _chair.transform.position.x - character.Torso.worldCenterOfMass.x;
+            character.Torso.velocity = character.Torso.velocity.WithX(Mathf.Lerp(character.Torso.velocity.x, offsetX * 14f, Time.deltaTime * 25f));
+            if (Mathf.Abs(offsetX) < 0.4f)
             {
-                float num2 = _chair.transform.position.z - character.Torso.worldCenterOfMass.z;
-                character.Torso.velocity = character.Torso.velocity.WithZ(Mathf.Lerp(character.Torso.velocity.z, num2 * 24f, Time.deltaTime * 25f));
+                float offsetZ = _chair.transform.position.z - character.Torso.worldCenterOfMass.z;
+                character.Torso.velocity = character.Torso.velocity.WithZ(Mathf.Lerp(character.Torso.velocity.z, offsetZ * 24f, Time.deltaTime * 25f));
             }
         }
         if (_sittingActionCount >= 2 && !_isExiting)
@@ -147,7 +147,7 @@ public class SitOnChairMovementState : CharacterMovementState
             JointDrive angularXDrive = _chairJoint.angularXDrive;
             angularXDrive.positionSpring = 500f;
             angularXDrive.positionDamper = 2f;
-            JointDrive linearJointDrive = (_chairJoint.yDrive = (_chairJoint.zDrive = (_chairJoint.xDrive = angularXDrive)));
+            _chairJoint.yDrive = (_chairJoint.zDrive = (_chairJoint.xDrive = angularXDrive));
             angularXDrive.positionSpring = 4f;
             _chairJoint.angularYZDrive = (_chairJoint.angularXDrive = angularXDrive);
             physics.SetLegJointForces(0.6f);
@@ -170,10 +170,10 @@ public class SitOnChairMovementState : CharacterMovementState
             physics.SetMaintainHeightComponents(false);
             _chair.TryEnterTable(false);
             _sittingActionCount++;
-            JointDrive angularXDrive2 = _chairJoint.angularXDrive;
-            angularXDrive2.positionSpring = 10f;
-            angularXDrive2.positionDamper = 2f;
-            _chairJoint.angularYZDrive = (_chairJoint.angularXDrive = angularXDrive2);
+            JointDrive angularDrive = _chairJoint.angularXDrive;
+            angularDrive.positionSpring = 10f;
+            angularDrive.positionDamper = 2f;
+            _chairJoint.angularYZDrive = (_chairJoint.angularXDrive = angularDrive);
         }
         if (_sittingActionCount == 2)
         {
