@@ -273,8 +273,7 @@ public class UpgradeManager : SingletonBehaviour<UpgradeManager>
             {
                 if (passiveUpgradeCardChoiceRandomIndex % 6 == 2)
                 {
-                    int temp = 2 + i;
-                    GameObject upgradeCard = Instantiate(_passiveCards[temp], upgradeCardsParent.transform.position, this.transform.rotation);
+                    GameObject upgradeCard = Instantiate(_passiveCards[2 + i], upgradeCardsParent.transform.position, this.transform.rotation);
                     upgradeCard.transform.SetParent(upgradeCardsParent);
                     upgradeCard.transform.localScale = new Vector3(1f, 1f, 1f);
                     upgradeCard.GetComponent<UpgradeCard>().Setup();
@@ -294,8 +293,8 @@ public class UpgradeManager : SingletonBehaviour<UpgradeManager>
                 {
                     int index;
 
-                    var hasZeroStat = SingletonBehaviour<UnitManager>.Instance.GetHero().Health.NormalizedHealth < 0.51f;
-                    if (hasZeroStat && passiveUpgradeCardCount % 2 == 0)
+                    var heroBelowHalfHealth = SingletonBehaviour<UnitManager>.Instance.GetHero().Health.NormalizedHealth < 0.51f;
+                    if (heroBelowHalfHealth && passiveUpgradeCardCount % 2 == 0)
                     {
                         index = 0;
                     }
@@ -374,13 +373,13 @@ public class UpgradeManager : SingletonBehaviour<UpgradeManager>
         }
     }
 
-    private void RemoveUpgradeCardFromList(CharacterMovementState upgradeCard, ref List<CharacterMovementState> _upgradeCardOptions)
+    private void RemoveUpgradeCardFromList(CharacterMovementState upgradeCard, ref List<CharacterMovementState> cardOptions)
     {
-        for (int i = _upgradeCardOptions.Count - 1; i >= 0; --i)
+        for (int i = cardOptions.Count - 1; i >= 0; --i)
         {
-            if (_upgradeCardOptions[i] == upgradeCard)
+            if (cardOptions[i] == upgradeCard)
             {
-                _upgradeCardOptions.RemoveAt(i);
+                cardOptions.RemoveAt(i);
             }
         }
     }
