@@ -93,11 +93,11 @@ public class UIShake : SingletonBehaviour<UIShake>
     public float CalculateDistanceM (Vector3 position, Vector3 cameraCenter) {
         var diff = cameraCenter - position;
         diff.y *= 0.3f; //y values has less impact than x on distance calculation.
-        var value = diff.magnitude;
+        var distance = diff.magnitude;
 
         var maxDist = 14f;
             var minDist = 13f;
-        return 1 - Mathf.Clamp01((value - minDist) / maxDist);
+        return 1 - Mathf.Clamp01((distance - minDist) / maxDist);
     }
 
     void Start() {
@@ -128,7 +128,7 @@ public class UIShake : SingletonBehaviour<UIShake>
         float yOffset = Mathf.Sin (yShakeCounter) * yDistance * yStengthM * yForce * yForce;
 
         float xOffset = Noise.GetPerlin (rumbleShakeCounter) * perlinDistance * rumbleShakeCurrentIntensity;
-        float yOffest2 = Noise.GetPerlin (rumbleShakeCounter + 500f) * perlinDistance * rumbleShakeCurrentIntensity;
-        _rect.anchoredPosition = _startOffset + new Vector2 (0, yOffset) + new Vector2(xOffset, yOffest2);
+        float rumbleYOffset = Noise.GetPerlin (rumbleShakeCounter + 500f) * perlinDistance * rumbleShakeCurrentIntensity;
+        _rect.anchoredPosition = _startOffset + new Vector2 (0, yOffset) + new Vector2(xOffset, rumbleYOffset);
     }
 }
