@@ -141,21 +141,21 @@ public class SpawnWavesOfEnemies : MonoBehaviour
 
 	private void CalculateNextWave()
 	{
-		List<EnemyWaveData> availleWaves = new List<EnemyWaveData>();
+		List<EnemyWaveData> availableWaves = new List<EnemyWaveData>();
 		for (int i = 0; i < _enemyWaves.Length; i++)
 		{
 			if (_untilDead.IsAlive)
 			{
 				if (_untilDead.NormalizedHealth >= _enemyWaves[i].whileNormalizedHealthAbove && _untilDead.NormalizedHealth <= _enemyWaves[i].whileNormalizedHealthBelow)
 				{
-					availleWaves.Add(_enemyWaves[i]);
+					availableWaves.Add(_enemyWaves[i]);
 				}
 			}
 		}
 
-		if (availleWaves.Count > 0)
+		if (availableWaves.Count > 0)
 		{
-			_currentWave = availleWaves[_waveCount % availleWaves.Count];
+			_currentWave = availableWaves[_waveCount % availableWaves.Count];
 		}
 		else
 		{
