@@ -837,17 +837,17 @@ public class SendAnimationMessages : MonoBehaviour
 
         if (enemies.Count > 1)
         {
-            bool hasNoneBoss = false;
+            bool hasNonBoss = false;
             for (int i = enemies.Count - 1; i >= 0; i--)
             {
                 if (!enemies[i].IsBoss)
                 {
-                    hasNoneBoss = true;
+                    hasNonBoss = true;
                 }
             }
             Unit followToUnit = null;
 
-            if (hasNoneBoss)
+            if (hasNonBoss)
             {
                 Unit fromOppositeDir = SingletonBehaviour<UnitManager>.Instance.GetFurthestEnemyOnFloor(_movement.Unit, _movement.FacingDirection);
                 if (fromOppositeDir != null && fromOppositeDir.IsBoss == false)
@@ -856,7 +856,7 @@ public class SendAnimationMessages : MonoBehaviour
                 }
             }
 
-            if (followToUnit == null && enemies.Count > 1 && hasNoneBoss)
+            if (followToUnit == null && enemies.Count > 1 && hasNonBoss)
             {
                 int maxIter = 40;
                 while (maxIter > 0 || (followToUnit == null || followToUnit.IsBoss))
