@@ -96,30 +96,28 @@ public class CollisionDamager : MonoBehaviour
 		{
 			if (GetComponent<AddForceForTime>() == null || Vector3.Dot(GetComponent<AddForceForTime>().force.normalized, _lastVelocity.normalized) > 0.5f)
 			{
-				Collider[] array = Physics.OverlapSphere(base.transform.TransformPoint(_localOffset), _damageData.range, (_unit.Faction != FactionType.Hero) ? 512 : 1024);
-				bool flag = false;
+				Collider[] hitColliders = Physics.OverlapSphere(base.transform.TransformPoint(_localOffset), _damageData.range, (_unit.Faction != FactionType.Hero) ? 512 : 1024);
+				bool overridden = false;
 				if (_damageData.canBeOverridenByCounterDamage)
 				{
-					Collider[] array2 = array;
-					foreach (Collider collider in array2)
+					foreach (Collider collider in hitColliders)
 					{
-						CollisionDamager componentInParent = collider.GetComponentInParent<CollisionDamager>();
-						if (componentInParent != null && componentInParent.enabled && componentInParent != this)
+						CollisionDamager otherDamager = collider.GetComponentInParent<CollisionDamager>();
+						if (otherDamager != null && otherDamager.enabled && otherDamager != this)
 						{
-							flag = true;
+							overridden = true;
 							Disable();
 						}
 					}
 				}
-				if (!flag)
+				if (!overridden)
 				{
-					Collider[] array3 = array;
-					foreach (Collider collider2 in array3)
+					foreach (Collider collider in hitColliders)
 					{
-						Health componentInParent2 = collider2.GetComponentInParent<Health>();
-						if (componentInParent2 != null && componentInParent2.Unit.Faction != _unit.Faction && !_alreadyHitHealths.Contains(componentInParent2))
+						Health health = collider.GetComponentInParent<Health>();
+						if (health != null && health.Unit.Faction != _unit.Faction && !_alreadyHitHealths.Contains(health))
 						{
-							TryDamageEnemy(base.transform.TransformPoint(_localOffset), collider2, componentInParent2);
+							TryDamageEnemy(base.transform.TransformPoint(_localOffset), collider, health);
 						}
 					}
 				}
@@ -147,9 +145,9 @@ public class CollisionDamager : MonoBehaviour
 
 	public void TryDamageEnemy(Vector3 point, Collider c, Health h)
 	{
-		int num = ((int)Mathf.Sign(point.x - _movement.Torso.transform.position.x) == _movement.FacingDirection) ? _movement.FacingDirection : (-_movement.FacingDirection);
-		int num2 = ((int)Mathf.Sign(h.Unit.Position.x - _movement.Torso.transform.position.x) == _movement.FacingDirection) ? _movement.FacingDirection : (-_movement.FacingDirection);
-		if (!_damageData.canDamageBothDirections && (num != _movement.FacingDirection || num2 != _movement.FacingDirection))
+		int hitDirection = ((int)Mathf.Sign(point.x - _movement.Torso.transform.position.x) == _movement.FacingDirection) ? _movement.FacingDirection : (-_movement.FacingDirection);
+		int targetDirection = ((int)Mathf.Sign(h.Unit.Position.x - _movement.Torso.transform.position.x) == _movement.FacingDirection) ? _movement.FacingDirection : (-_movement.FacingDirection);
+		if (!_damageData.canDamageBothDirections && (hitDirection != _movement.FacingDirection || targetDirection != _movement.FacingDirection))
 		{
 			return;
 		}
@@ -167,13 +165,13 @@ public class CollisionDamager : MonoBehaviour
 		}
 		if (_damageData.canDamageBothDirections)
 		{
-			num = (int)Mathf.Sign(h.Unit.Position.x - _movement.Torso.worldCenterOfMass.x);
+			hitDirection = (int)Mathf.Sign(h.Unit.Position.x - _movement.Torso.worldCenterOfMass.x);
 		}
 		_damageData.dealDamageToBodySound.Play(base.transform.position);
 		_alreadyHitHealths.Add(h);
-		Rigidbody componentInParent = c.GetComponentInParent<Rigidbody>();
-		h.TakeDamage(new Damage(_unit, _damageData.GetDamage(), _damageData.damageType, componentInParent, point, _lastVelocity * _damageData.velocitySpeedM + _damageData.GetExtraForce(_movement.FacingDirection, num), _rigidbody, _damageData.explosionForce, _damageData));
-		componentInParent.velocity += _lastVelocity;
+		Rigidbody hitRigidbody = c.GetComponentInParent<Rigidbody>();
+		h.TakeDamage(new Damage(_unit, _damageData.GetDamage(), _damageData.damageType, hitRigidbody, point, _lastVelocity * _damageData.velocitySpeedM + _damageData.GetExtraForce(_movement.FacingDirection, hitDirection), _rigidbody, _damageData.explosionForce, _damageData));
+		hitRigidbody.velocity += _lastVelocity;
 		_movement.HasDealtDamageTo(h);
 	}
 
@@ -183,25 +181,25 @@ public class CollisionDamager : MonoBehaviour
 		{
 			return;
 		}
-		int num = ((int)Mathf.Sign(collision.contacts[0].point.x - _movement.Torso.transform.position.x) == _movement.FacingDirection) ? _movement.FacingDirection : (-_movement.FacingDirection);
-		if (_damageData != null && (_damageData.canDamageBothDirections || num == _movement.FacingDirection))
+		int contactDirection = ((int)Mathf.Sign(collision.contacts[0].point.x - _movement.Torso.transform.position.x) == _movement.FacingDirection) ? _movement.FacingDirection : (-_movement.FacingDirection);
+		if (_damageData != null && (_damageData.canDamageBothDirections || contactDirection == _movement.FacingDirection))
 		{
 			if (_damageData.canBeOverridenByCounterDamage && collision.rigidbody != null)
 			{
-				CollisionDamager component = collision.rigidbody.GetComponent<CollisionDamager>();
-				if (component != null && component.enabled && component != this)
+				CollisionDamager otherDamager = collision.rigidbody.GetComponent<CollisionDamager>();
+				if (otherDamager != null && otherDamager.enabled && otherDamager != this)
 				{
 					Disable();
 					return;
 				}
 			}
-			Health componentInParent = collision.collider.GetComponentInParent<Health>();
-			if (componentInParent != null && componentInParent.Unit.Faction != _unit.Faction && !_alreadyHitHealths.Contains(componentInParent))
+			Health health = collision.collider.GetComponentInParent<Health>();
+			if (health != null && health.Unit.Faction != _unit.Faction && !_alreadyHitHealths.Contains(health))
 			{
-				int num2 = (int)Mathf.Sign(componentInParent.Unit.Position.x - _movement.Torso.transform.position.x);
-				if (_damageData.alwaysDamageOnContact || _damageData.canDamageBothDirections || num2 == _movement.FacingDirection)
+				int targetDirection = (int)Mathf.Sign(health.Unit.Position.x - _movement.Torso.transform.position.x);
+				if (_damageData.alwaysDamageOnContact || _damageData.canDamageBothDirections || targetDirection == _movement.FacingDirection)
 				{
-					if (componentInParent.IsAlive)
+					if (health.IsAlive)
 					{
 						SingletonBehaviour<CameraShake>.Instance.ShakeRumble(.2f, .5f, 1);
 						if (_damageData != null && _damageData.causeStutter)
@@ -214,16 +212,16 @@ public class CollisionDamager : MonoBehaviour
 						}
 					}
 					_damageData.dealDamageToBodySound.Play(base.transform.position);
-					_alreadyHitHealths.Add(componentInParent);
-					componentInParent.TakeDamage(new Damage(_unit, _damageData.GetDamage(), _damageData.damageType, collision.rigidbody, collision.contacts[0].point, _lastVelocity * _damageData.velocitySpeedM + _damageData.GetExtraForce(_movement.FacingDirection, _movement.FacingDirection), _rigidbody, _damageData.explosionForce, _damageData));
+					_alreadyHitHealths.Add(health);
+					health.TakeDamage(new Damage(_unit, _damageData.GetDamage(), _damageData.damageType, collision.rigidbody, collision.contacts[0].point, _lastVelocity * _damageData.velocitySpeedM + _damageData.GetExtraForce(_movement.FacingDirection, _movement.FacingDirection), _rigidbody, _damageData.explosionForce, _damageData));
 					collision.rigidbody.velocity += _lastVelocity;
-					_movement.HasDealtDamageTo(componentInParent);
+					_movement.HasDealtDamageTo(health);
 				}
 			}
-			IDamageableProp componentInParent2 = collision.collider.GetComponentInParent<IDamageableProp>();
-			if (componentInParent2 != null)
+			IDamageableProp prop = collision.collider.GetComponentInParent<IDamageableProp>();
+			if (prop != null)
 			{
-				componentInParent2.TakeDamage(new Damage(_unit, _damageData.GetDamage(), DamageType.Melee, collision.rigidbody, collision.contacts[0].point, _lastVelocity * (0.4f + _damageData.baseDamage * 0.33f) + _damageData.GetExtraForce(_movement.FacingDirection, _movement.FacingDirection) * 0.1f, _rigidbody, _damageData.explosionForce, _damageData));
+				prop.TakeDamage(new Damage(_unit, _damageData.GetDamage(), DamageType.Melee, collision.rigidbody, collision.contacts[0].point, _lastVelocity * (0.4f + _damageData.baseDamage * 0.33f) + _damageData.GetExtraForce(_movement.FacingDirection, _movement.FacingDirection) * 0.1f, _rigidbody, _damageData.explosionForce, _damageData));
 			}
 		}
 	}
@@ -246,7 +244,7 @@ public class CollisionDamager : MonoBehaviour
 	{
 		if (_lastVelocity.magnitude > 2f)
 		{
-			return Vector3.Dot(_lastVelocity.normalized, _damageData.extraForce.WithX(_damageData.extraForce.x * (float)_movement.FacingDirection).normalized) > 0f;
+			return Vector3.Dot(_lastVelocity.normalized, _damageData.extraForce.WithX(_damageData.extraForce.x * _movement.FacingDirection).normalized) > 0f;
 		}
 		return false;
 	}
