@@ -67,9 +67,9 @@ public class ComboCounter : SingletonBehaviour<ComboCounter> {
 			}
 			this._currentCombo = this._comboCount;
 			this.UpdateCombo(this._currentCombo);
-			int num = Mathf.Clamp(Mathf.FloorToInt((float)this._currentCombo * this.comboMultiplier), 0, 4);
-			if (this._currentComboLevel != num) {
-				this._currentComboLevel = num;
+			int comboLevel = Mathf.Clamp(Mathf.FloorToInt(this._currentCombo * this.comboMultiplier), 0, 4);
+			if (this._currentComboLevel != comboLevel) {
+				this._currentComboLevel = comboLevel;
 				this._color = this.comboLevelColors[this._currentComboLevel];
 				this._flashTime = 0.2f;
 				if (this._currentComboLevel > 0 && this._currentComboLevel - 1 < this._comboLevelUpSounds.Length) {
@@ -84,9 +84,9 @@ public class ComboCounter : SingletonBehaviour<ComboCounter> {
 			}
 			this.text.color = this._color + Color.white * this._flashTime * 2f;
 			if (this._currentComboLevel > 0) {
-				float num2 = Mathf.Clamp01(this._flashTime * 2f);
-				float num3 = 1f + (float)this._currentComboLevel * 0.5f;
-				this.text.transform.localPosition = this._textPosition + new Vector3(Mathf.Sin(Time.time * 22f * num3) * num2 * 8f * num3, Mathf.Sin(Time.time * 24f * num3) * num2 * 8f * num3, 0f);
+				float shakeAmount = Mathf.Clamp01(this._flashTime * 2f);
+				float levelScale = 1f + this._currentComboLevel * 0.5f;
+				this.text.transform.localPosition = this._textPosition + new Vector3(Mathf.Sin(Time.time * 22f * levelScale) * shakeAmount * 8f * levelScale, Mathf.Sin(Time.time * 24f * levelScale) * shakeAmount * 8f * levelScale, 0f);
 			}
 		}
 	}
@@ -103,7 +103,7 @@ public class ComboCounter : SingletonBehaviour<ComboCounter> {
 			}
 			if (SingletonBehaviour<PassiveManager>.Instance.HasDrunkenMaster()) {
 				SingletonBehaviour<EffectsController>.Instance.CreateWhiteRing(heroMovement.Torso.worldCenterOfMass);
-				SingletonBehaviour<EffectsController>.Instance.CreateEmptyBottle(heroMovement.RightHandEnd.position.WithZ(-0.3f) + Vector3.up * 0.2f, heroMovement.Torso.velocity.WithY(heroMovement.Torso.velocity.y * 0.3f) * 1.2f - (float)(heroMovement.FacingDirection * 4) * Vector3.right + Vector3.up * 8f);
+				SingletonBehaviour<EffectsController>.Instance.CreateEmptyBottle(heroMovement.RightHandEnd.position.WithZ(-0.3f) + Vector3.up * 0.2f, heroMovement.Torso.velocity.WithY(heroMovement.Torso.velocity.y * 0.3f) * 1.2f - heroMovement.FacingDirection * 4 * Vector3.right + Vector3.up * 8f);
 				EffectsController.ApplyExplosionForce(heroMovement.Torso.worldCenterOfMass, 4.2f, 4f, heroMovement.Unit, heroMovement.Unit.Faction, heroMovement.Unit.Floor);
 				foreach (Unit current in SingletonBehaviour<UnitManager>.Instance.GetAllEnemiesOnFloor(heroMovement.Unit, false)) {
 					current.Movement.StartPanicking(false, 0.4f);
