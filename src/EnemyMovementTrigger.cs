@@ -74,7 +74,7 @@ public class EnemyMovementTrigger : MonoBehaviour
 			base.transform.localScale = originalSize * 0.1f;
 		}
 		_startingLife = _life;
-		if (_stickToGround && Physics.Raycast(base.transform.position, -Vector3.up, out var hitInfo, 3f, 33024))
+		if (_stickToGround && Physics.Raycast(base.transform.position, -Vector3.up, out var hitInfo, 3f, LayerMasks.Ground | 1 << EnvironmentManager.platformLayer))
 		{
 			base.transform.position = hitInfo.point.WithZ(0f);
 		}
@@ -87,42 +87,42 @@ public class EnemyMovementTrigger : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = false;
+		bool hitAnyone = false;
 		if (_life >= _startingLife * _effectTimeM)
 		{
-			Collider[] array = Physics.OverlapSphere(((_zeroZ ? base.transform.position.WithZ(0f) : base.transform.position) + offset), range, triggerWithPlayerToo ? 1536 : 1024);
-			foreach (Collider collider in array)
+			Collider[] colliders = Physics.OverlapSphere(((_zeroZ ? base.transform.position.WithZ(0f) : base.transform.position) + offset), range, triggerWithPlayerToo ? 1536 : 1024);
+			foreach (Collider collider in colliders)
 			{
-				CharacterMovement componentInParent = collider.GetComponentInParent<CharacterMovement>();
-				if (!componentInParent.Health.IsAlive || ((_alreadyHitCharacters.Contains(componentInParent) && (!alwaysIfRunning || !componentInParent.IsRunning())) || (requireHead && !(collider.GetComponentInParent<Rigidbody>() == componentInParent.Head)) || (requireRunning && !componentInParent.IsRunning())))
+				CharacterMovement character = collider.GetComponentInParent<CharacterMovement>();
+				if (!character.Health.IsAlive || ((_alreadyHitCharacters.Contains(character) && (!alwaysIfRunning || !character.IsRunning())) || (requireHead && !(collider.GetComponentInParent<Rigidbody>() == character.Head)) || (requireRunning && !character.IsRunning())))
 				{
 					continue;
 				}
-				flag = true;
-				componentInParent.PlayMovementState(_reactionState, true);
+				hitAnyone = true;
+				character.PlayMovementState(_reactionState, true);
 				if (_movementM < 1f)
 				{
-					componentInParent.CharacterPhysics.SlowMovement(_movementM);
+					character.CharacterPhysics.SlowMovement(_movementM);
 				}
-				_alreadyHitCharacters.Add(componentInParent);
+				_alreadyHitCharacters.Add(character);
 				_triggerSound.Play(base.transform.position);
 				if (_makeHeadFragile)
 				{
-					componentInParent.HeadBecomeFragile();
+					character.HeadBecomeFragile();
 				}
 				if (_addForce != Vector3.zero)
 				{
 					Debug.Log("Add force!");
-					componentInParent.AddVelocityToAllBodies(_addForce.WithX(_addForce.x * (float)componentInParent.FacingDirection));
+					character.AddVelocityToAllBodies(_addForce.WithX(_addForce.x * character.FacingDirection));
 				}
 				if (_addXTorque != 0f)
 				{
-					AddTorqueForTime.AddTorque(componentInParent.Torso.gameObject, SnapAxis.Z, _addXTorque, 0.3f);
+					AddTorqueForTime.AddTorque(character.Torso.gameObject, SnapAxis.Z, _addXTorque, 0.3f);
 				}
 			}
 			if (canClearAlreadyHit && _alreadyHitCharacters.Count > 0)
 			{
-				if (flag)
+				if (hitAnyone)
 				{
 					clearCounter = 0f;
 				}
