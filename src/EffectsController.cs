@@ -379,7 +379,7 @@ public class EffectsController : SingletonBehaviour<EffectsController>
 	{
 		List<Health> healths = new List<Health>();
 		
-		Collider[] impactAfectedExplosions = Physics.OverlapBox(pos, new Vector3(range / 2, 2.2f, 2.0f), Quaternion.identity, (factionSucking == FactionType.Hero ? 1024 : 512) | 1 | 256);
+		Collider[] impactAfectedExplosions = Physics.OverlapBox(pos, new Vector3(range / 2, 2.2f, 2.0f), Quaternion.identity, (factionSucking == FactionType.Hero ? 1024 : 512) | LayerMasks.Default | LayerMasks.Ground);
 		for (int i = 0; i < impactAfectedExplosions.Length; i++)
 		{
 			Collider col = impactAfectedExplosions[i];
