@@ -69,7 +69,7 @@ public class ColorsController : SingletonBehaviour<ColorsController>
 			_rainParticles.Play();
 		}
 
-		_volumesInLevel.AddRange(GameObject.FindObjectsOfType<PostProcessVolume>() as PostProcessVolume[]);
+		_volumesInLevel.AddRange(GameObject.FindObjectsOfType<PostProcessVolume>());
 		for (int i = _volumesInLevel.Count - 1; i >= 0; i--) {
 			if (_volumesInLevel[i].isGlobal) {
 				_volumesInLevel.RemoveAt(i);
