@@ -87,7 +87,7 @@ public class Experience : SingletonBehaviour<Experience>
             xpPoints = maxXPPoints;
         }
 
-        xpBar.DOScale(new Vector3(Mathf.Clamp01((float)xpPoints / (float)maxXPPoints), 1), .5f);
+        xpBar.DOScale(new Vector3(Mathf.Clamp01((float)xpPoints / maxXPPoints), 1), .5f);
 
         FloorHolder floor = LevelGenerator.Instance.GetFloor(UnitManager.Instance.GetHero().Floor);
         
@@ -146,7 +146,7 @@ public class Experience : SingletonBehaviour<Experience>
         
         yield return new WaitForSecondsRealtime(0.25f);
         PauseMenuContoller.Instance.ToggleMenu(false);
-        xpBar.DOScale(new Vector3((float)xpPoints / (float)maxXPPoints, 1), .5f);
+        xpBar.DOScale(new Vector3((float)xpPoints / maxXPPoints, 1), .5f);
         PlayerPromotion.Instance.SavePlayerPromotion();
         _wasLastPromotionFromExperience = false;
     }
