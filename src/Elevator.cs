@@ -173,11 +173,11 @@ public class Elevator : MonoBehaviour
         _becomeFloorUpWhenAllEnemiesDead = true;
     }
     
-    public void SetInteriorGlow(bool flag)
+    public void SetInteriorGlow(bool glow)
     {
         foreach (MeshRenderer wall in _interiorWalls)
         {
-            wall.material = flag ? _glowMaterial : _noGlowMaterial;
+            wall.material = glow ? _glowMaterial : _noGlowMaterial;
         }
     }
 
