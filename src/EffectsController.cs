@@ -108,7 +108,7 @@ public class EffectsController : SingletonBehaviour<EffectsController>
 	}
 
 
-	public void MakeSparks(Vector3 worldCenterOfMass, Vector3 vector3)
+	public void MakeSparks(Vector3 worldCenterOfMass, Vector3 velocity)
 	{
 	}
 	
