@@ -41,8 +41,8 @@ public class BlackHoleSuction : MonoBehaviour
 			}
 		}
 
-		foreach (var fragment in Physics.OverlapSphere(worldPoint, range, 1 << 10)) {
-			Health health = fragment.GetComponentInParent<Health>();
+		foreach (var collider in Physics.OverlapSphere(worldPoint, range, 1 << 10)) {
+			Health health = collider.GetComponentInParent<Health>();
 			if (alreadyHitHealths.Contains(health)) {
 				continue;
 			}

@@ -37,7 +37,7 @@ public class BossHelicopter : SingletonBehaviour<BossHelicopter>
 		transform.position = transform.position.WithY(_targetHeight + 5);
 	}
 
-	public void TeleportToHelicopter(CharacterMovement _transportingCharacter)
+	public void TeleportToHelicopter(CharacterMovement transportingCharacter)
 	{
 		_helicopterHolder.SetActive(true);
 		
@@ -52,15 +52,15 @@ public class BossHelicopter : SingletonBehaviour<BossHelicopter>
 		}
 
 		_descending = true;
-		_transportingCharacter.enabled = false;
-		_transportingCharacter.CharacterPhysics.TeleportToPosition(_railing.rotation, _railing.position.WithZ(0) - Vector3.up * 0.4f, true);
-		_transportingCharacter.PlayMovementState(_clingToState, true);
+		transportingCharacter.enabled = false;
+		transportingCharacter.CharacterPhysics.TeleportToPosition(_railing.rotation, _railing.position.WithZ(0) - Vector3.up * 0.4f, true);
+		transportingCharacter.PlayMovementState(_clingToState, true);
 
 		if(_dropOffRoutine != null)
 		{
 			StopCoroutine(_dropOffRoutine);
 		}
-		_dropOffRoutine = StartCoroutine(HelpCharacterDropOffHelicopter(_transportingCharacter));
+		_dropOffRoutine = StartCoroutine(HelpCharacterDropOffHelicopter(transportingCharacter));
 	}
 
 	public ConfigurableJoint CreateJoint(Rigidbody armBody, Rigidbody railingBody)
@@ -71,8 +71,7 @@ public class BossHelicopter : SingletonBehaviour<BossHelicopter>
 		armJoint.connectedAnchor = Vector3.up * 0.3f;
 		armJoint.anchor = Vector3.zero;
 
-		ConfigurableJoint cJoint = armJoint;
-		cJoint.xMotion = cJoint.yMotion = cJoint.zMotion = ConfigurableJointMotion.Limited;
+		armJoint.xMotion = armJoint.yMotion = armJoint.zMotion = ConfigurableJointMotion.Limited;
 		JointDrive drive = armJoint.xDrive;
 		drive.positionSpring = 1200;
 		drive.maximumForce = 1200;
@@ -86,23 +85,23 @@ public class BossHelicopter : SingletonBehaviour<BossHelicopter>
 		return armJoint;
 	}
 
-	private IEnumerator HelpCharacterDropOffHelicopter(CharacterMovement _transportingCharacter)
+	private IEnumerator HelpCharacterDropOffHelicopter(CharacterMovement transportingCharacter)
 	{
 		yield return new WaitForSeconds(0.01f);
-		_transportingCharacter.StopMovement();
+		transportingCharacter.StopMovement();
 		
-		_rightArmJoint = CreateJoint(_transportingCharacter.RightHand, _railingGripRight);
+		_rightArmJoint = CreateJoint(transportingCharacter.RightHand, _railingGripRight);
 
 		float timer = 1.5f;
 		while (timer > 0)
 		{
 			timer -= Time.fixedDeltaTime;
-			_transportingCharacter.SlowMovement(Time.fixedDeltaTime * 5.0f);
+			transportingCharacter.SlowMovement(Time.fixedDeltaTime * 5.0f);
 			yield return new WaitForFixedUpdate();
 		}
 		Destroy(_rightArmJoint);
-		_transportingCharacter.ExitState();
-		_transportingCharacter.enabled = true;
+		transportingCharacter.ExitState();
+		transportingCharacter.enabled = true;
 		yield return new WaitForSeconds(0.25f);
 		_descending = false;
 		_asscending = true;

@@ -125,10 +125,10 @@ public class CharacterMovementState : ScriptableObject
         {
             character.ConsiderEndingCombo(time);
         }
-        if (showWeaponType != 0)
+        if (showWeaponType != WeaponType.None)
         {
             character.WeaponVisibility.HideWeapon(showWeaponType);
-            showWeaponType = 0;
+            showWeaponType = WeaponType.None;
         }
     }
 

@@ -71,7 +71,7 @@ public class CharacterWeaponVisibility : MonoBehaviour
 	private void Start()
 	{
 		_character = GetComponent<CharacterMovement>();
-		if (_alwaysShowWeaponType != 0)
+		if (_alwaysShowWeaponType != WeaponType.None)
 		{
 			ShowWeapon(_alwaysShowWeaponType);
 		}
@@ -166,7 +166,7 @@ public class CharacterWeaponVisibility : MonoBehaviour
 
 	public void HideWeapon(WeaponType weaponType)
 	{
-		if (_character != null && _character.Health != null && _character.Health.IsAlive && _alwaysShowWeaponType != 0)
+		if (_character != null && _character.Health != null && _character.Health.IsAlive && _alwaysShowWeaponType != WeaponType.None)
 		{
 			return;
 		}
@@ -235,7 +235,7 @@ public class CharacterWeaponVisibility : MonoBehaviour
 
 	public void HideAllWeapons()
 	{
-		if (_character != null && _character.Health != null && _character.Health.IsAlive && _alwaysShowWeaponType != 0)
+		if (_character != null && _character.Health != null && _character.Health.IsAlive && _alwaysShowWeaponType != WeaponType.None)
 		{
 			return;
 		}
@@ -257,7 +257,7 @@ public class CharacterWeaponVisibility : MonoBehaviour
 		glueGun.gameObject.SetActive(false);
 		mailBomb.gameObject.SetActive(false);
 		pistolSuicide.gameObject.SetActive(false);
-		if ((bool)axe)
+		if (axe)
 		{
 			axe.gameObject.SetActive(false);
 		}
