@@ -335,26 +335,26 @@ public class CharacterMovement : MonoBehaviour
 
 	private void Update()
 	{
-		int floor = _floor;
+		int previousFloor = _floor;
 		CalculateFloor();
 		if (_floor > _maxFloor)
 		{
 			_maxFloor = _floor;
 		}
-		if (_floor > floor)
+		if (_floor > previousFloor)
 		{
 			_missedAttacks = 0;
 		}
 		if (_unit.Faction == FactionType.Hero)
 		{
-			FloorHolder currentFloorHolder = _currentFloorHolder;
+			FloorHolder previousFloorHolder = _currentFloorHolder;
 			_currentFloorHolder = LevelGenerator.Instance.GetFloor(Torso.worldCenterOfMass.y);
-			if (_currentFloorHolder != null && currentFloorHolder != null && _currentFloorHolder != currentFloorHolder && PassiveManager.HasInstance && PassiveManager.Instance.IsPacifist())
+			if (_currentFloorHolder != null && previousFloorHolder != null && _currentFloorHolder != previousFloorHolder && PassiveManager.HasInstance && PassiveManager.Instance.IsPacifist())
 			{
-				if (_currentFloorHolder.FloorNumber > currentFloorHolder.FloorNumber)
+				if (_currentFloorHolder.FloorNumber > previousFloorHolder.FloorNumber)
 				{
 					Debug.Log("try skip enemies");
-					UnitManager.Instance.TriggerSkippedEnemies(_unit, floor, 2);
+					UnitManager.Instance.TriggerSkippedEnemies(_unit, previousFloor, 2);
 				}
 				else if (Elevator.HighestElevator == null || Elevator.HighestElevator.FloorHolder.FloorNumber <= _currentFloorHolder.FloorNumber)
 				{
@@ -448,14 +448,14 @@ public class CharacterMovement : MonoBehaviour
 		{
 			if (!_fadingCorpse)
 			{
-				bool flag = UnitManager.Instance.IsHeroNearby(Torso.worldCenterOfMass, 3f);
-				if (Time.time - _lastCorpseFearTime > 1.5f & flag && Torso.velocity.magnitude < 0.5f && PassiveManager.Instance.ScreamingCorpses())
+				bool heroNearby = UnitManager.Instance.IsHeroNearby(Torso.worldCenterOfMass, 3f);
+				if (Time.time - _lastCorpseFearTime > 1.5f & heroNearby && Torso.velocity.magnitude < 0.5f && PassiveManager.Instance.ScreamingCorpses())
 				{
 					_lastCorpseFearTime = 1E+07f;
 					_deathTime = Time.time + 2f;
 					PlayMovementState(deathStateFear, true);
 				}
-				else if (Time.time - _deathTime > 4f && Torso.velocity.magnitude < 0.5f && (!flag || Time.time - _deathTime > 12f) && _characterColors.finishedFading)
+				else if (Time.time - _deathTime > 4f && Torso.velocity.magnitude < 0.5f && (!heroNearby || Time.time - _deathTime > 12f) && _characterColors.finishedFading)
 				{
 					_fadingCorpse = true;
 					base.GetComponent<AssignCharacterLayers>().FadeOutOfExistence();
@@ -575,14 +575,14 @@ public class CharacterMovement : MonoBehaviour
 				}
 				if (Input.PressMelee() && !IsBusyWorking() && !TimeManager.Instance.IsPaused)
 				{
-					foreach (Collider collider in Physics.OverlapSphere(Torso.worldCenterOfMass + Vector3.right * (float)FacingDirection * 0.1f + Vector3.forward * 1f, 0.75f, 1))
+					foreach (Collider collider in Physics.OverlapSphere(Torso.worldCenterOfMass + Vector3.right * FacingDirection * 0.1f + Vector3.forward * 1f, 0.75f, LayerMasks.Default))
 					{
-						OfficeChair componentInParent = collider.GetComponentInParent<OfficeChair>();
-						if (componentInParent != null && componentInParent.CanSitBeSatOn())
+						OfficeChair chair = collider.GetComponentInParent<OfficeChair>();
+						if (chair != null && chair.CanSitBeSatOn())
 						{
 							Debug.Log("Try sit on chair! " + base.name);
 							PlayMovementState(sitOnChairState, true);
-							_currentMovementState.SetChair(this, componentInParent);
+							_currentMovementState.SetChair(this, chair);
 							break;
 						}
 					}
@@ -598,7 +598,7 @@ public class CharacterMovement : MonoBehaviour
 						TryDislodgeClimbingEnemies(Torso.worldCenterOfMass.PlusY(-0.3f), false);
 					}
 				}
-				if ((IsRunning() || IsJumping()) && Torso.worldCenterOfMass.y > (float)(Floor * 4 + 2))
+				if ((IsRunning() || IsJumping()) && Torso.worldCenterOfMass.y > Floor * 4 + 2)
 				{
 					Unit nearbyEnemy = UnitManager.Instance.GetNearbyEnemy(_unit, 0.4f, false);
 					if (nearbyEnemy != null && nearbyEnemy.Health.IsAlive && nearbyEnemy.Position.y < Torso.worldCenterOfMass.y - 0.5f && nearbyEnemy.Movement.Torso.transform.up.y > 0.3f)
@@ -624,22 +624,22 @@ public class CharacterMovement : MonoBehaviour
 		{
 			return;
 		}
-		Collider[] array = Physics.OverlapSphere(this.Torso.worldCenterOfMass.WithZ(0.5f), 1.8f, 524288);
-		if (array.Length != 0)
+		Collider[] colliders = Physics.OverlapSphere(this.Torso.worldCenterOfMass.WithZ(0.5f), 1.8f, 524288);
+		if (colliders.Length != 0)
 		{
-			ICollectible componentInParent = array[0].GetComponentInParent<ICollectible>();
-			if (componentInParent != null && componentInParent.CollectRange() > Mathf.Abs(Torso.worldCenterOfMass.x - array[0].transform.position.x) && (componentInParent.ImmediatelyCollect() || Input.HoldingMelee()))
+			ICollectible collectible = colliders[0].GetComponentInParent<ICollectible>();
+			if (collectible != null && collectible.CollectRange() > Mathf.Abs(Torso.worldCenterOfMass.x - colliders[0].transform.position.x) && (collectible.ImmediatelyCollect() || Input.HoldingMelee()))
 			{
-				componentInParent.Collect(this);
+				collectible.Collect(this);
 			}
 		}
 	}
 
 	public void TryJump()
 	{
-		bool flag = IsTouchingGround();
-		bool flag2 = false;
-		if (((this.Unit.Faction == FactionType.Hero && TryJumpOffEnemies(flag, out flag2)) || (this.Unit.Faction == FactionType.Hero && TryJumpOverObject(out flag2))) | flag)
+		bool touchingGround = IsTouchingGround();
+		bool grappleOver = false;
+		if (((this.Unit.Faction == FactionType.Hero && TryJumpOffEnemies(touchingGround, out grappleOver)) || (this.Unit.Faction == FactionType.Hero && TryJumpOverObject(out grappleOver))) | touchingGround)
 		{
 			this._lastJumpTime = Time.time;
 			if (this._rigidbody.velocity.y < 0f)
@@ -648,7 +648,7 @@ public class CharacterMovement : MonoBehaviour
 			}
 			this._rigidbody.velocity = this._rigidbody.velocity.PlusY(this._jumpSpeed);
 			this._jumpSound.Play(this.Torso.worldCenterOfMass);
-			if (flag2)
+			if (grappleOver)
 			{
 				this.PlayMovementState(this.climbLedgeState, true, -1);
 			}
@@ -681,8 +681,8 @@ public class CharacterMovement : MonoBehaviour
 
 	public bool TryJumpOverObject(out bool grappleOverObject)
 	{
-		Vector3 vector = ((!this.Input.HoldingLeft()) ? Vector3.zero : Vector3.left) + ((!this.Input.HoldingRight()) ? Vector3.zero : Vector3.right);
-		if (vector.x != 0f && Physics.Raycast(new Ray(this.Torso.worldCenterOfMass, vector), 1f, 257) && !Physics.Raycast(new Ray(this.Torso.worldCenterOfMass + Vector3.up * 1.1f, vector), 1.7f, 257))
+		Vector3 direction = ((!this.Input.HoldingLeft()) ? Vector3.zero : Vector3.left) + ((!this.Input.HoldingRight()) ? Vector3.zero : Vector3.right);
+		if (direction.x != 0f && Physics.Raycast(new Ray(this.Torso.worldCenterOfMass, direction), 1f, LayerMasks.Ground | LayerMasks.Default) && !Physics.Raycast(new Ray(this.Torso.worldCenterOfMass + Vector3.up * 1.1f, direction), 1.7f, LayerMasks.Ground | LayerMasks.Default))
 		{
 			Debug.Log("Grapple over car");
 			grappleOverObject = true;
@@ -694,48 +694,46 @@ public class CharacterMovement : MonoBehaviour
 
 	public bool TryJumpOffEnemies(bool isTouchingGround, out bool grappleOverEnemy)
 	{
-		bool flag = false;
+		bool jumpedOffEnemy = false;
 		grappleOverEnemy = false;
 		if (!isTouchingGround)
 		{
-			Vector3 vector = (this._leftFootEnd.position + this._rightFootEnd.position).WithZ(0f) / 2f;
-			Collider[] array = Physics.OverlapSphere(vector, 0.5f, 1024);
-			List<CharacterMovement> list = new List<CharacterMovement>();
-			Collider[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			Vector3 feetPosition = (this._leftFootEnd.position + this._rightFootEnd.position).WithZ(0f) / 2f;
+			Collider[] colliders = Physics.OverlapSphere(feetPosition, 0.5f, 1024);
+			List<CharacterMovement> kickedEnemies = new List<CharacterMovement>();
+			foreach (Collider collider in colliders)
 			{
-				Collider collider = array2[i];
-				CharacterMovement componentInParent = collider.GetComponentInParent<CharacterMovement>();
-				if (componentInParent != null)
+				CharacterMovement enemy = collider.GetComponentInParent<CharacterMovement>();
+				if (enemy != null)
 				{
-					flag = true;
-					if (!list.Contains(componentInParent))
+					jumpedOffEnemy = true;
+					if (!kickedEnemies.Contains(enemy))
 					{
-						list.Add(componentInParent);
-						componentInParent.Health.TakeDamage(new Damage(this._unit, 0f, DamageType.Force, collider.GetComponentInParent<Rigidbody>(), vector, (float)this.FacingDirection * Vector3.right * 1f - Vector3.up * 3f, this._leftLeg, 2f, null));
+						kickedEnemies.Add(enemy);
+						enemy.Health.TakeDamage(new Damage(this._unit, 0f, DamageType.Force, collider.GetComponentInParent<Rigidbody>(), feetPosition, this.FacingDirection * Vector3.right * 1f - Vector3.up * 3f, this._leftLeg, 2f, null));
 					}
-					if (collider.GetComponentInParent<Rigidbody>() == componentInParent.Head && componentInParent.Torso.transform.up.y > 0.2f)
+					if (collider.GetComponentInParent<Rigidbody>() == enemy.Head && enemy.Torso.transform.up.y > 0.2f)
 					{
-						componentInParent.BecomeConfusedUpward();
+						enemy.BecomeConfusedUpward();
 					}
 				}
 			}
 		}
-		if (!flag)
+		if (!jumpedOffEnemy)
 		{
-			Vector3 vector2 = ((!this.Input.HoldingLeft()) ? Vector3.zero : Vector3.left) + ((!this.Input.HoldingRight()) ? Vector3.zero : Vector3.right);
+			Vector3 direction = ((!this.Input.HoldingLeft()) ? Vector3.zero : Vector3.left) + ((!this.Input.HoldingRight()) ? Vector3.zero : Vector3.right);
 			RaycastHit raycastHit;
-			if (vector2.x != 0f && Physics.SphereCast(new Ray(this.Torso.worldCenterOfMass, vector2), 0.3f, out raycastHit, 1.5f, 1024) && !Physics.SphereCast(new Ray(this.Torso.worldCenterOfMass + Vector3.up * 1.4f, vector2), 0.3f, 1.4f, 1024))
+			if (direction.x != 0f && Physics.SphereCast(new Ray(this.Torso.worldCenterOfMass, direction), 0.3f, out raycastHit, 1.5f, 1024) && !Physics.SphereCast(new Ray(this.Torso.worldCenterOfMass + Vector3.up * 1.4f, direction), 0.3f, 1.4f, 1024))
 			{
-				CharacterMovement componentInParent2 = raycastHit.collider.GetComponentInParent<CharacterMovement>();
-				if (componentInParent2 != null)
+				CharacterMovement enemy = raycastHit.collider.GetComponentInParent<CharacterMovement>();
+				if (enemy != null)
 				{
 					grappleOverEnemy = true;
 					return true;
 				}
 			}
 		}
-		return flag;
+		return jumpedOffEnemy;
 	}
 
 	public void CalculateFacingDirection()
@@ -840,15 +838,15 @@ public class CharacterMovement : MonoBehaviour
 		{
 			if (this.Input.HoldingUp() && Time.time - this._lastJumpTime > 0.1f && this.Torso.velocity.y < this.RunSpeed * 0.6f)
 			{
-				Collider[] array = Physics.OverlapSphere(this.Torso.transform.TransformPoint(Vector3.up * 1f).WithZ(0.6f), 0.2f, 16384);
-				if (array.Length != 0)
+				Collider[] ladderColliders = Physics.OverlapSphere(this.Torso.transform.TransformPoint(Vector3.up * 1f).WithZ(0.6f), 0.2f, 16384);
+				if (ladderColliders.Length != 0)
 				{
-					Ladder componentInParent = array[0].GetComponentInParent<Ladder>();
-					if (componentInParent != null && (this._currentMovementState == null || this._currentMovementState.prefab != this.climbLadderState))
+					Ladder ladder = ladderColliders[0].GetComponentInParent<Ladder>();
+					if (ladder != null && (this._currentMovementState == null || this._currentMovementState.prefab != this.climbLadderState))
 					{
 						if (this.PlayMovementState(this.climbLadderState, false, -1))
 						{
-							this._currentMovementState.SetLadder(this, componentInParent);
+							this._currentMovementState.SetLadder(this, ladder);
 						}
 						return;
 					}
@@ -856,15 +854,15 @@ public class CharacterMovement : MonoBehaviour
 			}
 			else if (this.Input.HoldingDown() && this.IsInAir(1.5f, 0f))
 			{
-				Collider[] array2 = Physics.OverlapSphere(this.Torso.worldCenterOfMass.WithZ(0.6f) - Vector3.up * 1.4f, 0.3f, 16384);
-				if (array2.Length != 0 && this.IsOverLadder(-0.4f))
+				Collider[] ladderColliders = Physics.OverlapSphere(this.Torso.worldCenterOfMass.WithZ(0.6f) - Vector3.up * 1.4f, 0.3f, 16384);
+				if (ladderColliders.Length != 0 && this.IsOverLadder(-0.4f))
 				{
-					Ladder componentInParent2 = array2[0].GetComponentInParent<Ladder>();
-					if (componentInParent2 != null && (this._currentMovementState == null || this._currentMovementState.prefab != this.climbLadderState))
+					Ladder ladder = ladderColliders[0].GetComponentInParent<Ladder>();
+					if (ladder != null && (this._currentMovementState == null || this._currentMovementState.prefab != this.climbLadderState))
 					{
 						if (this.PlayMovementState(this.climbLadderState, false, -1))
 						{
-							this._currentMovementState.SetLadder(this, componentInParent2);
+							this._currentMovementState.SetLadder(this, ladder);
 						}
 						return;
 					}
@@ -991,17 +989,17 @@ public class CharacterMovement : MonoBehaviour
 
 	public bool IsInAir(float torsoHeightFromGround, float xOffset = 0f)
 	{
-		int num = ((this._unit.Faction != FactionType.Hero) ? 256 : 1280);
-		int num2 = ((this._input.HoldingDown() || this._input.HoldingJump() || this._input.HoldingUp()) ? num : (num | 32768));
-		return !Physics.SphereCast(new Ray(this._rigidbody.worldCenterOfMass + Vector3.right * xOffset + Vector3.up * 0.2f, Vector3.down), 0.2f, torsoHeightFromGround + this._extraHeight + 0.2f, num2);
+		int groundMask = ((this._unit.Faction != FactionType.Hero) ? LayerMasks.Ground : 1280);
+		int layerMask = ((this._input.HoldingDown() || this._input.HoldingJump() || this._input.HoldingUp()) ? groundMask : (groundMask | 32768));
+		return !Physics.SphereCast(new Ray(this._rigidbody.worldCenterOfMass + Vector3.right * xOffset + Vector3.up * 0.2f, Vector3.down), 0.2f, torsoHeightFromGround + this._extraHeight + 0.2f, layerMask);
 	}
 
 	public float GetHeightOffGround(float xOffset = 0f)
 	{
-		int num = ((this._unit.Faction != FactionType.Hero) ? 256 : 1280);
-		int num2 = ((this._input.HoldingDown() || this._input.HoldingJump() || this._input.HoldingUp()) ? num : (num | 32768));
+		int groundMask = ((this._unit.Faction != FactionType.Hero) ? LayerMasks.Ground : 1280);
+		int layerMask = ((this._input.HoldingDown() || this._input.HoldingJump() || this._input.HoldingUp()) ? groundMask : (groundMask | 32768));
 		RaycastHit raycastHit;
-		if (Physics.SphereCast(new Ray(this._rigidbody.worldCenterOfMass.WithZ(0f) + Vector3.right * xOffset + Vector3.up * 0.2f, Vector3.down), 0.6f, out raycastHit, 100f, num2))
+		if (Physics.SphereCast(new Ray(this._rigidbody.worldCenterOfMass.WithZ(0f) + Vector3.right * xOffset + Vector3.up * 0.2f, Vector3.down), 0.6f, out raycastHit, 100f, layerMask))
 		{
 			return raycastHit.distance;
 		}
@@ -1010,15 +1008,15 @@ public class CharacterMovement : MonoBehaviour
 
 	public bool IsNearWall(Vector3 direction, float verticalOffset, float distance)
 	{
-		return Physics.SphereCast(new Ray(this._rigidbody.worldCenterOfMass + Vector3.up * verticalOffset, direction), 0.2f, distance, 256);
+		return Physics.SphereCast(new Ray(this._rigidbody.worldCenterOfMass + Vector3.up * verticalOffset, direction), 0.2f, distance, LayerMasks.Ground);
 	}
 
 	private bool IsOverLadder(float yOffset = 0f)
 	{
-		Collider[] array = Physics.OverlapSphere(this._rigidbody.worldCenterOfMass + Vector3.up * yOffset, 0.2f, 16384);
-		if (array.Length != 0)
+		Collider[] ladderColliders = Physics.OverlapSphere(this._rigidbody.worldCenterOfMass + Vector3.up * yOffset, 0.2f, 16384);
+		if (ladderColliders.Length != 0)
 		{
-			this._currentLadderCollider = array[0];
+			this._currentLadderCollider = ladderColliders[0];
 			return true;
 		}
 		return false;
@@ -1494,12 +1492,12 @@ public class CharacterMovement : MonoBehaviour
 
 	public bool HasHandNearGround()
 	{
-		return Physics.SphereCast(new Ray(this._leftFistEnd.transform.position, Vector3.down), 0.14f, 0.2f, 256) || Physics.SphereCast(new Ray(this._rightFistEnd.transform.position, Vector3.down), 0.14f, 0.2f, 256);
+		return Physics.SphereCast(new Ray(this._leftFistEnd.transform.position, Vector3.down), 0.14f, 0.2f, LayerMasks.Ground) || Physics.SphereCast(new Ray(this._rightFistEnd.transform.position, Vector3.down), 0.14f, 0.2f, LayerMasks.Ground);
 	}
 
 	public bool AreHandsTouchingGround()
 	{
-		return Physics.OverlapSphere(this._leftFistEnd.transform.position, 0.3f, 256).Length != 0 || Physics.OverlapSphere(this._rightFistEnd.transform.position, 0.3f, 256).Length != 0;
+		return Physics.OverlapSphere(this._leftFistEnd.transform.position, 0.3f, LayerMasks.Ground).Length != 0 || Physics.OverlapSphere(this._rightFistEnd.transform.position, 0.3f, LayerMasks.Ground).Length != 0;
 	}
 
 	public void PerformAction(AnimationMessageData data = null)
