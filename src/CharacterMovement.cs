@@ -1101,26 +1101,26 @@ public class CharacterMovement : MonoBehaviour
 		{
 			mustStun = true;
 		}
-		bool flag = false;
+		bool playedHurtSound = false;
 		if (this.Health.IsAlive)
 		{
 			if (this._stunInvulnerabilityTime < 0.5f)
 			{
 				this.ReleaseGrab(false);
 			}
-			Vector3 vector = this.Torso.worldCenterOfMass - damage.damagePoint;
-			float num = vector.magnitude;
+			Vector3 groinDiff = this.Torso.worldCenterOfMass - damage.damagePoint;
+			float groinDistance = groinDiff.magnitude;
 			if (damage.damagingRigidbody != null)
 			{
-				Vector3 vector2 = this.Torso.worldCenterOfMass - damage.damagingRigidbody.transform.TransformPoint(-Vector3.up * 0.2f);
-				float magnitude = vector2.magnitude;
-				if (magnitude < num)
+				Vector3 damagerDiff = this.Torso.worldCenterOfMass - damage.damagingRigidbody.transform.TransformPoint(-Vector3.up * 0.2f);
+				float damagerDistance = damagerDiff.magnitude;
+				if (damagerDistance < groinDistance)
 				{
-					num = magnitude;
-					vector = vector2;
+					groinDistance = damagerDistance;
+					groinDiff = damagerDiff;
 				}
 			}
-			if (this.IsGroinHit(damage, vector, num))
+			if (this.IsGroinHit(damage, groinDiff, groinDistance))
 			{
 				this.PlayMovementState(this.groinPainState, true, -1);
 				if (PassiveManager.HasInstance && (!this._resistMultipleStunnings || this._stunTime <= 0f))
@@ -1129,7 +1129,7 @@ public class CharacterMovement : MonoBehaviour
 					PassiveManager.Instance.GroinVampirePassive();
 				}
 				this._ballsSound.PlaySound(damage.damageVelocity.magnitude * 1.4f);
-				flag = true;
+				playedHurtSound = true;
 				if (this.Unit.Faction == FactionType.Enemy)
 				{
 					this.DisableDamagers();
@@ -1147,7 +1147,7 @@ public class CharacterMovement : MonoBehaviour
 				}
 				this._stunTime += 1f;
 				this._headSound.PlaySound(damage.damageVelocity.magnitude);
-				flag = true;
+				playedHurtSound = true;
 				if (this.Unit.Faction == FactionType.Enemy)
 				{
 					this.DisableDamagers();
@@ -1240,12 +1240,12 @@ public class CharacterMovement : MonoBehaviour
 				this._lastStaggeredTime = Time.time;
 			}
 		}
-		if (!flag && damage.damagedRigidbody != null)
+		if (!playedHurtSound && damage.damagedRigidbody != null)
 		{
-			BodyPartSound component = damage.damagedRigidbody.GetComponent<BodyPartSound>();
-			if (component != null)
+			BodyPartSound bodyPartSound = damage.damagedRigidbody.GetComponent<BodyPartSound>();
+			if (bodyPartSound != null)
 			{
-				component.PlaySound(damage.damageVelocity.magnitude);
+				bodyPartSound.PlaySound(damage.damageVelocity.magnitude);
 			}
 		}
 		if (damage.damageType != DamageType.None && damage.damageType != DamageType.Panic && damage.damageType != DamageType.OutOfBounds)
@@ -1298,8 +1298,8 @@ public class CharacterMovement : MonoBehaviour
 		}
 		else
 		{
-			Vector3 vector = this.Torso.worldCenterOfMass - damage.damagePoint;
-			if (!PassiveManager.HasInstance || !PassiveManager.Instance.HasGroinVampirePassive() || !this.IsGroinHit(damage, vector, vector.magnitude))
+			Vector3 groinDiff = this.Torso.worldCenterOfMass - damage.damagePoint;
+			if (!PassiveManager.HasInstance || !PassiveManager.Instance.HasGroinVampirePassive() || !this.IsGroinHit(damage, groinDiff, groinDiff.magnitude))
 			{
 				if (PassiveManager.Instance.CanCorpsesFart() && this.deathFartState != null && UnityEngine.Random.value > 0.66f)
 				{
@@ -1349,12 +1349,11 @@ public class CharacterMovement : MonoBehaviour
 
 	public void Knock(Vector3 force, Vector3 fromPosition, float explosionForce)
 	{
-		Vector3 vector = base.transform.position - fromPosition;
-		float magnitude = vector.magnitude;
-		Rigidbody[] allRigidbodies = this._allRigidbodies;
-		for (int i = 0; i < allRigidbodies.Length; i++)
+		Vector3 offset = base.transform.position - fromPosition;
+		float distance = offset.magnitude;
+		foreach (Rigidbody rigidbody in this._allRigidbodies)
 		{
-			allRigidbodies[i].AddForceAtPosition(force + vector.normalized * explosionForce / magnitude, fromPosition, ForceMode.Impulse);
+			rigidbody.AddForceAtPosition(force + offset.normalized * explosionForce / distance, fromPosition, ForceMode.Impulse);
 		}
 	}
 
@@ -1384,10 +1383,10 @@ public class CharacterMovement : MonoBehaviour
 	{
 		if (this.Unit.Faction != FactionType.Hero || !UpgradeManager.HasInstance)
 		{
-			CharacterMovementState characterMovementState = ((this._ai != null) ? this._ai.GetOverriddenAttackState() : null);
-			if (characterMovementState != null)
+			CharacterMovementState overriddenAttackState = ((this._ai != null) ? this._ai.GetOverriddenAttackState() : null);
+			if (overriddenAttackState != null)
 			{
-				this.PlayMovementState(characterMovementState, false, -1);
+				this.PlayMovementState(overriddenAttackState, false, -1);
 				return;
 			}
 			this.PlayMovementState(this.attackState, false, -1);
@@ -1441,19 +1440,16 @@ public class CharacterMovement : MonoBehaviour
 
 	public void AddVelocityToAllBodies(Vector3 velocity)
 	{
-		Rigidbody[] allRigidbodies = this._allRigidbodies;
-		for (int i = 0; i < allRigidbodies.Length; i++)
+		foreach (Rigidbody rigidbody in this._allRigidbodies)
 		{
-			allRigidbodies[i].velocity += velocity;
+			rigidbody.velocity += velocity;
 		}
 	}
 
 	public void StopMovement()
 	{
-		Rigidbody[] allRigidbodies = this._allRigidbodies;
-		for (int i = 0; i < allRigidbodies.Length; i++)
+		foreach (Rigidbody rigidbody in this._allRigidbodies)
 		{
-			Rigidbody rigidbody = allRigidbodies[i];
 			rigidbody.velocity = Vector3.zero;
 			rigidbody.angularVelocity = Vector3.zero;
 		}
@@ -1461,10 +1457,8 @@ public class CharacterMovement : MonoBehaviour
 
 	public void SlowMovement(float deltaTime)
 	{
-		Rigidbody[] allRigidbodies = this._allRigidbodies;
-		for (int i = 0; i < allRigidbodies.Length; i++)
+		foreach (Rigidbody rigidbody in this._allRigidbodies)
 		{
-			Rigidbody rigidbody = allRigidbodies[i];
 			rigidbody.velocity = rigidbody.velocity * (1f - deltaTime);
 			rigidbody.angularVelocity = rigidbody.angularVelocity * (1f - deltaTime);
 		}
@@ -1612,7 +1606,7 @@ public class CharacterMovement : MonoBehaviour
 
 	public void ClumsyMissedEnemyAttack(bool forcePlayNow = false)
 	{
-		if (Mathf.Sign(this.Head.worldCenterOfMass.x - this.Torso.worldCenterOfMass.x) == (float)this.FacingDirection && this.slipForwardsState != null)
+		if (Mathf.Sign(this.Head.worldCenterOfMass.x - this.Torso.worldCenterOfMass.x) == this.FacingDirection && this.slipForwardsState != null)
 		{
 			if (!forcePlayNow)
 			{
@@ -1711,8 +1705,7 @@ public class CharacterMovement : MonoBehaviour
 			this.Head.transform.localScale = this.Head.transform.localScale * 1.2f;
 			this.Head.GetComponent<ConfigurableJoint>().anchor = new Vector3(0f, 0.12f, 0f);
 			this.Head.GetComponent<ConfigurableJoint>().autoConfigureConnectedAnchor = false;
-			ConfigurableJoint component = this.Head.GetComponent<ConfigurableJoint>();
-			component.connectedAnchor -= Vector3.up * 0.09f;
+			this.Head.GetComponent<ConfigurableJoint>().connectedAnchor -= Vector3.up * 0.09f;
 		}
 		else if (architype == OfficeArchitype.Weeb)
 		{
@@ -1746,15 +1739,15 @@ public class CharacterMovement : MonoBehaviour
 	{
 		foreach (Collider collider in Physics.OverlapSphere(pos, 0.5f, 1024))
 		{
-			CharacterMovement componentInParent = collider.GetComponentInParent<CharacterMovement>();
-			if (componentInParent.IsClimbingLadder())
+			CharacterMovement enemy = collider.GetComponentInParent<CharacterMovement>();
+			if (enemy.IsClimbingLadder())
 			{
-				componentInParent.Hurt(new Damage(Unit, 0f, DamageType.Panic, null, default(Vector3), default(Vector3), null, 2f, null), true);
+				enemy.Hurt(new Damage(Unit, 0f, DamageType.Panic, null, default(Vector3), default(Vector3), null, 2f, null), true);
 			}
-			else if (canKnockStandingEnemies && !componentInParent.IsStunned)
+			else if (canKnockStandingEnemies && !enemy.IsStunned)
 			{
-				componentInParent.Hurt(new Damage(Unit, 0f, DamageType.Panic, null, default(Vector3), default(Vector3), null, 2f, null), true);
-				componentInParent.Knock(Vector3.up * 2f, pos, 13f);
+				enemy.Hurt(new Damage(Unit, 0f, DamageType.Panic, null, default(Vector3), default(Vector3), null, 2f, null), true);
+				enemy.Knock(Vector3.up * 2f, pos, 13f);
 			}
 		}
 	}
@@ -1790,10 +1783,10 @@ public class CharacterMovement : MonoBehaviour
 
 	public void ReactToSmell(CharacterMovement otherCharacter)
 	{
-		float num = otherCharacter.Torso.worldCenterOfMass.x - this.Torso.worldCenterOfMass.x;
+		float otherOffsetX = otherCharacter.Torso.worldCenterOfMass.x - this.Torso.worldCenterOfMass.x;
 		this.PlayMovementState(this.revulsedState, true, -1);
-		AddForceForTime.AddForce(this.Torso.gameObject, new Vector3(Mathf.Sign(num) * -54f, 0f, 0f), 0.4f, true);
-		AddForceForTime.AddForce(this.Head.gameObject, new Vector3(Mathf.Sign(num) * -12f, 0f, 0f), 0.3f, true);
+		AddForceForTime.AddForce(this.Torso.gameObject, new Vector3(Mathf.Sign(otherOffsetX) * -54f, 0f, 0f), 0.4f, true);
+		AddForceForTime.AddForce(this.Head.gameObject, new Vector3(Mathf.Sign(otherOffsetX) * -12f, 0f, 0f), 0.3f, true);
 		this._stunTime = 0.8f;
 		this.ReleaseGrab(false);
 	}
