@@ -22,8 +22,8 @@ public class CameraShake : SingletonBehaviour<CameraShake>
 
     public void ShakeRumble(float duration, float strengthM, float speedM, Vector3 position){
         Vector3 cameraCenter = transform.position.WithZ(0);
-        var d = CalculateDistanceM(position, cameraCenter);
-        ShakeRumble(duration, strengthM, speedM, d);
+        var distanceM = CalculateDistanceM(position, cameraCenter);
+        ShakeRumble(duration, strengthM, speedM, distanceM);
     }
 
     public void ShakeRumble(float duration, float strengthM, float speedM, float distanceM = 1){

@@ -257,9 +257,9 @@ public class CharacterColors : MonoBehaviour
         _fading = true;
     }
 
-    public void SetupColors(GameObject o)
+    public void SetupColors(GameObject target)
     {
-        MeshRenderer[] meshes = o.GetComponentsInChildren<MeshRenderer>();
+        MeshRenderer[] meshes = target.GetComponentsInChildren<MeshRenderer>();
         foreach (MeshRenderer meshRenderer in meshes)
         {
             if (meshRenderer.gameObject.CompareTag("Ignore"))
