@@ -87,7 +87,7 @@ public class EffectsController : SingletonBehaviour<EffectsController>
 		}
 	}
 	
-	public void MakeWhiteparks(Vector3 worldCenterOfMass, float radius, Vector3 velocity, float explosionsSpeed, int sparkCount, float sizeM)
+	public void MakeWhiteSparks(Vector3 worldCenterOfMass, float radius, Vector3 velocity, float explosionsSpeed, int sparkCount, float sizeM)
 	{
 		Vector3 sparkPos = worldCenterOfMass + Vector3.zero.WithZ(0f);
 		ParticleSystem.EmitParams emitParams = new ParticleSystem.EmitParams

@@ -103,7 +103,7 @@ public class TeleportMovementState : CharacterMovementState
         }
 
         //effect like we're about to warp
-        SingletonBehaviour<EffectsController>.Instance.MakeWhiteparks(teleportPoint, 0.4f, Vector3.up, 2f, 10, 1);
+        SingletonBehaviour<EffectsController>.Instance.MakeWhiteSparks(teleportPoint, 0.4f, Vector3.up, 2f, 10, 1);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ public class TeleportMovementState : CharacterMovementState
 
             //effect like we've arrived
             teleportSound.Play(teleportPoint);
-            SingletonBehaviour<EffectsController>.Instance.MakeWhiteparks(teleportPoint, 0.4f, Vector3.up, 12, 15, 1);
+            SingletonBehaviour<EffectsController>.Instance.MakeWhiteSparks(teleportPoint, 0.4f, Vector3.up, 12, 15, 1);
 
             //time vibration
             SingletonBehaviour<TimeManager>.Instance.Stutter(0.12f);
