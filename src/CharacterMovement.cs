@@ -578,7 +578,7 @@ public class CharacterMovement : MonoBehaviour
 					foreach (Collider collider in Physics.OverlapSphere(Torso.worldCenterOfMass + Vector3.right * FacingDirection * 0.1f + Vector3.forward * 1f, 0.75f, LayerMasks.Default))
 					{
 						OfficeChair chair = collider.GetComponentInParent<OfficeChair>();
-						if (chair != null && chair.CanSitBeSatOn())
+						if (chair != null && chair.CanBeSatOn())
 						{
 							Debug.Log("Try sit on chair! " + base.name);
 							PlayMovementState(sitOnChairState, true);

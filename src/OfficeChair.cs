@@ -51,7 +51,7 @@ public class OfficeChair : MonoBehaviour
         }
     }
 
-    public bool CanSitBeSatOn()
+    public bool CanBeSatOn()
     {
         return _body.transform.up.y > 0.7f && Physics.OverlapSphere(ButtPosition, 0.3f, 1536).Length == 0;
     }

@@ -114,7 +114,7 @@ public class MovementTests
         Unit worker = Array.Find(UnityEngine.Object.FindObjectsOfType<Unit>(), u => u.name.StartsWith("Worker") && u.Floor == 0);
         Assert.Equal("Seated At Desk", State(worker));
         Assert.True(worker.Movement.IsBusyWorking());
-        Assert.False(worker.Movement.SittingOnChair.CanSitBeSatOn());
+        Assert.False(worker.Movement.SittingOnChair.CanBeSatOn());
         Do(host, "hold Right", "wait 1", "release Right", "wait 2");
         Assert.False(worker.Movement.IsBusyWorking());
         Assert.NotEqual("Seated At Desk", State(worker));
