@@ -35,7 +35,7 @@ public class PauseMenu : SingletonBehaviour<PauseMenu>
         {
             SingletonBehaviour<TimeManager>.Instance.UnfreezeTime();
             _pauseMenuScreen.SetActive(false);
-            SingletonBehaviour<UpgradeManager>.Instance.IsMoveSelectable();
+            SingletonBehaviour<UpgradeManager>.Instance.SetSelectableMoves();
         }
     }
 }

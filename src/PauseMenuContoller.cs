@@ -24,7 +24,7 @@ public class PauseMenuContoller : SingletonBehaviour<PauseMenuContoller>
             }
             SingletonBehaviour<TimeManager>.Instance.LerpTimeScaleTo(0.02f);
             isMenuOpen = true;
-            SingletonBehaviour<UpgradeManager>.Instance.IsMoveSelectable();
+            SingletonBehaviour<UpgradeManager>.Instance.SetSelectableMoves();
             if (SingletonBehaviour<PlayerPromotion>.Instance.promotionLevel > 13 && SingletonBehaviour<PlayerPromotion>.Instance.promotionLevel % 3 == 0
                 || SingletonBehaviour<PlayerPromotion>.Instance.promotionLevel == 3
                 || SingletonBehaviour<PlayerPromotion>.Instance.promotionLevel == 7
@@ -67,7 +67,7 @@ public class PauseMenuContoller : SingletonBehaviour<PauseMenuContoller>
             _mutateManager.SetMutateScreen();
             _upgradeScreen.SetActive(false);
             _upgradeManager.MoveDown();
-            SingletonBehaviour<UpgradeManager>.Instance.IsMoveSelectable();
+            SingletonBehaviour<UpgradeManager>.Instance.SetSelectableMoves();
             isMenuOpen = false;
         }
     }

@@ -160,13 +160,13 @@ public class UpgradeManager : SingletonBehaviour<UpgradeManager>
         {
             purgeText.SetActive(true);
             swapText.SetActive(false);
-            IsMoveSelectable();
+            SetSelectableMoves();
         }
         else if (upgradeScreenStates == UpgradeScreenStates.Swap)
         {
             purgeText.SetActive(false);
             swapText.SetActive(true);
-            IsMoveSelectable();
+            SetSelectableMoves();
         }
         else
         {
@@ -576,7 +576,7 @@ public class UpgradeManager : SingletonBehaviour<UpgradeManager>
         }
     }
 
-    public void IsMoveSelectable()
+    public void SetSelectableMoves()
     {
         for (int i = 0; i < moveUIList.Count; i++)
         {
