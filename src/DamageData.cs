@@ -20,7 +20,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__axeDamage == false)
+			if (!__axeDamage)
 			{
 				__axeDamage = ScriptableEnum.GetValue<DamageData>("Axe Damage");
 			}
@@ -33,7 +33,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bicycleKickDamage == false)
+			if (!__bicycleKickDamage)
 			{
 				__bicycleKickDamage = ScriptableEnum.GetValue<DamageData>("Bicycle Kick Damage");
 			}
@@ -46,7 +46,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__boxDeliverDamage == false)
+			if (!__boxDeliverDamage)
 			{
 				__boxDeliverDamage = ScriptableEnum.GetValue<DamageData>("Box Deliver Damage");
 			}
@@ -59,7 +59,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletCoffeeCupDamage == false)
+			if (!__bulletCoffeeCupDamage)
 			{
 				__bulletCoffeeCupDamage = ScriptableEnum.GetValue<DamageData>("Bullet Coffee Cup Damage");
 			}
@@ -72,7 +72,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletKnifeDamage == false)
+			if (!__bulletKnifeDamage)
 			{
 				__bulletKnifeDamage = ScriptableEnum.GetValue<DamageData>("Bullet Knife Damage");
 			}
@@ -85,7 +85,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletMachinegunDamage == false)
+			if (!__bulletMachinegunDamage)
 			{
 				__bulletMachinegunDamage = ScriptableEnum.GetValue<DamageData>("Bullet Machinegun Damage");
 			}
@@ -98,7 +98,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletMiniGunDamage == false)
+			if (!__bulletMiniGunDamage)
 			{
 				__bulletMiniGunDamage = ScriptableEnum.GetValue<DamageData>("Bullet MiniGun Damage");
 			}
@@ -111,7 +111,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletNinjaStarDamage == false)
+			if (!__bulletNinjaStarDamage)
 			{
 				__bulletNinjaStarDamage = ScriptableEnum.GetValue<DamageData>("Bullet Ninja Star Damage");
 			}
@@ -124,7 +124,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletPistolDamage == false)
+			if (!__bulletPistolDamage)
 			{
 				__bulletPistolDamage = ScriptableEnum.GetValue<DamageData>("Bullet Pistol Damage");
 			}
@@ -137,7 +137,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletStapleDamage == false)
+			if (!__bulletStapleDamage)
 			{
 				__bulletStapleDamage = ScriptableEnum.GetValue<DamageData>("Bullet Staple Damage");
 			}
@@ -150,7 +150,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__bulletTaserDamage == false)
+			if (!__bulletTaserDamage)
 			{
 				__bulletTaserDamage = ScriptableEnum.GetValue<DamageData>("Bullet Taser Damage");
 			}
@@ -163,7 +163,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__chainsawChargeDamage == false)
+			if (!__chainsawChargeDamage)
 			{
 				__chainsawChargeDamage = ScriptableEnum.GetValue<DamageData>("Chainsaw Charge Damage");
 			}
@@ -176,7 +176,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__chokingOnFartDamage == false)
+			if (!__chokingOnFartDamage)
 			{
 				__chokingOnFartDamage = ScriptableEnum.GetValue<DamageData>("Choking On Fart Damage");
 			}
@@ -189,7 +189,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__chopDamage == false)
+			if (!__chopDamage)
 			{
 				__chopDamage = ScriptableEnum.GetValue<DamageData>("Chop Damage");
 			}
@@ -202,7 +202,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__coffeeSipDamage == false)
+			if (!__coffeeSipDamage)
 			{
 				__coffeeSipDamage = ScriptableEnum.GetValue<DamageData>("Coffee Sip Damage");
 			}
@@ -215,7 +215,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__confusedDamage == false)
+			if (!__confusedDamage)
 			{
 				__confusedDamage = ScriptableEnum.GetValue<DamageData>("Confused Damage");
 			}
@@ -228,7 +228,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyBossGroundPunch == false)
+			if (!__enemyBossGroundPunch)
 			{
 				__enemyBossGroundPunch = ScriptableEnum.GetValue<DamageData>("Enemy Boss GroundPunch");
 			}
@@ -241,7 +241,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyBossPunch == false)
+			if (!__enemyBossPunch)
 			{
 				__enemyBossPunch = ScriptableEnum.GetValue<DamageData>("Enemy Boss Punch");
 			}
@@ -254,7 +254,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyBulletNinjaStarDamage == false)
+			if (!__enemyBulletNinjaStarDamage)
 			{
 				__enemyBulletNinjaStarDamage = ScriptableEnum.GetValue<DamageData>("Enemy Bullet Ninja Star Damage");
 			}
@@ -267,7 +267,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyBulletPistolDamage == false)
+			if (!__enemyBulletPistolDamage)
 			{
 				__enemyBulletPistolDamage = ScriptableEnum.GetValue<DamageData>("Enemy Bullet Pistol Damage");
 			}
@@ -280,7 +280,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyBulletStapleDamage == false)
+			if (!__enemyBulletStapleDamage)
 			{
 				__enemyBulletStapleDamage = ScriptableEnum.GetValue<DamageData>("Enemy Bullet Staple Damage");
 			}
@@ -293,7 +293,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyBulletTaserDamage == false)
+			if (!__enemyBulletTaserDamage)
 			{
 				__enemyBulletTaserDamage = ScriptableEnum.GetValue<DamageData>("Enemy Bullet Taser Damage");
 			}
@@ -306,7 +306,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyDamage == false)
+			if (!__enemyDamage)
 			{
 				__enemyDamage = ScriptableEnum.GetValue<DamageData>("Enemy Damage");
 			}
@@ -319,7 +319,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyDamageBigGuy == false)
+			if (!__enemyDamageBigGuy)
 			{
 				__enemyDamageBigGuy = ScriptableEnum.GetValue<DamageData>("Enemy Damage Big Guy");
 			}
@@ -332,7 +332,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyHeadButtDamage == false)
+			if (!__enemyHeadButtDamage)
 			{
 				__enemyHeadButtDamage = ScriptableEnum.GetValue<DamageData>("Enemy HeadButt Damage");
 			}
@@ -345,7 +345,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyKickDamage == false)
+			if (!__enemyKickDamage)
 			{
 				__enemyKickDamage = ScriptableEnum.GetValue<DamageData>("Enemy Kick Damage");
 			}
@@ -358,7 +358,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyPunchDamageBigGuy == false)
+			if (!__enemyPunchDamageBigGuy)
 			{
 				__enemyPunchDamageBigGuy = ScriptableEnum.GetValue<DamageData>("Enemy Punch Damage Big Guy");
 			}
@@ -371,7 +371,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__enemyShoulderChargeDamage == false)
+			if (!__enemyShoulderChargeDamage)
 			{
 				__enemyShoulderChargeDamage = ScriptableEnum.GetValue<DamageData>("Enemy Shoulder Charge Damage");
 			}
@@ -384,7 +384,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__grenadeDamage == false)
+			if (!__grenadeDamage)
 			{
 				__grenadeDamage = ScriptableEnum.GetValue<DamageData>("Grenade Damage");
 			}
@@ -397,7 +397,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__groinKickDamage == false)
+			if (!__groinKickDamage)
 			{
 				__groinKickDamage = ScriptableEnum.GetValue<DamageData>("Groin Kick Damage");
 			}
@@ -410,7 +410,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__hadokenDamage == false)
+			if (!__hadokenDamage)
 			{
 				__hadokenDamage = ScriptableEnum.GetValue<DamageData>("Hadoken Damage");
 			}
@@ -423,7 +423,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__hammerDamage == false)
+			if (!__hammerDamage)
 			{
 				__hammerDamage = ScriptableEnum.GetValue<DamageData>("Hammer Damage");
 			}
@@ -436,7 +436,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__headButtDamage == false)
+			if (!__headButtDamage)
 			{
 				__headButtDamage = ScriptableEnum.GetValue<DamageData>("HeadButt Damage");
 			}
@@ -449,7 +449,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__headTorpedoDamage == false)
+			if (!__headTorpedoDamage)
 			{
 				__headTorpedoDamage = ScriptableEnum.GetValue<DamageData>("HeadTorpedo Damage");
 			}
@@ -462,7 +462,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__kickDamage == false)
+			if (!__kickDamage)
 			{
 				__kickDamage = ScriptableEnum.GetValue<DamageData>("Kick Damage");
 			}
@@ -475,7 +475,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__kickKneeDamage == false)
+			if (!__kickKneeDamage)
 			{
 				__kickKneeDamage = ScriptableEnum.GetValue<DamageData>("KickKnee Damage");
 			}
@@ -488,7 +488,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punch100PalmsDamage == false)
+			if (!__punch100PalmsDamage)
 			{
 				__punch100PalmsDamage = ScriptableEnum.GetValue<DamageData>("Punch 100Palms Damage");
 			}
@@ -501,7 +501,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punchBothSidesDamage == false)
+			if (!__punchBothSidesDamage)
 			{
 				__punchBothSidesDamage = ScriptableEnum.GetValue<DamageData>("Punch Both Sides Damage");
 			}
@@ -514,7 +514,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punchDamage == false)
+			if (!__punchDamage)
 			{
 				__punchDamage = ScriptableEnum.GetValue<DamageData>("Punch Damage");
 			}
@@ -527,7 +527,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punchGroundSlam == false)
+			if (!__punchGroundSlam)
 			{
 				__punchGroundSlam = ScriptableEnum.GetValue<DamageData>("Punch GroundSlam");
 			}
@@ -540,7 +540,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punchShoryukenDamage == false)
+			if (!__punchShoryukenDamage)
 			{
 				__punchShoryukenDamage = ScriptableEnum.GetValue<DamageData>("Punch Shoryuken Damage");
 			}
@@ -553,7 +553,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punchSpinDamage == false)
+			if (!__punchSpinDamage)
 			{
 				__punchSpinDamage = ScriptableEnum.GetValue<DamageData>("Punch Spin Damage");
 			}
@@ -566,7 +566,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punchStrikeDamage == false)
+			if (!__punchStrikeDamage)
 			{
 				__punchStrikeDamage = ScriptableEnum.GetValue<DamageData>("Punch Strike Damage");
 			}
@@ -579,7 +579,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__punchUppercutDamage == false)
+			if (!__punchUppercutDamage)
 			{
 				__punchUppercutDamage = ScriptableEnum.GetValue<DamageData>("Punch Uppercut Damage");
 			}
@@ -592,7 +592,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__shoulderChargeDamage == false)
+			if (!__shoulderChargeDamage)
 			{
 				__shoulderChargeDamage = ScriptableEnum.GetValue<DamageData>("Shoulder Charge Damage");
 			}
@@ -605,7 +605,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__slapDamage == false)
+			if (!__slapDamage)
 			{
 				__slapDamage = ScriptableEnum.GetValue<DamageData>("Slap Damage");
 			}
@@ -618,7 +618,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__spinKickDamage == false)
+			if (!__spinKickDamage)
 			{
 				__spinKickDamage = ScriptableEnum.GetValue<DamageData>("Spin Kick Damage");
 			}
@@ -631,7 +631,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__stampedeKickDamage == false)
+			if (!__stampedeKickDamage)
 			{
 				__stampedeKickDamage = ScriptableEnum.GetValue<DamageData>("Stampede Kick Damage");
 			}
@@ -644,7 +644,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__streetSweeperDamage == false)
+			if (!__streetSweeperDamage)
 			{
 				__streetSweeperDamage = ScriptableEnum.GetValue<DamageData>("Street Sweeper Damage");
 			}
@@ -657,7 +657,7 @@ public class DamageData : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__thunderClapDamage == false)
+			if (!__thunderClapDamage)
 			{
 				__thunderClapDamage = ScriptableEnum.GetValue<DamageData>("Thunder Clap Damage");
 			}

@@ -21,7 +21,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__allMovesArchetype == false)
+			if (!__allMovesArchetype)
 			{
 				__allMovesArchetype = ScriptableEnum.GetValue<OfficeArchitype>("All Moves Archetype");
 			}
@@ -34,7 +34,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__caffeineAddict == false)
+			if (!__caffeineAddict)
 			{
 				__caffeineAddict = ScriptableEnum.GetValue<OfficeArchitype>("Caffeine Addict");
 			}
@@ -47,7 +47,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__conservative == false)
+			if (!__conservative)
 			{
 				__conservative = ScriptableEnum.GetValue<OfficeArchitype>("Conservative");
 			}
@@ -60,7 +60,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__egoManiac == false)
+			if (!__egoManiac)
 			{
 				__egoManiac = ScriptableEnum.GetValue<OfficeArchitype>("Ego Maniac");
 			}
@@ -73,7 +73,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__extrovert == false)
+			if (!__extrovert)
 			{
 				__extrovert = ScriptableEnum.GetValue<OfficeArchitype>("Extrovert");
 			}
@@ -86,7 +86,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__handyman == false)
+			if (!__handyman)
 			{
 				__handyman = ScriptableEnum.GetValue<OfficeArchitype>("Handyman");
 			}
@@ -99,7 +99,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__jogger == false)
+			if (!__jogger)
 			{
 				__jogger = ScriptableEnum.GetValue<OfficeArchitype>("Jogger");
 			}
@@ -112,7 +112,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__slob == false)
+			if (!__slob)
 			{
 				__slob = ScriptableEnum.GetValue<OfficeArchitype>("Slob");
 			}
@@ -125,7 +125,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__testingArchetype == false)
+			if (!__testingArchetype)
 			{
 				__testingArchetype = ScriptableEnum.GetValue<OfficeArchitype>("Testing Archetype");
 			}
@@ -138,7 +138,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__theTemp == false)
+			if (!__theTemp)
 			{
 				__theTemp = ScriptableEnum.GetValue<OfficeArchitype>("The Temp");
 			}
@@ -151,7 +151,7 @@ public class OfficeArchitype : ScriptableEnum
 	{
 		get
 		{
-			if ((bool)__weeb == false)
+			if (!__weeb)
 			{
 				__weeb = ScriptableEnum.GetValue<OfficeArchitype>("Weeb");
 			}
